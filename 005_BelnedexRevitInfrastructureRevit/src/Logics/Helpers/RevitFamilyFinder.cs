@@ -1,0 +1,26 @@
+using Autodesk.Revit.DB;
+using System;
+using System.Linq;
+
+namespace Belnedex.Revit.Infrastructure.Revit.Logics.Helpers;
+
+public class RevitFamilyFinder
+{
+  private readonly Document _document;
+
+  public RevitFamilyFinder(Document document)
+  {
+    _document = document;
+  }
+
+  /// <summary>
+  /// Returns the first family whose name matches ignoring case, or null when none does.
+  /// </summary>
+  public Autodesk.Revit.DB.Family? FindByName(string familyName)
+  {
+    return new FilteredElementCollector(_document)
+        .OfClass(typeof(Autodesk.Revit.DB.Family))
+        .Cast<Autodesk.Revit.DB.Family>()
+        .FirstOrDefault(f => f.Name.Equals(familyName, StringComparison.OrdinalIgnoreCase));
+  }
+}

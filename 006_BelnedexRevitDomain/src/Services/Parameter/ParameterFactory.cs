@@ -1,0 +1,80 @@
+using System;
+using System.Text;
+
+using Belnedex.Revit.Domain;
+using Belnedex.Revit.Domain.Dto;
+using Belnedex.Revit.Domain.Entities;
+using Belnedex.Revit.Domain.Logics;
+using Belnedex.Revit.Domain.Shared;
+using Belnedex.Revit.Domain.ValueObjects;
+
+namespace Belnedex.Revit.Domain.Services.Parameter
+{
+    /// <summary>
+    /// Builds a built-in or shared DParameter from a DTO by looking up its definition and
+    /// converting its value to the definition's data type.
+    /// </summary>
+    public class ParameterFactory
+    {
+        private readonly IParamDefinitionRepository _builtinParamDefinitionRepository;
+        private readonly IParamDefinitionRepository _sharedParamDefinitionRepository;
+
+        private Belnedex.Revit.Domain.Parameter.ParameterTypeInfoResolver _typeInfoResolver;
+
+        public ParameterFactory(
+            IParamDefinitionRepository builtinParamDefinitionRepository,
+            IParamDefinitionRepository sharedParamDefinitionRepository,
+            Belnedex.Revit.Domain.Logics.IBIPKeyFactory bipKeyFactory)
+        {
+            _builtinParamDefinitionRepository = builtinParamDefinitionRepository;
+            _sharedParamDefinitionRepository = sharedParamDefinitionRepository;
+            _typeInfoResolver = new Belnedex.Revit.Domain.Parameter.ParameterTypeInfoResolver(bipKeyFactory);
+        }
+
+        public DParameter Create(ParameterDto dto)
+        {
+            var sb = new StringBuilder();
+            Definition? definition = null;
+            DParameter parameter;
+            ParameterTypeInfo typeInfo = _typeInfoResolver.Create(dto);
+
+            switch (typeInfo.GetKeyType())
+            {
+                case ParameterKeyTypes.BuiltIn:
+                    definition = _builtinParamDefinitionRepository.Find(dto);
+                    if (definition != null)
+                    {
+                        var dataType = definition.ParameterDataType;
+                        ValueObjectBase value = UnitStringVOMapper.Convert(dto, definition.ParameterDataType);
+                        // The new parameter has no Revit element yet, hence DElementId.Unknown.
+                        parameter = new DBuiltInParameter(DElementId.Unknown, definition, typeInfo, value, dto.AddTarget);
+                        return parameter;
+                    }
+                    sb.AppendLine("組込みパラメータ定義の取得に失敗 " + dto.BIPKey);
+                    // A failed lookup jumps to the Family case, which throws with the gathered
+                    // message.
+                    goto case ParameterKeyTypes.Family;
+
+                case ParameterKeyTypes.Shared:
+                    definition = _sharedParamDefinitionRepository.Find(dto);
+                    if (definition != null)
+                    {
+                        var dataType = definition.ParameterDataType;
+                        ValueObjectBase value = UnitStringVOMapper.Convert(dto, definition.ParameterDataType);
+                        parameter = new DSharedParameter(DElementId.Unknown, definition, typeInfo, value, dto.AddTarget);
+                        return parameter;
+                    }
+                    sb.AppendLine("共有パラメータ定義の取得に失敗.");
+                    goto case ParameterKeyTypes.Family;
+
+                case ParameterKeyTypes.Unknown:
+                // Unknown and any unlisted key type throw here; Family keys are not supported and
+                // throw below.
+                default:
+                    throw new ArgumentOutOfRangeException("パラメータの種類が不明です");
+                case ParameterKeyTypes.Family:
+                    throw new NotSupportedException(sb.ToString());
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace AlriDex.Common
+{
+    public enum RelationMode
+    {
+        OneWay,
+        OneTime,
+        TowWay,
+    }
+}
