@@ -148,6 +148,18 @@ public sealed class DSharedParameter : DParameter
         }
     }
 
+    /// <summary>
+    /// 共有パラメータのGUID（キー情報の GUID）
+    /// </summary>
+    public Guid GUID
+    {
+        get
+        {
+            KeyTypeInfo.GetKeyType(out var key);
+            return Guid.Parse(key);
+        }
+    }
+
     public DSharedParameter(DElementId revitId, Definition definition, ParameterTypeInfo keyTypeInfo, ValueObjectBase value, AddMode addMode)
         : base(revitId, definition, keyTypeInfo, addMode)
     {

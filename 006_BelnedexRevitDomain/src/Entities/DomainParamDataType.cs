@@ -6,7 +6,7 @@ namespace Belnedex.Revit.Domain.Entities
     public enum DomainParamDataType
     {
         Unknown,
-        Text,
+        String,
         Number,
         Capacity,
         Dimension,
@@ -15,6 +15,6 @@ namespace Belnedex.Revit.Domain.Entities
         Percent,
         Voltage,
         Weight,
-        Celsius
+        Temperature
     }
 }

@@ -31,7 +31,7 @@ namespace Belnedex.Revit.Domain.Logics
             [("%", DomainParamDataType.Percent)] = (double value) => new Percent(value),
             [("V", DomainParamDataType.Voltage)] = (double value) => new Voltage(value, VoltageUnit.Volt),
             [("kg", DomainParamDataType.Weight)] = (double value) => new Weight(value, WeightUnit.Kilogram),
-            [("℃", DomainParamDataType.Celsius)] = (double value) => new NumberVO(value)
+            [("℃", DomainParamDataType.Temperature)] = (double value) => new NumberVO(value)
         };
         #endregion
         #region 単位コード変換
@@ -48,7 +48,7 @@ namespace Belnedex.Revit.Domain.Logics
         {
             // Text is checked before the blank test, so an empty value still yields a TextVO
             // rather than a NullVO.
-            if (toUnit == DomainParamDataType.Text)
+            if (toUnit == DomainParamDataType.String)
             {
                 return new TextVO(dto.Value);
             }

@@ -38,6 +38,6 @@ public enum UnitTypeKeys
     /// Horsepower shows the same empty label as None, so the label alone cannot tell them apart.
     /// </summary>
     [Display(Name = "")] Horsepower = 20,
-    [Display(Name = "m2K/W")] SquareMeterKelvinPerWatt = 21,
+    [Display(Name = "m2K/W")] SquareMeterKelvinsPerWatt = 21,
     [Display(Name = "W/mK")] WattsPerMeterKelvin = 22,
 }

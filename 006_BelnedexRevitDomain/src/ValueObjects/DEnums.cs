@@ -13,17 +13,17 @@ public enum ParameterKeyTypes
     /// <summary>
     /// 組み込みパラメータ。ビルトイン製のパラメータです。パラメータのキーは列挙型です。
     /// </summary>
-    BuiltIn,
+    BuiltInParameter,
 
     /// <summary>
     /// プロジェクトに初めて設定する際に配置する共有パラメータです。パラメータのキーはGUIDの文字列
     /// </summary>
-    Shared,
+    SharedParameter,
 
     /// <summary>
     /// ファミリ内のパラメータです。パラメータのキーはGUIDの文字列
     /// </summary>
-    Family
+    FamilyParameter
 }
 
 /// <summary>

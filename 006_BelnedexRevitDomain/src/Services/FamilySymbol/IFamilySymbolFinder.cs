@@ -7,7 +7,7 @@ namespace Belnedex.Revit.Domain.Services.FamilySymbol
     /// </summary>
     public enum MatchLevel
     {
-        Unknown, Failed, RandomPick, SymbolNameOnly, MeetSelector
+        Unknown, NotMatch, FamilyTypeOnly, NameMatch, Perfect
     }
 
     public interface IFamilySymbolFinder

@@ -24,7 +24,7 @@ namespace Belnedex.Revit.Domain.Services.Location
         public Dimension CalculateHostOffset(InstallationType installationType, Dimension ceilingHeight)
         {
             // Floor types need no offset entry in the options.
-            if (installationType == InstallationType.Floor) return Dimension.Zero;//床型ならば何もしない。
+            if (installationType == InstallationType.床置) return Dimension.Zero;//床型ならば何もしない。
 
             // First throws if the options hold no entry for this installation type.
             var offsetEntity = _optionEntity.OffsetList.First(x => x.InstallationType == installationType);

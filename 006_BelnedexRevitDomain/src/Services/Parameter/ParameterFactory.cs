@@ -40,7 +40,7 @@ namespace Belnedex.Revit.Domain.Services.Parameter
 
             switch (typeInfo.GetKeyType())
             {
-                case ParameterKeyTypes.BuiltIn:
+                case ParameterKeyTypes.BuiltInParameter:
                     definition = _builtinParamDefinitionRepository.Find(dto);
                     if (definition != null)
                     {
@@ -53,9 +53,9 @@ namespace Belnedex.Revit.Domain.Services.Parameter
                     sb.AppendLine("組込みパラメータ定義の取得に失敗 " + dto.BIPKey);
                     // A failed lookup jumps to the Family case, which throws with the gathered
                     // message.
-                    goto case ParameterKeyTypes.Family;
+                    goto case ParameterKeyTypes.FamilyParameter;
 
-                case ParameterKeyTypes.Shared:
+                case ParameterKeyTypes.SharedParameter:
                     definition = _sharedParamDefinitionRepository.Find(dto);
                     if (definition != null)
                     {
@@ -65,14 +65,14 @@ namespace Belnedex.Revit.Domain.Services.Parameter
                         return parameter;
                     }
                     sb.AppendLine("共有パラメータ定義の取得に失敗.");
-                    goto case ParameterKeyTypes.Family;
+                    goto case ParameterKeyTypes.FamilyParameter;
 
                 case ParameterKeyTypes.Unknown:
                 // Unknown and any unlisted key type throw here; Family keys are not supported and
                 // throw below.
                 default:
                     throw new ArgumentOutOfRangeException("パラメータの種類が不明です");
-                case ParameterKeyTypes.Family:
+                case ParameterKeyTypes.FamilyParameter:
                     throw new NotSupportedException(sb.ToString());
             }
         }

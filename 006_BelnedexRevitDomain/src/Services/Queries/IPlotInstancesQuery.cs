@@ -13,4 +13,9 @@ public interface IPlotInstancesQuery
     /// <param name="installtionUid">設置予定のコンポーネントのUID(GUIDを含む)</param>
     /// <returns>検索結果</returns>
     IReadOnlyCollection<PlotInstanceDto> GetPlotInstances(string installtionUid);
+
+    /// <summary>
+    /// 配置予定のコンポーネントをすべて検索します。
+    /// </summary>
+    IReadOnlyCollection<PlotInstanceDto> GetPlotInstances();
 }
