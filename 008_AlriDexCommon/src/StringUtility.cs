@@ -22,7 +22,7 @@ namespace AlriDex.Common
             return str.PadRight(totalWidth);
         }
 
-        public static string GetMessage(string format, params string[] args)
+        public static string GetMessage(this string format, params string[] args)
         {
             return GetJPMessage(format, args);
         }
