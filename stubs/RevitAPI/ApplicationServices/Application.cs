@@ -1,0 +1,181 @@
+// Part of the plain stand-in for the Revit API (the host program's assemblies), not the real API.
+// The host application: its documents (and the files it can open), the shared parameter file setting,
+// the ribbon it shows (kept here so UIControlledApplication and UIApplication see the same one), events.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Events;
+
+namespace Autodesk.Revit.ApplicationServices
+{
+    public partial class Application
+    {
+        private readonly List<Document> _documents = new List<Document>();
+        private readonly Dictionary<string, Document> _files = new Dictionary<string, Document>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Test helper: a stand-in application (Revit 2024 by default).</summary>
+        public Application()
+        {
+            Create = new Autodesk.Revit.Creation.Application();
+        }
+
+        public string VersionNumber { get; set; } = "2024";
+        public string VersionName { get; set; } = "Autodesk Revit 2024";
+        public string VersionBuild { get; set; } = "24.0.0.0";
+        public string SubVersionNumber { get; set; } = "2024";
+        public string Language { get; set; } = "Japanese";
+        public string Username { get; set; } = Environment.UserName;
+        public double ShortCurveTolerance => 0.00256026455729167;
+        public Autodesk.Revit.Creation.Application Create { get; }
+        public string SharedParametersFilename { get; set; } = string.Empty;
+        public string CurrentUsersDataFolderPath { get; set; } = Path.GetTempPath();
+
+        /// <summary>The ribbon of this session (tabs and their panels), shared by the UI objects.</summary>
+        internal readonly Autodesk.Revit.UI.Ribbon Ribbon = new Autodesk.Revit.UI.Ribbon();
+
+        public DocumentSet Documents => new DocumentSet(_documents);
+        internal void AddDocument(Document document) { if (!_documents.Contains(document)) _documents.Add(document); }
+        internal void RemoveDocument(Document document)
+        {
+            _documents.Remove(document);
+            DocumentClosing?.Invoke(this, new DocumentClosingEventArgs(document));
+        }
+
+        /// <summary>Test helper: the document OpenDocumentFile and LoadFamily give for a path.</summary>
+        public void RegisterDocument(string path, Document document) => _files[path ?? string.Empty] = document;
+
+        internal Document FindRegisteredDocument(string path)
+            => path is not null && _files.TryGetValue(path, out var d) ? d : null;
+
+        /// <summary>The shared parameter file named by SharedParametersFilename; null when none is set or the
+        /// file is missing; throws when the file is not in the shared parameter format.</summary>
+        public DefinitionFile OpenSharedParameterFile()
+        {
+            if (string.IsNullOrEmpty(SharedParametersFilename) || !File.Exists(SharedParametersFilename)) return null;
+            return DefinitionFile.Read(SharedParametersFilename);
+        }
+
+        /// <summary>Opens a document: the one registered under the path (RegisterDocument), else an empty
+        /// document for an existing file (a family document for .rfa). A missing file throws.</summary>
+        public Document OpenDocumentFile(string fileName)
+        {
+            var document = FindRegisteredDocument(fileName);
+            if (document is null)
+            {
+                if (!File.Exists(fileName)) throw new Autodesk.Revit.Exceptions.FileNotFoundException("The file does not exist: " + fileName);
+                document = new Document(this, fileName, string.Equals(Path.GetExtension(fileName), ".rfa", StringComparison.OrdinalIgnoreCase));
+                _files[fileName] = document;
+            }
+            Reopen(document);
+            return document;
+        }
+
+        public Document OpenDocumentFile(ModelPath modelPath, OpenOptions openOptions) => OpenDocumentFile(modelPath?.ToString());
+
+        internal void Reopen(Document document)
+        {
+            document.Reopen();
+            AddDocument(document);
+        }
+
+        public event EventHandler<DocumentClosingEventArgs> DocumentClosing;
+        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
+        public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized;
+
+        /// <summary>Test helper: raises ApplicationInitialized as the host does once it has started.</summary>
+        public void RaiseApplicationInitialized() => ApplicationInitialized?.Invoke(this, new ApplicationInitializedEventArgs());
+    }
+
+    /// <summary>The application as an external application sees it during OnStartup.</summary>
+    public partial class ControlledApplication
+    {
+        internal ControlledApplication(Application application) { Application = application; }
+        internal Application Application { get; }
+
+        public string VersionNumber => Application.VersionNumber;
+        public string VersionName => Application.VersionName;
+        public string VersionBuild => Application.VersionBuild;
+        public string SubVersionNumber => Application.SubVersionNumber;
+        public string Language => Application.Language;
+        public string SharedParametersFilename { get => Application.SharedParametersFilename; set => Application.SharedParametersFilename = value; }
+
+        public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized
+        {
+            add => Application.ApplicationInitialized += value;
+            remove => Application.ApplicationInitialized -= value;
+        }
+
+        public event EventHandler<DocumentClosingEventArgs> DocumentClosing
+        {
+            add => Application.DocumentClosing += value;
+            remove => Application.DocumentClosing -= value;
+        }
+
+        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened
+        {
+            add => Application.DocumentOpened += value;
+            remove => Application.DocumentOpened -= value;
+        }
+    }
+}
+
+namespace Autodesk.Revit.DB
+{
+    public partial class DocumentSet : IEnumerable<Document>
+    {
+        private readonly List<Document> _items;
+        internal DocumentSet(IEnumerable<Document> items) { _items = items.ToList(); }
+        public int Size => _items.Count;
+        public bool IsEmpty => _items.Count == 0;
+        public bool Contains(Document document) => _items.Contains(document);
+        public IEnumerator<Document> GetEnumerator() => _items.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public partial class Document
+    {
+        internal void Reopen() { IsValidObject = true; }
+    }
+}
+
+namespace Autodesk.Revit.DB.Events
+{
+    public partial class RevitAPIEventArgs : EventArgs
+    {
+        public bool Cancellable => false;
+    }
+
+    public partial class ApplicationInitializedEventArgs : RevitAPIEventArgs { }
+
+    public partial class DocumentClosingEventArgs : RevitAPIEventArgs
+    {
+        internal DocumentClosingEventArgs(Document document) { Document = document; }
+        public Document Document { get; }
+        public bool IsCancelled() => false;
+    }
+
+    public partial class DocumentOpenedEventArgs : RevitAPIEventArgs
+    {
+        internal DocumentOpenedEventArgs(Document document) { Document = document; }
+        public Document Document { get; }
+    }
+}
+
+namespace Autodesk.Revit.Creation
+{
+    using Autodesk.Revit.DB;
+
+    /// <summary>Application.Create: makes category sets and bindings.</summary>
+    public partial class Application
+    {
+        internal Application() { }
+        public CategorySet NewCategorySet() => new CategorySet();
+        public InstanceBinding NewInstanceBinding(CategorySet categorySet) => new InstanceBinding(categorySet);
+        public InstanceBinding NewInstanceBinding() => new InstanceBinding();
+        public TypeBinding NewTypeBinding(CategorySet categorySet) => new TypeBinding(categorySet);
+        public TypeBinding NewTypeBinding() => new TypeBinding();
+        public XYZ NewXYZ(double x, double y, double z) => new XYZ(x, y, z);
+    }
+}

@@ -1,0 +1,156 @@
+// Part of the plain stand-in for the Revit API (the host program's assemblies), not the real API.
+// The UI side of the host: external command/application interfaces, UIApplication, UIDocument,
+// selection and the command data a command gets. Test helpers: `new UIApplication(app)`,
+// `uiApp.ActiveUIDocument = new UIDocument(doc)`, `new ExternalCommandData(uiApp)`,
+// `new UIControlledApplication(app)`.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.UI
+{
+    public enum Result { Failed = -1, Succeeded = 0, Cancelled = 1 }
+
+    public interface IExternalCommand
+    {
+        Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements);
+    }
+
+    public interface IExternalApplication
+    {
+        Result OnStartup(UIControlledApplication application);
+        Result OnShutdown(UIControlledApplication application);
+    }
+
+    public interface IExternalCommandAvailability
+    {
+        bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories);
+    }
+
+    public partial class ExternalCommandData
+    {
+        /// <summary>Test helper: the data a command gets when its button is pressed.</summary>
+        public ExternalCommandData(UIApplication application) { Application = application; }
+        public UIApplication Application { get; set; }
+        public IDictionary<string, string> JournalData { get; set; } = new Dictionary<string, string>();
+        public View View => Application?.ActiveUIDocument?.ActiveView;
+    }
+
+    public partial class UIApplication
+    {
+        /// <summary>Wraps the application; the ribbon is the application's, shared with UIControlledApplication.</summary>
+        public UIApplication(Autodesk.Revit.ApplicationServices.Application application)
+        {
+            Application = application ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("application");
+        }
+
+        public Autodesk.Revit.ApplicationServices.Application Application { get; }
+        /// <summary>Test helper: the active document (null when no document is open).</summary>
+        public UIDocument ActiveUIDocument { get; set; }
+        public IntPtr MainWindowHandle { get; set; } = IntPtr.Zero;
+        public bool IsValidObject => true;
+
+        public UIDocument OpenAndActivateDocument(string fileName)
+        {
+            ActiveUIDocument = new UIDocument(Application.OpenDocumentFile(fileName));
+            return ActiveUIDocument;
+        }
+
+        public void CreateRibbonTab(string tabName) => Application.Ribbon.CreateTab(tabName);
+        public RibbonPanel CreateRibbonPanel(string tabName, string panelName) => Application.Ribbon.CreatePanel(tabName, panelName);
+        public RibbonPanel CreateRibbonPanel(string panelName) => Application.Ribbon.CreatePanel(Ribbon.AddInsTab, panelName);
+        public List<RibbonPanel> GetRibbonPanels(string tabName) => Application.Ribbon.GetPanels(tabName);
+        public List<RibbonPanel> GetRibbonPanels() => Application.Ribbon.GetPanels(Ribbon.AddInsTab);
+
+        public event EventHandler<Autodesk.Revit.UI.Events.ApplicationClosingEventArgs> ApplicationClosing;
+        internal void RaiseApplicationClosing() => ApplicationClosing?.Invoke(this, new Autodesk.Revit.UI.Events.ApplicationClosingEventArgs());
+    }
+
+    /// <summary>What an external application gets in OnStartup: the ribbon to build and the application's events.</summary>
+    public partial class UIControlledApplication
+    {
+        private readonly Autodesk.Revit.ApplicationServices.Application _application;
+
+        /// <summary>Test helper (the example host uses it too).</summary>
+        public UIControlledApplication(Autodesk.Revit.ApplicationServices.Application application)
+        {
+            _application = application ?? new Autodesk.Revit.ApplicationServices.Application();
+            ControlledApplication = new Autodesk.Revit.ApplicationServices.ControlledApplication(_application);
+        }
+
+        public UIControlledApplication() : this(new Autodesk.Revit.ApplicationServices.Application()) { }
+
+        public Autodesk.Revit.ApplicationServices.ControlledApplication ControlledApplication { get; }
+        public IntPtr MainWindowHandle { get; set; } = IntPtr.Zero;
+        public bool IsLateAddinLoading => false;
+
+        /// <summary>A tab name already used (or a built-in tab's) is refused with an ArgumentException.</summary>
+        public void CreateRibbonTab(string tabName) => _application.Ribbon.CreateTab(tabName);
+        public RibbonPanel CreateRibbonPanel(string tabName, string panelName) => _application.Ribbon.CreatePanel(tabName, panelName);
+        public RibbonPanel CreateRibbonPanel(string panelName) => _application.Ribbon.CreatePanel(Ribbon.AddInsTab, panelName);
+        public List<RibbonPanel> GetRibbonPanels(string tabName) => _application.Ribbon.GetPanels(tabName);
+        public List<RibbonPanel> GetRibbonPanels() => _application.Ribbon.GetPanels(Ribbon.AddInsTab);
+
+        /// <summary>Stand-in read-back: the tabs created, in order (the Add-Ins tab first when used).</summary>
+        public IReadOnlyList<string> RibbonTabs => _application.Ribbon.TabNames;
+
+        public event EventHandler<Autodesk.Revit.UI.Events.ApplicationClosingEventArgs> ApplicationClosing;
+
+        /// <summary>Test helper: raises ApplicationClosing as the host does when it closes.</summary>
+        public void RaiseApplicationClosing() => ApplicationClosing?.Invoke(this, new Autodesk.Revit.UI.Events.ApplicationClosingEventArgs());
+    }
+
+    public partial class UIDocument
+    {
+        public UIDocument(Document document)
+        {
+            Document = document ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("document");
+            Selection = new Autodesk.Revit.UI.Selection.Selection();
+        }
+
+        public Document Document { get; }
+        public Autodesk.Revit.UI.Selection.Selection Selection { get; }
+        public View ActiveView { get => Document.ActiveView; set => Document.ActiveView = value; }
+        public UIApplication Application { get; set; }
+        public void RefreshActiveView() { }
+        public void ShowElements(ElementId elementId) { }
+        public void ShowElements(ICollection<ElementId> elementIds) { }
+    }
+}
+
+namespace Autodesk.Revit.UI.Selection
+{
+    using Autodesk.Revit.DB;
+
+    public enum ObjectType { Nothing = 0, Element = 1, PointOnElement = 2, Edge = 3, Face = 4, LinkedElement = 5 }
+
+    public interface ISelectionFilter
+    {
+        bool AllowElement(Element elem);
+        bool AllowReference(Reference reference, XYZ position);
+    }
+
+    /// <summary>The selection holds the ids set on it; picking needs a user and is refused as cancelled.</summary>
+    public partial class Selection
+    {
+        private List<ElementId> _ids = new List<ElementId>();
+        public ICollection<ElementId> GetElementIds() => _ids.ToList();
+        public void SetElementIds(ICollection<ElementId> elementIds) => _ids = elementIds?.ToList() ?? new List<ElementId>();
+
+        public Reference PickObject(ObjectType objectType, string statusPrompt = null)
+            => throw new Autodesk.Revit.Exceptions.OperationCanceledException("No user to pick in the stand-in.");
+        public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt = null)
+            => throw new Autodesk.Revit.Exceptions.OperationCanceledException("No user to pick in the stand-in.");
+        public IList<Reference> PickObjects(ObjectType objectType, string statusPrompt = null)
+            => throw new Autodesk.Revit.Exceptions.OperationCanceledException("No user to pick in the stand-in.");
+    }
+}
+
+namespace Autodesk.Revit.UI.Events
+{
+    public partial class ApplicationClosingEventArgs : Autodesk.Revit.DB.Events.RevitAPIEventArgs
+    {
+        public ApplicationClosingEventArgs() { }
+    }
+}
