@@ -1,5 +1,6 @@
 using Autodesk.Revit.DB;
 using Belnedex.Revit.Domain.Entities;
+using Belnedex.Revit.Domain.Dto;
 using Belnedex.Revit.Domain.Events;
 using Belnedex.Revit.Infrastructure.Revit.Logics.Extensions;
 using Belnedex.Revit.Domain.ValueObjects;
@@ -59,7 +60,7 @@ public class DetectParameterEventHandler : IDetectParameterEventHandler<DetectPa
                     returnBools.Add(parameterToUpdate.SetVO(item.VO));
                     
                     // setに成功した場合、更新後のパラメータから新規ドメインオブジェクトを作り、置換する
-                    var newParameter = parameterToUpdate.ToDomainParameter(AddMode.Insert);
+                    var newParameter = parameterToUpdate.ToDomainParameter(AddMode.FamilySymbol);
                     if (returnBools.Last() && newParameter is not null)
                     {
                         // 名前が一致するパラメータを FamilySymbolEntity から削除し、新規パラメータを追加する

@@ -10,7 +10,7 @@ namespace Belnedex.Revit.Infrastructure.Revit.Logics
     /// Picks the value-object type and unit label for a parameter from its storage type and, for
     /// doubles, its display unit.
     /// </summary>
-    public static (Type voType, string unit) ExtractVOUnitType(Autodesk.Revit.DB.Parameter rvtParameter)
+    public static (Type voType, string unit) ExtractVOUnitType(this Autodesk.Revit.DB.Parameter rvtParameter)
     {
       switch (rvtParameter.StorageType)
       {
@@ -26,23 +26,23 @@ namespace Belnedex.Revit.Infrastructure.Revit.Logics
           {
             var typeName = rvtParameter.GetUnitTypeId().TypeId;
             if (typeName.StartsWith("autodesk.unit.unit:watts"))
-            { return (typeof(Capacity), CapacityUnit.W.ToString()); }
+            { return (typeof(Capacity), CapacityUnit.Watt.ToString()); }
             else if (typeName.StartsWith("autodesk.unit.unit:kilowatts"))
-            { return (typeof(Capacity), CapacityUnit.kW.ToString()); }
+            { return (typeof(Capacity), CapacityUnit.Kilowatt.ToString()); }
             else if (typeName.StartsWith("autodesk.unit.unit:millimeters"))
-            { return (typeof(Belnedex.Revit.Domain.ValueObjects.Dimension), DimensionUnit.mm.ToString()); }
+            { return (typeof(Belnedex.Revit.Domain.ValueObjects.Dimension), DimensionUnit.Millimeter.ToString()); }
             else if (typeName.StartsWith("autodesk.unit.unit:meters"))
-            { return (typeof(Belnedex.Revit.Domain.ValueObjects.Dimension), DimensionUnit.m.ToString()); }
+            { return (typeof(Belnedex.Revit.Domain.ValueObjects.Dimension), DimensionUnit.Meter.ToString()); }
             else if (typeName.StartsWith("autodesk.unit.unit:cubicMetersPerHour"))
-            { return (typeof(FlowVolume), FlowVolumeUnit.m3_h.ToString()); }
+            { return (typeof(FlowVolume), FlowVolumeUnit.CubicMetersPerHour.ToString()); }
             else if (typeName.StartsWith("autodesk.unit.unit:hertz"))
-            { return (typeof(Frequency), FrequencyUnit.Hz.ToString()); }
+            { return (typeof(Frequency), FrequencyUnit.Hertz.ToString()); }
             else if (typeName.StartsWith("autodesk.unit.unit:volts"))
-            { return (typeof(Voltage), VoltageUnit.V.ToString()); }
+            { return (typeof(Voltage), VoltageUnit.Volt.ToString()); }
             else if (typeName.StartsWith("autodesk.unit.unit:kilograms"))
-            { return (typeof(Weight), WeightUnit.kg.ToString()); }
+            { return (typeof(Weight), WeightUnit.Kilogram.ToString()); }
             else if (typeName.StartsWith("autodesk.unit.unit:grams"))
-            { return (typeof(Weight), WeightUnit.g.ToString()); }
+            { return (typeof(Weight), WeightUnit.Gram.ToString()); }
             else if (typeName.StartsWith("autodesk.unit.unit:percentage"))
             { return (typeof(Percent), string.Empty); }
             else if (typeName.StartsWith("autodesk.unit.unit:fixed"))

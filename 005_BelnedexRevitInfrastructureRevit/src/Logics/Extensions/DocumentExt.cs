@@ -37,4 +37,12 @@ public static class DocumentExt
         // callers cannot tell a missing element from one of another kind.
         return GetElementByDElementId(document, dElementId) as FamilyInstance;
     }
+
+    /// <summary>
+    /// DElementId を使用して指定した型のRevit要素を取得する拡張メソッド（無いか別の型のときはnull）
+    /// </summary>
+    public static T? GetRevitElementByDElementId<T>(this Document document, DElementId dElementId) where T : Element
+    {
+        return GetElementByDElementId(document, dElementId) as T;
+    }
 }

@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Belnedex.Revit.Domain.ValueObjects;
-using Belnedex.Revit.Infrastructure.Revit.Services.Document;
 
 namespace Belnedex.Revit.Infrastructure.Revit.Logics.Extensions;
 

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Belnedex.Revit.Domain.Dto;
 using Belnedex.Revit.Domain.Entities;
 using Belnedex.Revit.Domain.ValueObjects;
-using Belnedex.Revit.Infrastructure.Revit.Services.Document;
 using Belnedex.Revit.Infrastructure.Revit.Services.Parameter;
 
 namespace Belnedex.Revit.Infrastructure.Revit.Logics.Extensions;
@@ -57,7 +56,7 @@ public static class InstParameterExt
                         domainDefinition,       // パラメータ定義
                         typeInfo,               // キータイプ情報
                         new NullVO(),                   // Nullバリューオブジェクト
-                        AddMode.Upsert);          // 追加モード
+                        AddMode.FamilyInstance);          // 追加モード
                 }
             case ParameterKeyTypes.SharedParameter:
                 {
@@ -66,7 +65,7 @@ public static class InstParameterExt
                         domainDefinition,
                         typeInfo,
                         new NullVO(),
-                        AddMode.Upsert);
+                        AddMode.FamilyInstance);
                 }
             case ParameterKeyTypes.FamilyParameter:
                 {

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Belnedex.Revit.Domain.Dto;
 using Belnedex.Revit.Domain.Entities;
 using Belnedex.Revit.Domain.ValueObjects;
-using Belnedex.Revit.Infrastructure.Revit.Services.Document;
 using Belnedex.Revit.Infrastructure.Revit.Services.Parameter;
 
 namespace Belnedex.Revit.Infrastructure.Revit.Logics.Extensions;
@@ -160,27 +159,27 @@ public static class ParameterExt
             {
                 // The unit string must equal a CapacityUnit member name. Otherwise Enum.Parse
                 // throws, and the catch turns that into NullVO.
-                return new Capacity(rvtParameter.ConvertedValue(), Enum.Parse<CapacityUnit>(voUnit));
+                return new Capacity(rvtParameter.ConvertedValue(), (CapacityUnit)Enum.Parse(typeof(CapacityUnit), voUnit));
             }
             if (voType == typeof(Dimension))
             {
-                return new Dimension(rvtParameter.ConvertedValue(), Enum.Parse<DimensionUnit>(voUnit));
+                return new Dimension(rvtParameter.ConvertedValue(), (DimensionUnit)Enum.Parse(typeof(DimensionUnit), voUnit));
             }
             if (voType == typeof(FlowVolume))
             {
-                return new FlowVolume(rvtParameter.ConvertedValue(), Enum.Parse<FlowVolumeUnit>(voUnit));
+                return new FlowVolume(rvtParameter.ConvertedValue(), (FlowVolumeUnit)Enum.Parse(typeof(FlowVolumeUnit), voUnit));
             }
             if (voType == typeof(Frequency))
             {
-                return new Frequency(rvtParameter.ConvertedValue(), Enum.Parse<FrequencyUnit>(voUnit));
+                return new Frequency(rvtParameter.ConvertedValue(), (FrequencyUnit)Enum.Parse(typeof(FrequencyUnit), voUnit));
             }
             if (voType == typeof(Voltage))
             {
-                return new Voltage(rvtParameter.ConvertedValue(), Enum.Parse<VoltageUnit>(voUnit));
+                return new Voltage(rvtParameter.ConvertedValue(), (VoltageUnit)Enum.Parse(typeof(VoltageUnit), voUnit));
             }
             if (voType == typeof(Weight))
             {
-                return new Weight(rvtParameter.ConvertedValue(), Enum.Parse<WeightUnit>(voUnit));
+                return new Weight(rvtParameter.ConvertedValue(), (WeightUnit)Enum.Parse(typeof(WeightUnit), voUnit));
             }
             if (voType == typeof(Percent))
             {

@@ -29,8 +29,8 @@ public static class RvtFamilyInstanceExt
             // 304.8 mm. Z is not carried over.
             var x = UnitUtils.ConvertFromInternalUnits(locationPoint.Point.X, UnitTypeId.Millimeters);
             var y = UnitUtils.ConvertFromInternalUnits(locationPoint.Point.Y, UnitTypeId.Millimeters);
-            var xVO = new Dimension(x, DimensionUnit.Millimeters);
-            var yVO = new Dimension(y, DimensionUnit.Millimeters);
+            var xVO = new Dimension(x, DimensionUnit.Millimeter);
+            var yVO = new Dimension(y, DimensionUnit.Millimeter);
 
             return new LocationEntity(new Coordinate(xVO, yVO), floor);
         }

@@ -27,7 +27,7 @@ public static class RvtFamilySymbolExt
             {
                 // Insert mode marks these as new entries. Null results, such as family-only or
                 // non-internal parameters, are dropped.
-                var domainParameter = rvtParameter.ToDomainParameter(AddMode.Insert);
+                var domainParameter = rvtParameter.ToDomainParameter(AddMode.FamilySymbol);
                 if (domainParameter is not null)
                 {
                     returnList.Add(domainParameter);

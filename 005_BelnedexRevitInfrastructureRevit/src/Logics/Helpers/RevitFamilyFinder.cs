@@ -1,4 +1,6 @@
 using Autodesk.Revit.DB;
+using Belnedex.Revit.Domain.ValueObjects;
+using Belnedex.Revit.Infrastructure.Revit.Logics.Extensions;
 using System;
 using System.Linq;
 
@@ -22,5 +24,13 @@ public class RevitFamilyFinder
         .OfClass(typeof(Autodesk.Revit.DB.Family))
         .Cast<Autodesk.Revit.DB.Family>()
         .FirstOrDefault(f => f.Name.Equals(familyName, StringComparison.OrdinalIgnoreCase));
+  }
+
+  /// <summary>
+  /// Returns the family with the id, or null when the id is no family.
+  /// </summary>
+  public Autodesk.Revit.DB.Family? FindById(DElementId familyId)
+  {
+    return _document.GetRevitElementByDElementId<Autodesk.Revit.DB.Family>(familyId);
   }
 }

@@ -53,7 +53,7 @@ namespace Belnedex.Revit.Infrastructure.Revit.Services.Family
                     {
                         // AddMode Instance makes an instance parameter; every other mode makes a
                         // type parameter.
-                        fManager.AddParameter(def, gId, param.AddMode == Domain.Dto.AddMode.Instance);
+                        fManager.AddParameter(def, gId, param.AddMode == Domain.Dto.AddMode.FamilyInstance);
                     }
                     else
                     {
