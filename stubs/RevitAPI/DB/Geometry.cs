@@ -104,6 +104,11 @@ namespace Autodesk.Revit.DB
             return t;
         }
 
+        /// <summary>The same transform with its basis vectors scaled (the origin stays).</summary>
+        public Transform ScaleBasis(double scale) => new Transform(Origin, BasisX * scale, BasisY * scale, BasisZ * scale);
+
+        public Transform ScaleBasisAndOrigin(double scale) => new Transform(Origin * scale, BasisX * scale, BasisY * scale, BasisZ * scale);
+
         public XYZ OfVector(XYZ vector) => BasisX * vector.X + BasisY * vector.Y + BasisZ * vector.Z;
         public XYZ OfPoint(XYZ point) => Origin + OfVector(point);
 
