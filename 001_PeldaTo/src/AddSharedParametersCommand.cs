@@ -6,15 +6,18 @@ using Autodesk.Revit.UI.Selection;
 using AlriDex.Common;
 using PeldaTo;
 using AlriDex.WPF;
-using AlriDex.WPF.BLoop;
 using log4net;
+using PeldaTo.Entities;
+using PeldaTo.Logics.Constants;
+using PeldaTo.Logics.Helpers;
+using PeldaTo.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
 
-namespace PeldaTo
+namespace PeldaTo.Applications
 {
     /// <summary>
     /// Manual transaction mode lets each document open and commit its own transaction, including
@@ -35,6 +38,28 @@ namespace PeldaTo
 
 
         private UIApplication _RevitUIApplication = null;
+
+        /// <summary>
+        /// 定義ファイルから読み込んだマスタ
+        /// </summary>
+        private readonly BlfrMaster _blfrMaster;
+
+        /// <summary>
+        /// Yes/No question (text, caption). The message boxes are reached through these
+        /// delegates, whose bodies stay out of the command's own methods, so the command also runs
+        /// where no window can be shown; a caller may replace them.
+        /// </summary>
+        public Func<string, string, bool> Confirm { get; set; } = (text, caption) => MessageBoxUtility.MessageBox(text, caption, MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.Yes;
+
+        /// <summary>
+        /// Notice (text, caption).
+        /// </summary>
+        public Action<string, string> Notify { get; set; } = (text, caption) => MessageBoxUtility.MessageBox(text, caption, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+
+        /// <summary>
+        /// Notice that the run was stopped.
+        /// </summary>
+        public Action<string> Stop { get; set; } = text => MessageBoxUtility.StopMessageBox(text, "", MessageBoxButton.OK, MessageBoxImage.Hand);
 
         IList<IParameter> oldSharedParameterList = null;
 
@@ -75,9 +100,10 @@ namespace PeldaTo
             外気負荷_暖房 = 22
         }
 
-        public AddSharedParametersCommand(UIApplication revitUIApplication)
+        public AddSharedParametersCommand(UIApplication revitUIApplication, BlfrMaster blfrMaster)
         {
             this._RevitUIApplication = revitUIApplication;
+            this._blfrMaster = blfrMaster;
 
             oldSharedParameterList = new List<IParameter>();
             sharedParameterList = new List<IParameter>();
@@ -87,18 +113,15 @@ namespace PeldaTo
         /// A null document does nothing. The host document is processed first, and then
         /// AddParameters walks its links.
         /// </summary>
-        public void AddSharedParameterExecute(Document revitDocument)
+        public void Execute()
         {
+            var revitDocument = _RevitUIApplication.ActiveUIDocument?.Document;
             if (revitDocument == null)
             {
                 return;
             }
 
-            PeldaTo.AddSharedParametersCommand._LinkFileNameList.Clear();
-
-            // The master has to be loaded before LoadParameterList and before any lookup of the
-            // shared parameter file path or the parameter key map.
-            BlfrMaster.TryLoad();
+            AddSharedParametersCommand._LinkFileNameList.Clear();
 
             LoadParameterList();
 
@@ -113,13 +136,11 @@ namespace PeldaTo
         /// </summary>
         public void AddParameters(Document revitDocument)
         {
-            var revitUtilities = new RevitUtilities();
-
             logger.Info(LogUtility.GetStartLog(""));
 
             ExceptionUtility.Try(() =>
             {
-                var linkDocuments = revitUtilities.UnloadLinkDocuments(revitDocument);
+                var linkDocuments = RevitUtilities.UnloadLinkDocuments(revitDocument);
 
                 foreach (var document in linkDocuments.Values)
                 {
@@ -135,7 +156,7 @@ namespace PeldaTo
 
                 // This runs inside the same Try as the loop, so an exception while processing any
                 // link skips the reload.
-                revitUtilities.LoadLinkDocuments(revitDocument, linkDocuments);
+                RevitUtilities.LoadLinkDocuments(revitDocument, linkDocuments);
             });
 
             logger.Info(LogUtility.GetEndLog(""));
@@ -147,14 +168,12 @@ namespace PeldaTo
         /// </summary>
         public void AddParameterFunc(Document revitDocument)
         {
-         var result = MessageBoxUtility.MessageBox(
+         var result = Confirm(
                 revitDocument.PathName + Environment.NewLine +
                 StringUtility.GetMessage(RevitMessage.共通パラメータ追加_処理確認),
-                StringUtility.GetMessage(RevitMessage.共有パラメータ),
-                MessageBoxButton.YesNo,
-                MessageBoxImage.Exclamation);
+                StringUtility.GetMessage(RevitMessage.共有パラメータ));
 
-            if (System.Windows.MessageBoxResult.Yes != result)
+            if (!result)
             {
                 return;
             }
@@ -181,7 +200,7 @@ namespace PeldaTo
             {
                 transaction.Start();
 
-                string sharedParameterFilePath = BlfrMaster.Current.ParameterMaster.SharedParameterFilePath;
+                string sharedParameterFilePath = _blfrMaster.ParameterMaster.SharedParameterFilePath;
 
                 // If the user declines the delete prompt, the old parameters stay in place, but
                 // the values saved earlier are still written once registration succeeds.
@@ -189,20 +208,16 @@ namespace PeldaTo
                 {
                     var deleteParameterNameString = string.Join("," + Environment.NewLine, deleteParameters.Select(param => param.Name));
 
-                    if (MessageBoxUtility.MessageBox(StringUtility.GetMessage(RevitMessage.共通パラメータ追加_削除確認)
+                    if (Confirm(StringUtility.GetMessage(RevitMessage.共通パラメータ追加_削除確認)
                         + Environment.NewLine + Environment.NewLine + deleteParameterNameString,
-                        StringUtility.GetMessage(RevitMessage.共有パラメータ),
-                        MessageBoxButton.YesNo,
-                        MessageBoxImage.Exclamation) == MessageBoxResult.Yes)
+                        StringUtility.GetMessage(RevitMessage.共有パラメータ)))
                     {
                         // 共有パラメータの入れ替え
                         SharedParameterUtilities.DeleteSharedParameters(revitDocument, deleteParameters);
 
-                        MessageBoxUtility.MessageBox(
+                        Notify(
                             StringUtility.GetMessage(RevitMessage.共通パラメータ追加_旧パラメータ_削除成功),
-                            "",
-                            MessageBoxButton.OK,
-                            MessageBoxImage.Asterisk);
+                            "");
                     }
                 }
 
@@ -220,11 +235,9 @@ namespace PeldaTo
                     {
                         var addParameterNameString = string.Join("," + Environment.NewLine, addParameters.Select(param => param.Name));
 
-                        MessageBoxUtility.MessageBox(
+                        Notify(
                             StringUtility.GetMessage(RevitMessage.共通パラメータ追加_成功) + Environment.NewLine + Environment.NewLine + addParameterNameString,
-                            StringUtility.GetMessage(RevitMessage.共有パラメータ),
-                            MessageBoxButton.OK,
-                            MessageBoxImage.Asterisk);
+                            StringUtility.GetMessage(RevitMessage.共有パラメータ));
 
                         // Runs only after the new parameters are bound, because the values are
                         // written through the new parameter GUIDs.
@@ -233,11 +246,9 @@ namespace PeldaTo
                 }
                 else
                 {
-                    MessageBoxUtility.MessageBox(
+                    Notify(
                         StringUtility.GetMessage(RevitMessage.共通パラメータ追加_追加済),
-                        "",
-                        MessageBoxButton.OK,
-                        MessageBoxImage.Asterisk);
+                        "");
                 }
 
                 logger.DebugFormat("parameterRegister.Register:{0} ", parameterRegisterResult);
@@ -250,10 +261,7 @@ namespace PeldaTo
                 }
                 else
                 {
-                    MessageBoxUtility.StopMessageBox(StringUtility.GetMessage(RevitMessage.共通パラメータ_行追加中止),
-                        "",
-                        MessageBoxButton.OK,
-                        MessageBoxImage.Hand);
+                    Stop(StringUtility.GetMessage(RevitMessage.共通パラメータ_行追加中止));
 
                     transaction.RollBack();
                 }
@@ -582,7 +590,7 @@ namespace PeldaTo
             {
                 // TryItem returns null for a key missing from the master, and map is dereferenced
                 // on the next line.
-                var map = BlfrMaster.Current.ParameterMaster.ParameterKeyCollection.TryItem(parameter.Key);
+                var map = _blfrMaster.ParameterMaster.ParameterKeyCollection.TryItem(parameter.Key);
 
                 var data = new SharedParameter(parameter.Key, parameter.Name, map.Definition.BuiltInCategory, map.Definition.BuiltInParamterGroup);
 
@@ -682,9 +690,9 @@ namespace PeldaTo
             {
                 var parameter = sharedParameterList[(int)item.Key];
 
-                var map = BlfrMaster.Current.ParameterMaster.ParameterKeyCollection.TryItem(parameter.Key);
+                var map = _blfrMaster.ParameterMaster.ParameterKeyCollection.TryItem(parameter.Key);
 
-                var parameterUnitType = SefrUtilities.ToUnitTypeKey(map.UnitUid);
+                var parameterUnitType = SefrUtilities.ToUnitTypeKey(_blfrMaster, map.UnitUid);
 
                 // Hour values are text from the old parameter, so they are converted into Revit
                 // internal units using the unit in the master before being written.

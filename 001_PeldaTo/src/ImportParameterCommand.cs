@@ -3,8 +3,11 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using AlriDex.Common;
-using AlriDex.WPF.Extension;
+using Autodesk.Revit.ApplicationServices;
 using Belnedex.Revit.FromBloop.Model;
+using PeldaTo.Entities;
+using PeldaTo.Logics.Constants;
+using PeldaTo.Services;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System;
 using System.Collections.Generic;
@@ -15,7 +18,7 @@ using System.Web.Script.Serialization;
 using Parameter = Autodesk.Revit.DB.Parameter;
 using Space = Autodesk.Revit.DB.Mechanical.Space;
 
-namespace PeldaTo
+namespace PeldaTo.Applications
 {
     /// <summary>
     /// ファイルをインポートする
@@ -26,9 +29,14 @@ namespace PeldaTo
         #region フィールド
 
         /// <summary>
-        /// Revitの<see cref="UIApplication"/>を取得する
+        /// Revitの<see cref="Application"/>を取得する
         /// </summary>
-        private UIApplication _RevitUIApplication;
+        private Application _RevitApplication;
+
+        /// <summary>
+        /// 書き込み先のドキュメント
+        /// </summary>
+        private Document _RevitDocument;
 
         /// <summary>
         /// インポートファイル拡張子
@@ -42,12 +50,13 @@ namespace PeldaTo
         /// <summary>
         /// <see cref="ImportParameterCommand"/> の新しいインスタンスを生成します。
         /// </summary>
-        /// <param name="revitUIApplication">Revitの<see cref="UIApplication"/>を取得します。</param>
-        public ImportParameterCommand(UIApplication revitUIApplication)
+        /// <param name="revitApplication">Revitの<see cref="Application"/>を取得します。</param>
+        /// <param name="revitDocument">書き込み先の<see cref="Autodesk.Revit.DB.Document"/></param>
+        public ImportParameterCommand(Application revitApplication, Document revitDocument)
         {
-            // The application handle is kept for the file dialog's owner window and for opening
-            // unloaded link files in WriteParameters.
-            _RevitUIApplication = revitUIApplication;
+            // The application is kept for opening unloaded link files in WriteParameters.
+            _RevitApplication = revitApplication;
+            _RevitDocument = revitDocument;
         }
 
         #endregion // コンストラクタ
@@ -58,20 +67,11 @@ namespace PeldaTo
         public static List<string> _LinkFileNameList = new List<string>();
 
         /// <summary>
-        /// ファイルをインポートする
+        /// ファイルを選択してインポートし、結果を表示する
         /// </summary>
-        /// <param name="revitDocument"><see cref="Autodesk.Revit.DB.Document"/></param>
-        public void ImportParameterExecute(Document revitDocument)
+        /// <param name="ownerWindowHandle">ダイアログの親ウィンドウ</param>
+        public void ImportParameterExecute(IntPtr ownerWindowHandle)
         {
-            // With no document there is nothing to collect spaces from or write into.
-            if (revitDocument is null) { return; }
-
-            // UnitTypeCollection
-            _UnitTypeCollection = UnitTypeCollection.Load();
-            // The link name list is static and survives between runs, so it is emptied at the
-            // start of each import.
-            _LinkFileNameList.Clear();
-
             // 読み込みファイル名
             string inputFileName = "";
             using (var dialog = new CommonOpenFileDialog())
@@ -88,7 +88,7 @@ namespace PeldaTo
 
                 // Cancelling the dialog leaves inputFileName empty, which ends the import at the
                 // next check.
-                if ((CommonFileDialogResult.Ok == dialog.ShowDialog(_RevitUIApplication.MainWindowHandle)))
+                if ((CommonFileDialogResult.Ok == dialog.ShowDialog(ownerWindowHandle)))
                 {
                     inputFileName = dialog.FileAsShellObject.ParsingName;
                 }
@@ -96,6 +96,31 @@ namespace PeldaTo
 
             // 読み込みファイル名が無い場合。
             if (string.IsNullOrEmpty(inputFileName)) { return; }
+
+            string message = ImportParameterExecute(inputFileName);
+            if (message != null)
+            {
+                MessageBoxUtility.MessageBox(message, importMessage, System.Windows.MessageBoxButton.OK,
+                    message == completedMessage ? System.Windows.MessageBoxImage.Information : System.Windows.MessageBoxImage.Warning);
+            }
+        }
+
+        /// <summary>
+        /// ファイルをインポートする
+        /// </summary>
+        /// <param name="inputFileName">.blprファイルのパス</param>
+        /// <returns>表示するメッセージ（完了、または警告）。ドキュメントが無い場合はnull</returns>
+        public string ImportParameterExecute(string inputFileName)
+        {
+            Document revitDocument = _RevitDocument;
+            // With no document there is nothing to collect spaces from or write into.
+            if (revitDocument is null) { return null; }
+
+            // UnitTypeCollection
+            _UnitTypeCollection = UnitTypeCollection.Load();
+            // The link name list is static and survives between runs, so it is emptied at the
+            // start of each import.
+            _LinkFileNameList.Clear();
 
             var serializer = new JavaScriptSerializer();
             // jsonの最大値
@@ -114,8 +139,7 @@ namespace PeldaTo
             catch
             {
                 // ファイル形式が違ったので何もしない
-                MessageBoxUtility.MessageBox("ファイル形式が異なるため、インポートできません。",
-                    importMessage, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                return "ファイル形式が異なるため、インポートできません。";
             }
 
             if (root != null)
@@ -124,9 +148,7 @@ namespace PeldaTo
                 if (0 == root.Spaces.Count)
                 {
                     // 読み込み対象が無いので
-                    MessageBoxUtility.MessageBox("読み込む対象が存在しないため、インポートできません。",
-                    importMessage, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
-                    return;
+                    return "読み込む対象が存在しないため、インポートできません。";
                 }
 
                 // Both lists are static and shared with WriteParameterFunc, so they must be
@@ -227,17 +249,16 @@ namespace PeldaTo
                             message += "\n" + levelroomname;
                         }
                     }
-                    MessageBoxUtility.MessageBox(message,
-                        importMessage, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                    return message;
                 }
                 else
                 {
                     // The completion message appears only when every exported space matched and
                     // every Revit space was updated.
-                    MessageBoxUtility.MessageBox("インポートが完了しました。",
-                        importMessage, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Information);
+                    return completedMessage;
                 }
             }
+            return null;
         }
 
         /// <summary>
@@ -247,15 +268,14 @@ namespace PeldaTo
         /// <param name="revitDocument"><see cref="Document"/></param>
         public void WriteParameters(Root data, Document revitDocument)
         {
-            RevitUtilities revitUtilities = new RevitUtilities();
             // Links are unloaded so their files can be opened and changed directly, and are loaded
             // back at the end so the host shows the new values.
-            Dictionary<ElementId, string> unloadlinkdocs = revitUtilities.UnloadLinkDocuments(revitDocument);
+            Dictionary<ElementId, string> unloadlinkdocs = RevitUtilities.UnloadLinkDocuments(revitDocument);
 
             // リンクファイルなど
             foreach (var linkRevitDocumentPath in unloadlinkdocs.Values)
             {
-                using (Document doc = _RevitUIApplication.Application.OpenDocumentFile(linkRevitDocumentPath))
+                using (Document doc = _RevitApplication.OpenDocumentFile(linkRevitDocumentPath))
                 {
                     WriteParameterFunc(data, doc);
                     // The call recurses into links nested inside the opened link. Each opened file
@@ -266,7 +286,7 @@ namespace PeldaTo
             }
 
             // The links are loaded again with the ids and paths returned by the unload call.
-            revitUtilities.LoadLinkDocuments(revitDocument, unloadlinkdocs);
+            RevitUtilities.LoadLinkDocuments(revitDocument, unloadlinkdocs);
         }
 
         /// <summary>
@@ -400,6 +420,11 @@ namespace PeldaTo
         private static string importMessage = "B-LOOPデータインポート";
 
         /// <summary>
+        /// 完了メッセージ
+        /// </summary>
+        private const string completedMessage = "インポートが完了しました。";
+
+        /// <summary>
         /// パラメーターをセットする
         /// </summary>
         /// <param name="revitParameter">Revit<see cref="Parameter"/></param>
@@ -441,7 +466,7 @@ namespace PeldaTo
                                         {
                                             // When the mapped unit name has no entry in the unit
                                             // collection, nothing is written for this parameter.
-                                            var selectedItem = _UnitTypeCollection.FirstOrDefault(x => x.Value.Name == unitname);
+                                            var selectedItem = _UnitTypeCollection.GetWithUnitName(unitname);
                                             // 別単位に変換
                                             if (selectedItem.Value is object)
                                             {

@@ -49,12 +49,15 @@ namespace PeldaTo.Services
                     // With silent set, a second failure returns null and shows no message.
                     if (!silent)
                     {
-                        MessageBoxUtility.ErrorMessageBox(StringUtility.GetFormatAryMessage(StringUtility.GetMessage(RevitMessage.共通パラメータ_未インストール)), "", MessageBoxButton.OK, MessageBoxImage.Error);
+                        ShowNotInstalledMessage();
                     }
                 }
             }
 
             return definition;
+
+            // A method of its own, so the WPF message box is loaded only when it is shown.
+            static void ShowNotInstalledMessage() => MessageBoxUtility.ErrorMessageBox(StringUtility.GetFormatAryMessage(StringUtility.GetMessage(RevitMessage.共通パラメータ_未インストール)), "", MessageBoxButton.OK, MessageBoxImage.Error);
         }
         
         /// <summary>

@@ -18,7 +18,7 @@ public static class ConvertUtilities
     {
         return ToNullableBool(value).GetValueOrDefault();
     }
-    public static int ToInt(object value)
+    public static int ToInt(this object value)
     {
         return ToNullableInt(value).GetValueOrDefault();
     }
@@ -28,7 +28,7 @@ public static class ConvertUtilities
     /// </summary>
     /// <param name="value"></param>
     /// <returns></returns>
-    public static double ToDouble(object value)
+    public static double ToDouble(this object value)
     {
         try
         {
@@ -42,7 +42,7 @@ public static class ConvertUtilities
         }
     }
 
-    public static decimal ToDecimal(object value)
+    public static decimal ToDecimal(this object value)
     {
         return ToNullableDecimal(value).GetValueOrDefault();
     }
@@ -116,7 +116,7 @@ public static class ConvertUtilities
     /// </summary>
     /// <param name="value"></param>
     /// <returns></returns>
-    public static string ConvertToString(object value) => value?.ToString() ?? string.Empty;
+    public static string ConvertToString(this object value) => value?.ToString() ?? string.Empty;
 
     /// <summary>
     /// 列挙型-名前で変換する
