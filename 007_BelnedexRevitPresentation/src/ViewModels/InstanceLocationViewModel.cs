@@ -119,7 +119,7 @@ namespace Belnedex.Revit.Presentation.ViewModels
                 // Instances with no installation type are looked up as ceiling-penetrate when
                 // choosing the offset, while the row itself still shows the original type.
                 var installtionType = instance.InstallationType == InstallationType.None ?
-                    InstallationType.CeilingPenetrate : instance.InstallationType;
+                    InstallationType.天埋 : instance.InstallationType;
 
                 // 設置オフセット
                 var offsetList = _optionEntity.OffsetList;
