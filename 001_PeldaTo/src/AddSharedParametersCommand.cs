@@ -30,7 +30,7 @@ namespace PeldaTo.Applications
 
         /// <summary>
         /// Static, so the list outlives any one command instance; it is cleared at the start of
-        /// every AddSharedParameterExecute run.
+        /// every Execute run.
         /// </summary>
         public static List<string> _LinkFileNameList = new List<string>();
 

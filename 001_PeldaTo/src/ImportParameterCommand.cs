@@ -132,7 +132,7 @@ namespace PeldaTo.Applications
             Root root = null;
             try
             {
-                // Any parse failure is caught, a warning is shown, and root stays null, so nothing
+                // Any parse failure is caught and a warning is returned, so nothing
                 // is written.
                 root = serializer.Deserialize<Root>(bloopdata);
             }
