@@ -1,4 +1,4 @@
 // Namespaces 003 imports without taking anything from them; declared so those using directives resolve.
 namespace Belnedex.Revit.Infrastructure.Common { }
-namespace Belnedex.Revit.Infrastructure.Common.Mapper { }
-namespace Belnedex.Revit.Infrastructure.Common.Services { }
+namespace Belnedex.Revit.Infrastructure.Common.Mapper { internal static class Namespace { } }
+namespace Belnedex.Revit.Infrastructure.Common.Services { internal static class Namespace { } }
