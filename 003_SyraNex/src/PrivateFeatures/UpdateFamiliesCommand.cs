@@ -240,7 +240,7 @@ namespace SyraNex.PrivateFeatures
 
             // Apart from needing an open document, this command is enabled only while a license is
             // held.
-            return Belnedex.Revit.Khl.Application.IsLicensed();
+            return Application.IsLicensed();
         }
     }
 }

@@ -3,9 +3,9 @@ using AlriDex.WPF;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
-using Application = Belnedex.Revit.Khl.Application;
+using Application = SyraNex.Application;
 using ExceptionUtility = AlriDex.Common.ExceptionUtility;
-using LicenseManager = Belnedex.Revit.Khl.LicenseManager;
+using LicenseManager = SyraNex.LicenseManager;
 using Mouse = System.Windows.Input.Mouse;
 using MessageBox = AlriDex.Common.MessageBoxUtility;
 using Belnedex.UpdateCheck;
@@ -51,7 +51,7 @@ namespace SyraNex.Features.Common
             bool toggleBoolItem = SystemData.ConfigParam(ISPParams.StartingUpdateChecked_TXT) == "true";
 
             // ライセンス取得済以外は何も処理しない
-            if (!Belnedex.Revit.Khl.Application.IsLicensed()) return false;
+            if (!Application.IsLicensed()) return false;
 
             // Revit起動時の更新確認無しの場合は、ここで終了
             if (!toggleBoolItem) return false;
@@ -153,20 +153,20 @@ namespace SyraNex.Features.Common
                 switch (Application.LicenseManager.LicenseType)
                 {
                     // Online license.
-                    case Belnedex.Revit.Khl.LicenseManager.LicenseTypes.Online:
+                    case LicenseManager.LicenseTypes.Online:
                         // This is the element name for online licenses.
                         programOptionParam = "B-Loop_Revit_Online";
                         // This ends the online case.
                         break;
                     // USB license.
-                    case Belnedex.Revit.Khl.LicenseManager.LicenseTypes.USB:
+                    case LicenseManager.LicenseTypes.USB:
                         // This is the element name for USB licenses.
                         programOptionParam = "B-Loop_Revit_USB";
                         // This ends the USB case.
                         break;
                 }
                 // The Revit version is appended so each Revit release looks up its own entry.
-                programOptionParam += "_Revit" + Belnedex.Revit.Khl.Application.RevitVersionNumber;
+                programOptionParam += "_Revit" + Application.RevitVersionNumber;
 
                 // This logs the URL of the update info file.
                 logger.DebugFormat("最新版チェック開始 URL：{0}", Application.WebConfig.UpdateInfoFileUrl);
@@ -186,7 +186,7 @@ namespace SyraNex.Features.Common
                     // The dialog is given the current setting for the startup update check.
                     updateCheck.StartingUpdateChecked = toggleBoolItem;
                     // The window title is the add-in title.
-                    var window = new UpdateInfoView(updateCheck, Belnedex.Revit.Khl.Application.Title);
+                    var window = new UpdateInfoView(updateCheck, Application.Title);
                     // The owner is set only when Revit's window handle is known; otherwise the
                     // dialog opens without an owner.
                     if (Application.MainWindowHandle != IntPtr.Zero)
@@ -234,7 +234,7 @@ namespace SyraNex.Features.Common
                 Mouse.OverrideCursor = Cursors.Wait;
                 // The current program version and the license registry path are passed in; the
                 // comparison itself is done inside UpdateCheck.
-                updateCheck = new Belnedex.UpdateCheck.UpdateCheck(updateInfoElementName, updateInfoFileUrl, Belnedex.Revit.Khl.Application.ProgramVersion, licenseManager.InstalledLicenseRegKeyFullPath);
+                updateCheck = new Belnedex.UpdateCheck.UpdateCheck(updateInfoElementName, updateInfoFileUrl, Application.ProgramVersion, licenseManager.InstalledLicenseRegKeyFullPath);
                 // A failed check and missing update info are both treated as "no update", so
                 // callers only need to test for null.
                 if (!updateCheck.CheckStart(false) || updateCheck.UpdateInfo == null) updateCheck = null;

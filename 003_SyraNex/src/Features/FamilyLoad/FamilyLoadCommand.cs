@@ -119,7 +119,7 @@ namespace SyraNex.Features.FamilyLoad
                 return false;
             }
 
-            return Model.Application.IsLicensed();
+            return Application.IsLicensed();
         }
 
         private MessageBoxResult ShowMessage(nint ownerHandle, string message, string title, MessageBoxButton button, MessageBoxImage image)

@@ -55,8 +55,8 @@ namespace SyraNex.Features.FamilyLoad
             // Family files come from ResourceDirectory.Source through the system temp folder and
             // are placed in ResourceDirectory.Output.
             var familyFileKeyRepo = new FamilyFileKeyRepository(
-              fileDownloader: new FtpServerFileDownloader(resourceDirectory: new ResourceDirectoryDto(Model.Application.ResourceDirectory.Source, Path.GetTempPath())),
-              destinationDirectory: Model.Application.ResourceDirectory.Output);
+              fileDownloader: new FtpServerFileDownloader(resourceDirectory: new ResourceDirectoryDto(Application.ResourceDirectory.Source, Path.GetTempPath())),
+              destinationDirectory: Application.ResourceDirectory.Output);
             // The family file repository comes from FamilyFileRepositoryProvider rather than being
             // built here.
             var familyFileRepo = FamilyFileRepositoryProvider.GetRepository();

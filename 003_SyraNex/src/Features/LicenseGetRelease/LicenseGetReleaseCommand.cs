@@ -49,7 +49,7 @@ namespace SyraNex.Features.LicenseGetRelease
                 commandData, message, elements));
             // Stored so that dialogs opened later from the task can use the Revit main window as
             // owner.
-            Model.Application.MainWindowHandle = commandData.Application.MainWindowHandle;
+            Application.MainWindowHandle = commandData.Application.MainWindowHandle;
 
             // Execute does not wait for this task, so the end log below can be written before the
             // licence work finishes.
@@ -57,9 +57,9 @@ namespace SyraNex.Features.LicenseGetRelease
             {
                 try
                 {
-                    if (Model.Application.IsLicensed())
+                    if (Application.IsLicensed())
                     {
-                        if (MessageBoxUtility.MessageBox(StringUtility.GetMessage(機能_無効確認), Model.Application.Title,
+                        if (MessageBoxUtility.MessageBox(StringUtility.GetMessage(機能_無効確認), Application.Title,
                             MessageBoxButton.YesNo, MessageBoxImage.Information) == MessageBoxResult.Yes)
                         {
                             releaseLicense();
@@ -70,8 +70,8 @@ namespace SyraNex.Features.LicenseGetRelease
                         getLicense();
 
                         // ライセンスサーバーディレクトリの指定
-                        ElreTor.CustomAuthority.LicenseServerDir = Model.Application.WebConfig?.LicenseServerDir;
-                        Model.Application.LicenseManager.GetAuthority();
+                        ElreTor.CustomAuthority.LicenseServerDir = Application.WebConfig?.LicenseServerDir;
+                        Application.LicenseManager.GetAuthority();
                     }
                 }
                 catch (Exception ex)
@@ -84,7 +84,7 @@ namespace SyraNex.Features.LicenseGetRelease
             }).ContinueWith(compt =>
             {
                 // UIスレッド取得（安全対策）
-                var dispatcher = Application.Current?.Dispatcher;
+                var dispatcher = System.Windows.Application.Current?.Dispatcher;
                 if (dispatcher == null)
                 {
                     logger.Warn("Dispatcher が取得できませんでした。UI更新をスキップします。");
@@ -96,7 +96,7 @@ namespace SyraNex.Features.LicenseGetRelease
                     // This message appears for any fault, including a failure while releasing.
                     if (compt.Exception != null)
                     {
-                        Model.Application.LicenseManager.ShowMessageNonActivate();
+                        Application.LicenseManager.ShowMessageNonActivate();
                         logger.Debug($"ライセンス認証失敗 : {compt.Exception.Message}");
                     }
 
@@ -117,44 +117,44 @@ namespace SyraNex.Features.LicenseGetRelease
             logger.Info(LogUtility.GetStartLog(""));
 
             // With no licence manager, this returns without any message.
-            if (Model.Application.LicenseManager == null)
+            if (Application.LicenseManager == null)
             {
                 return;
             }
 
             // プロダクトキーがある時
-            if (Model.Application.LicenseManager.IsProductKey)
+            if (Application.LicenseManager.IsProductKey)
             {
                 // アクティベート実行
-                Model.Application.LicenseManager.TryActivate(LicenseManager.ActivatePointTypes.起動時);
+                Application.LicenseManager.TryActivate(LicenseManager.ActivatePointTypes.起動時);
 
                 // ライセンスの判定
-                if (Model.Application.LicenseManager.IsLicense)
+                if (Application.LicenseManager.IsLicense)
                 {
                     // 接続障害モードの時は接続障害通知バルーンを起動させる
-                    if (Model.Application.LicenseManager.IsServerConnectionDisorderMode)
+                    if (Application.LicenseManager.IsServerConnectionDisorderMode)
                     {
-                        Model.Application.LicenseManager.ShowMessageConnectionDisorderStarting();
+                        Application.LicenseManager.ShowMessageConnectionDisorderStarting();
                     }
 
-                    MessageBoxUtility.MessageBox(StringUtility.GetMessage(機能_有効完了), Model.Application.Title,
+                    MessageBoxUtility.MessageBox(StringUtility.GetMessage(機能_有効完了), Application.Title,
                         MessageBoxButton.OK, MessageBoxImage.Information);
 
                     // The update check starts only after a successful activation.
-                    Model.Application.DoUpdateCheckStart();
+                    Application.DoUpdateCheckStart();
                 }
                 else
                 {
                     // A product key that fails activation gets the non-activation message; a
                     // missing key gets the install-incomplete error below.
-                    Model.Application.LicenseManager.ShowMessageNonActivate();
+                    Application.LicenseManager.ShowMessageNonActivate();
                     logger.Debug("ライセンス認証失敗");
                 }
             }
             // プロダクトキーが無い時
             else
             {
-                MessageBoxUtility.ErrorMessageBox(StringUtility.GetMessage(ライセンス_インストール不完全), Model.Application.Title,
+                MessageBoxUtility.ErrorMessageBox(StringUtility.GetMessage(ライセンス_インストール不完全), Application.Title,
                     MessageBoxButton.OK, MessageBoxImage.Error);
                 logger.Debug(StringUtility.GetMessage(ライセンス_インストール不完全));
             }
@@ -167,9 +167,9 @@ namespace SyraNex.Features.LicenseGetRelease
             logger.Info(LogUtility.GetStartLog(""));
 
             // ライセンスの解除
-            Model.Application.LicenseManager.ReleaseLicense();
+            Application.LicenseManager.ReleaseLicense();
 
-            MessageBoxUtility.MessageBox(StringUtility.GetMessage(機能_無効完了), Model.Application.Title,
+            MessageBoxUtility.MessageBox(StringUtility.GetMessage(機能_無効完了), Application.Title,
                             MessageBoxButton.OK, MessageBoxImage.Information);
 
             logger.Info(LogUtility.GetEndLog(""));

@@ -29,7 +29,7 @@ namespace SyraNex.Features.OnlineManual
         {
             // WebConfig may be null. In that case, or when the base address is empty, a warning is
             // shown and the command still reports success.
-            var onlineManualBaseDir = Model.Application.WebConfig?.OnlineManualBaseDir;
+            var onlineManualBaseDir = Application.WebConfig?.OnlineManualBaseDir;
             if(String.IsNullOrEmpty(onlineManualBaseDir))
             {
                 MessageBox.Show(commandData.Application.MainWindowHandle, "オンラインマニュアルを開くことができません。\n\nアドレスを取得できませんでした。", SystemData.AppName,

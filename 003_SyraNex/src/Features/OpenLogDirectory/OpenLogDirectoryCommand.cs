@@ -59,7 +59,7 @@ namespace SyraNex.Features.OpenLogDirectory
                 return false;
             }
 
-            return Model.Application.IsLicensed();
+            return Application.IsLicensed();
         }
     }
 }
