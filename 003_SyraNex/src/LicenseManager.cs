@@ -1629,7 +1629,7 @@ namespace SyraNex {
             // Every message is logged before the modal box is shown, so the log records it even if
             // the user never answers.
             logger.InfoFormat("Title：{0}\r\n{1}", title, msg);
-            return MessageBox.Show(msg, title, button, image);
+            return System.Windows.Forms.MessageBox.Show(msg, title, button, image);
         }
 
 

@@ -131,6 +131,8 @@ namespace SyraNex
                         if (IsRibbonItemVisibleForDebug(buttonOrStackElement))
                         {
                             RibbonItemData ritemdata = CreateItemData(buttonOrStackElement, thisAssemblyPath);
+                            // The slideOut element (handled below) and other unmapped names give no item data.
+                            if (ritemdata == null) continue;
                             RibbonItem ri = rp.AddItem(ritemdata);
                             SetItem(ri, buttonOrStackElement, thisAssemblyPath);
 

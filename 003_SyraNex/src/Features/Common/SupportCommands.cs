@@ -116,7 +116,7 @@ namespace SyraNex.Features.Common
                 if (Application.LicenseManager.IsLicense && 0 <= Application.LicenseManager.ContractRemainderDays)
                 {
                     // This is the "no newer version" information message.
-                    MessageBox.MessageBox(StringUtility.GetMessage(CommonParams.最新版チェック_最新版無し), title, MessageBoxButton.OK, MessageBoxImage.Information);
+                    MessageBoxUtility.MessageBox(StringUtility.GetMessage(CommonParams.最新版チェック_最新版無し), title, MessageBoxButton.OK, MessageBoxImage.Information);
                 }
                 else
                 {
@@ -124,7 +124,7 @@ namespace SyraNex.Features.Common
                     // returning null has no separate message.
                     var code = Application.LicenseManager.IsLicense ? CommonParams.最新版チェック_メンテナンス契約期間外 : CommonParams.最新版チェック_ライセンス認証無し;
                     // This warning uses the code chosen on the line above.
-                    MessageBox.MessageBox(StringUtility.GetMessage(code), title, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBoxUtility.MessageBox(StringUtility.GetMessage(code), title, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
             });
             // This end log pairs with the start log.
