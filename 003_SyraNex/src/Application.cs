@@ -33,6 +33,10 @@ namespace SyraNex
 
         public static LicenseManager LicenseManager { get; private set; }
 
+        /// <summary>The user's data folder: the AppDataSubDirPath setting under local application data.</summary>
+        internal static string AppDataDirectory => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+            Properties.Settings.Default.AppDataSubDirPath.Replace('\\', Path.DirectorySeparatorChar));
+
         public static void SetRevitVersionNumber(string versionNumber)
         {
             RevitVersionNumber = versionNumber;
@@ -56,9 +60,7 @@ namespace SyraNex
         /// </summary>
         public static void CreateResourceDirectory()
         {
-            string output = Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-                Properties.Settings.Default.AppDataSubDirPath, "Resources");
+            string output = Path.Combine(AppDataDirectory, "Resources");
             Directory.CreateDirectory(output);
             ResourceDirectory = new ResourceDirectoryDto(WebConfig?.ResourceSource ?? "", output);
         }

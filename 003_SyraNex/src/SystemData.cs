@@ -35,8 +35,7 @@ namespace SyraNex
                 var system = new XmlDocument();
                 system.Load(Path.Combine(configDir, SystemFileName));
 
-                string userDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-                    Properties.Settings.Default.AppDataSubDirPath);
+                string userDir = Application.AppDataDirectory;
                 string userFile = Path.Combine(userDir, ConfigFileName);
                 if (!File.Exists(userFile))
                 {

@@ -93,7 +93,17 @@ namespace RevitHost
 
         private static int RunCommand(Assembly addInAssembly, string commandName)
         {
-            Type commandType = addInAssembly.GetTypes().FirstOrDefault(t =>
+            Type[] types;
+            try
+            {
+                types = addInAssembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                // Under Mono the window classes cannot load (no PresentationFramework); the commands can.
+                types = ex.Types.Where(t => t != null).ToArray();
+            }
+            Type commandType = types.FirstOrDefault(t =>
                 typeof(IExternalCommand).IsAssignableFrom(t) && (t.FullName == commandName || t.Name == commandName));
             if (commandType == null)
             {

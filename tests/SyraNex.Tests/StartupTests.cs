@@ -45,7 +45,7 @@ namespace SyraNex.Tests
             Assert.Equal(Result.Succeeded, result);
             var layout = Panel(ribbon).Layout;
             Assert.Equal(new[] { RibbonPanelEntryKind.Item, RibbonPanelEntryKind.Separator, RibbonPanelEntryKind.Item, RibbonPanelEntryKind.Item },
-                layout.Select(e => e.Kind));
+                layout.Select(e => e.Kind).ToArray());
             Assert.Equal(new[] { "a", "b", "c" }, Panel(ribbon).GetItems().Select(i => i.Name));
         }
 
