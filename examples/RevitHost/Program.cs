@@ -103,8 +103,9 @@ namespace RevitHost
                 // Under Mono the window classes cannot load (no PresentationFramework); the commands can.
                 types = ex.Types.Where(t => t != null).ToArray();
             }
+            // Names first: asking a window class for its base types fails under Mono.
             Type commandType = types.FirstOrDefault(t =>
-                typeof(IExternalCommand).IsAssignableFrom(t) && (t.FullName == commandName || t.Name == commandName));
+                (t.FullName == commandName || t.Name == commandName) && typeof(IExternalCommand).IsAssignableFrom(t));
             if (commandType == null)
             {
                 Console.WriteLine($"No command class '{commandName}' in {addInAssembly.GetName().Name}.");
