@@ -2,6 +2,7 @@ using Belnedex.Revit.Domain.Repositories;
 using Belnedex.Revit.Domain.Services.Family;
 using Belnedex.Revit.Domain.Services.Parameter;
 using Belnedex.Revit.Domain.Services.Queries;
+using Belnedex.Revit.Domain.Services.Load;
 using Belnedex.Revit.Domain.Services.UnitOfWork;
 using Belnedex.Revit.Infrastructure.Common.BlprModels;
 using Belnedex.Revit.Infrastructure.Common.Repositories;
@@ -55,7 +56,7 @@ namespace SyraNex.Features.FamilyLoad
             // Family files come from ResourceDirectory.Source through the system temp folder and
             // are placed in ResourceDirectory.Output.
             var familyFileKeyRepo = new FamilyFileKeyRepository(
-              fileDownloader: new FtpServerFileDownloader(resourceDirectory: new ResourceDirectoryDto(Application.ResourceDirectory.Source, Path.GetTempPath())),
+              fileDownloader: new FtpServerFileDownloader(resourceDirectoryDto: new ResourceDirectoryDto(Application.ResourceDirectory.Source, Path.GetTempPath())),
               destinationDirectory: Application.ResourceDirectory.Output);
             // The family file repository comes from FamilyFileRepositoryProvider rather than being
             // built here.
@@ -78,10 +79,10 @@ namespace SyraNex.Features.FamilyLoad
 
             return new LoadService(
                 logger: loggerFactory.CreateLogger<LoadService>(),
-                unitOfWork: unitOfWork,
+                transaction: unitOfWork,
                 queryContainer: queryContainer,
                 familyFileFactory: familyFileFactory,
-                loadProcessedFamilyUseCase: loadProcessedFamilyUseCase,
+                loadProcessedFamily: loadProcessedFamilyUseCase,
                 familyFinder: familyRepo);
         }
     }
