@@ -114,6 +114,7 @@ namespace SyraNex.Import.Tests
         public void Dispose()
         {
             Directory.Delete(Dir, true);
+            File.Delete(Path.Combine(Path.GetTempPath(), Catalog + ".json")); // the key file as the import downloads it
         }
     }
 }
