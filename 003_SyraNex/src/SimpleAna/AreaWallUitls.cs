@@ -597,8 +597,8 @@ namespace SimpleAna
             }
 
             //曲線方向確認
-            if (ImportAreaXUtils.GetCurveType(areaCurveZeroPlane) == CurveTypeEnum.直線曲面
-                && ImportAreaXUtils.GetCurveType(wallCurveZeroPlane) == CurveTypeEnum.直線曲面)
+            if (ImportAreaXUtils.GetCurveType(areaCurveZeroPlane) == CurveType.Line
+                && ImportAreaXUtils.GetCurveType(wallCurveZeroPlane) == CurveType.Line)
             {
                 // 10 degrees in radians. Straight curves must have directions within this angle to
                 // count as running along each other.
