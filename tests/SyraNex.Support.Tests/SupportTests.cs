@@ -98,6 +98,7 @@ namespace SyraNex.Support.Tests
         [Fact]
         public void VersionInfoShowsTheAssemblyVersionAndCopyright()
         {
+            Application.LoadLicenseManager();   // as at start; the view model reads the licence holder too
             string text = VersionInfoViewModel.VersionInfo;
 
             Assert.Contains("Version " + typeof(Application).Assembly.GetName().Version, text);
@@ -112,11 +113,17 @@ namespace SyraNex.Support.Tests
             Type[] types;
             try { types = Application.Assembly.GetTypes(); }
             catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }   // windows need WPF, which Mono lacks
-            var classes = types
-                .Where(t => typeof(Autodesk.Revit.UI.IExternalCommand).IsAssignableFrom(t) && !t.IsAbstract).Select(t => t.FullName);
+            var classes = types.Where(IsCommand).Select(t => t.FullName).ToList();
 
+            Assert.Contains("SyraNex.cmdWriteSharedParameters", classes);
             Assert.Empty(classes.Except(commands));
             Assert.Empty(commands.Where(c => Application.Assembly.GetType(c) == null));
+        }
+
+        private static bool IsCommand(Type type)
+        {
+            try { return typeof(Autodesk.Revit.UI.IExternalCommand).IsAssignableFrom(type) && !type.IsAbstract; }
+            catch (TypeLoadException) { return false; }   // a view model or window holding WPF types
         }
 
         private static int FreePort()
