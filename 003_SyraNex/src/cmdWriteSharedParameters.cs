@@ -2,7 +2,7 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Attributes;
 
-using PeldaTo;
+using PeldaTo.Applications;
 
 namespace SyraNex
 {
@@ -15,8 +15,8 @@ namespace SyraNex
             // normally rules this out.
             var doc = commandData?.Application?.ActiveUIDocument?.Document;
 
-            var app = new ImportParameterCommand(commandData.Application);
-            app.ImportParameterExecute(doc);
+            var app = new ImportParameterCommand(commandData.Application.Application, doc);
+            app.ImportParameterExecute(commandData.Application.MainWindowHandle);
 
             return Result.Succeeded;
         }
