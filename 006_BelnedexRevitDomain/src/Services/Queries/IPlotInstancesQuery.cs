@@ -15,7 +15,7 @@ public interface IPlotInstancesQuery
     IReadOnlyCollection<PlotInstanceDto> GetPlotInstances(string installtionUid);
 
     /// <summary>
-    /// 配置予定のコンポーネントをすべて検索します。
+    /// スペースに属さない（階に配置する）コンポーネントをすべて検索します。
     /// </summary>
     IReadOnlyCollection<PlotInstanceDto> GetPlotInstances();
 }
