@@ -140,7 +140,7 @@ namespace SyraNex.Import.Tests
             Assert.Equal(new[]
             {
                 ("AC-1", InstallationType.床置, "Office", "1F", BaseOffset.床高, "0", "AC-10kW", "AC"),
-                ("AC-2", InstallationType.天吊, "no-such-space", "no-such-level", BaseOffset.天井高, "-300", "AC-10kW", "AC"),
+                ("AC-2", InstallationType.None, "no-such-space", "no-such-level", BaseOffset.天井高, "0", "AC-10kW", "AC"),   // no type: offset as ceiling-penetrate
             }, viewModel.InstanceList.Select(r => (r.MachineNumber, r.InstallationType, r.SpaceNumber, r.FloorNumber, r.FloorType, r.FloorOffest, r.TypeName, r.FamilyName)));
         }
     }

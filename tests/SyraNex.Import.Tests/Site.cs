@@ -96,7 +96,7 @@ namespace SyraNex.Import.Tests
                 + $"\"Spaces\":[{{\"GUID\":\"{Space.UniqueId}\",\"Parameters\":[{{\"Key\":\"ROOM_NAME\",\"GUID\":\"\",\"Name\":\"室名\",\"Value\":\"会議室\",\"Type\":\"string\",\"Unit\":\"\"}}]}}],"
                 + $"\"Families\":[{{\"Name\":\"AC\",\"CatalogUid\":\"{Catalog}\",\"GroupKey\":\"AC\",\"CategoryCode\":1}}],"
                 + "\"Specs\":[{\"UID\":\"S1\",\"FamilyName\":\"AC\",\"SymbolName\":\"AC-10kW\",\"Parameters\":[{\"Key\":\"ALL_MODEL_MODEL\",\"Name\":\"Model\",\"Value\":\"X-100\",\"Type\":\"string\"}]}],"
-                + $"\"Equipments\":[{Equipment("AC-1", 2, Space.UniqueId, Level.UniqueId)},{Equipment("AC-2", 4, "no-such-space", "no-such-level")}]}}");
+                + $"\"Equipments\":[{Equipment("AC-1", 2, Space.UniqueId, Level.UniqueId)},{Equipment("AC-2", 0, "no-such-space", "no-such-level")}]}}");
             return path;
         }
 

@@ -132,7 +132,7 @@ namespace Belnedex.Revit.Presentation.ViewModels
 
                 // ホスト勝ちのオフセット
                 var hostTakezOffset = _hostOffsetCalculator.CalculateHostOffset(
-                    installationType: instance.InstallationType,
+                    installationType: installtionType,
                     ceilingHeight: ceilingHeight);
 
                 // The level offset is always empty; the calculated host offset is not placed into
