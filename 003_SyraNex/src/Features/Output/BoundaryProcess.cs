@@ -1,3 +1,6 @@
+using System;
+using Autodesk.Revit.DB;
+using System.Collections.Generic;
 using ElreTor;
 using BelnedexLic;
 using System.Linq;

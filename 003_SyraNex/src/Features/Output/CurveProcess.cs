@@ -1,3 +1,5 @@
+using Autodesk.Revit.DB;
+using System.Collections.Generic;
 namespace SyraNex.Features.Output
 {
 	public class CurveProcess : Curve

@@ -1,3 +1,6 @@
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
 namespace SyraNex.Features.Output
 {
 	public class DocumentInformationProcess : DocumentInformation

@@ -1,3 +1,4 @@
+using System.Linq;
 namespace SyraNex.Features.Output
 {
 	public class LevelProcess : Level

@@ -1,3 +1,6 @@
+using System;
+using Autodesk.Revit.DB;
+using System.Collections.Generic;
 namespace SyraNex.Features.Output
 {
 	public class LocationProcess : Location

@@ -364,7 +364,7 @@ namespace SyraNex.Features.Output
             // for later lookups while nothing is exported.
             if (ContainsClass(typeof(Equipment).Name))
             {
-                if(ElreTor.ElreTor.CustomAuthority.Authority_Export)
+                if(ElreTor.CustomAuthority.Authority_Export)
                 {
                     FilteredElementCollector filteredElementCollector = new FilteredElementCollector(document);
                     ICollection<Element> elements = (filteredElementCollector.OfCategory(BuiltInCategory.OST_MechanicalEquipment).OfClass(typeof(Autodesk.Revit.DB.FamilyInstance)).ToElements());
@@ -377,7 +377,7 @@ namespace SyraNex.Features.Output
             }
             if (ContainsClass(typeof(Lighting).Name))
             {
-                if(ElreTor.ElreTor.CustomAuthority.Authority_Export)
+                if(ElreTor.CustomAuthority.Authority_Export)
                 {
                     FilteredElementCollector filteredElementCollector = new FilteredElementCollector(document);
                     ICollection<Element> elements = (filteredElementCollector.OfCategory(BuiltInCategory.OST_LightingFixtures).OfClass(typeof(Autodesk.Revit.DB.FamilyInstance)).ToElements());
@@ -390,7 +390,7 @@ namespace SyraNex.Features.Output
             }
             if (ContainsClass(typeof(Electric).Name))
             {
-                if(ElreTor.ElreTor.CustomAuthority.Authority_Export)
+                if(ElreTor.CustomAuthority.Authority_Export)
                 {
                     FilteredElementCollector filteredElementCollector = new FilteredElementCollector(document);
                     ICollection<Element> elements = (filteredElementCollector.OfCategory(BuiltInCategory.OST_ElectricalEquipment).OfClass(typeof(Autodesk.Revit.DB.FamilyInstance)).ToElements());
@@ -403,7 +403,7 @@ namespace SyraNex.Features.Output
             }
             if (ContainsClass(typeof(Plumbing).Name))
             {
-                if(ElreTor.ElreTor.CustomAuthority.Authority_Export)
+                if(ElreTor.CustomAuthority.Authority_Export)
                 {
                     FilteredElementCollector filteredElementCollector = new FilteredElementCollector(document);
                     ICollection<Element> elements = (filteredElementCollector.OfCategory(BuiltInCategory.OST_PlumbingFixtures).OfClass(typeof(Autodesk.Revit.DB.FamilyInstance)).ToElements());
@@ -581,7 +581,7 @@ namespace SyraNex.Features.Output
                 root.Date = rp.Date;
                 // Only the two values 3 and 1 are written, chosen by the boundary setting.
                 root.RoomBoundaryLocation = vwmSetBoundary.Object.BoundaryCore ? 3 : 1;
-                root.authorities = ElreTor.ElreTor.CustomAuthority.Authority;
+                root.authorities = ElreTor.CustomAuthority.Authority;
                 Dictionary<Level, bool> bLevel = new Dictionary<Level, bool>();
                 foreach(Level level in root.Levels)
                 {
@@ -614,7 +614,7 @@ namespace SyraNex.Features.Output
                     // The ventilation, air-conditioning, lighting and hot-water groups are written
                     // only with equipment-floor authority. Their members come from the equipment
                     // floor list, not from FloorCtr.
-                    if (ElreTor.ElreTor.CustomAuthority.Authority_EquipmentFloor)
+                    if (ElreTor.CustomAuthority.Authority_EquipmentFloor)
                     {
                         if (listItem.EquipmentFloorListItem.IsVentilationBaseFloor)
                         {
@@ -689,7 +689,7 @@ namespace SyraNex.Features.Output
                 root.FormatVersion = rp.FormatVersion;
                 root.ParameterListVersion = rp.ParameterListVersion;
                 root.Date = rp.Date;
-                root.authorities = ElreTor.ElreTor.CustomAuthority.Authority;
+                root.authorities = ElreTor.CustomAuthority.Authority;
                 root.Materials = root.Materials.OrderBy(x => x.GUID).ToList();
                 var options = new JsonSerializerOptions
                 {
@@ -718,7 +718,7 @@ namespace SyraNex.Features.Output
 
             // Both branches read the same setting, so the address does not depend on the Sbs
             // authority.
-            if (ElreTor.ElreTor.CustomAuthority.Authority_Sbs)
+            if (ElreTor.CustomAuthority.Authority_Sbs)
             {
                 address = Application.WebConfig?.ParameterListFile;
             }
@@ -1180,7 +1180,7 @@ namespace SyraNex.Features.Output
                     root.ParameterListVersion = dataRoot.ParameterListVersion;
                     root.ProjectInformations.AddRange(dataRoot.ProjectInformations);
                     root.ExportedModelType = dataRoot.ExportedModelType;
-                    if (ElreTor.ElreTor.CustomAuthority.Authority_Sbs) 
+                    if (ElreTor.CustomAuthority.Authority_Sbs) 
                     {
                         root.BuildingArea = dataRoot.BuildingArea;
                     }

@@ -1,3 +1,6 @@
+using Autodesk.Revit.DB;
+using System;
+using System.Text.Json.Serialization;
 using PeldaTo.Logics.Constants;
 
 namespace SyraNex.Features.Output

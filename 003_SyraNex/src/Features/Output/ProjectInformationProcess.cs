@@ -1,3 +1,4 @@
+using Autodesk.Revit.DB;
 namespace SyraNex.Features.Output
 {
 	public class ProjectInformationProcess : ProjectInformation

@@ -1,3 +1,5 @@
+using Autodesk.Revit.DB;
+using System.Text.Json.Serialization;
 namespace SyraNex.Features.Output
 {
 	public class SegmentProcess : Segment

@@ -1,3 +1,8 @@
+using Autodesk.Revit.DB;
+using System.IO;
+using System.Reflection;
+using System.Text.Json.Serialization;
+using System.Xml;
 namespace SyraNex.Features.Output
 {
 	public class UnitProcess : Unit
