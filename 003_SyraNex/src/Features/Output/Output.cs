@@ -56,7 +56,7 @@ namespace SyraNex.Features.Output
         /// The host document is stored with a null transform. Each link is stored with its
         /// instance's total transform. The key set doubles as the list of documents to export.
         /// </summary>
-        private Dictionary<Document, Transform> TransformDatas { get; set; } = new Dictionary<Document, Transform>();
+        private Dictionary<Document, Autodesk.Revit.DB.Transform> TransformDatas { get; set; } = new Dictionary<Document, Autodesk.Revit.DB.Transform>();
 
         public List<Document> Documents { get { return TransformDatas.Keys.ToList(); } }
 
@@ -477,10 +477,10 @@ namespace SyraNex.Features.Output
             this.Analysis = new Analysis();
             foreach (Document d in TransformDatas.Keys)
             {
-                Transform t = TransformDatas[d];
+                Autodesk.Revit.DB.Transform t = TransformDatas[d];
                 if(t == null)
                 {
-                    t = Transform.Identity;
+                    t = Autodesk.Revit.DB.Transform.Identity;
                 }
 
                 Analysis.GetWallsColumns(d, t);
@@ -495,10 +495,10 @@ namespace SyraNex.Features.Output
             this.PositionAnalysis = new PositionAnalysis();
             foreach (Document d in TransformDatas.Keys)
             {
-                Transform t = TransformDatas[d];
+                Autodesk.Revit.DB.Transform t = TransformDatas[d];
                 if (t == null)
                 {
-                    t = Transform.Identity;
+                    t = Autodesk.Revit.DB.Transform.Identity;
                 }
 
                 if (PositionAnalysis.GetRoomsSpaces(d, t))
@@ -529,7 +529,7 @@ namespace SyraNex.Features.Output
             // unchanged.
             if ("true" == SystemData.ConfigParam("IgnoreColumn"))
             {
-                foreach (KeyValuePair<Document, Transform> data in TransformDatas)
+                foreach (KeyValuePair<Document, Autodesk.Revit.DB.Transform> data in TransformDatas)
                 {
                     if (null == data.Value)
                     {
@@ -551,7 +551,7 @@ namespace SyraNex.Features.Output
                 }
                 // Regenerate after all edits so that RootProcess reads geometry that reflects the
                 // changed parameters.
-                foreach (KeyValuePair<Document, Transform> data in TransformDatas)
+                foreach (KeyValuePair<Document, Autodesk.Revit.DB.Transform> data in TransformDatas)
                 {
                     if (null == data.Value)
                     {

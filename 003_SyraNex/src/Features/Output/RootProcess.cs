@@ -22,7 +22,7 @@ namespace SyraNex.Features.Output
         public XYZ BasePoint { get; private set; }
 
         [JsonIgnore]
-        public Transform Transform;
+        public Autodesk.Revit.DB.Transform Transform;
 
         [JsonIgnore]
         public Document Document { get; private set; }
@@ -74,7 +74,7 @@ namespace SyraNex.Features.Output
         private void DocumentSetting(
             KeyValuePair<Document, Dictionary<Type,
             ICollection<Element>>> documentData,
-            Dictionary<Document, Transform> transformDatas,
+            Dictionary<Document, Autodesk.Revit.DB.Transform> transformDatas,
             Dictionary<Document, Dictionary<string, Dictionary<string, bool>>> documentDesignOptions)
         {
             //プロジェクト基準点Xyzの取得
@@ -87,7 +87,7 @@ namespace SyraNex.Features.Output
             BasePoint = basePoint.Position;
 
             //Xfrom取得
-            Transform trans = transformDatas[documentData.Key];
+            Autodesk.Revit.DB.Transform trans = transformDatas[documentData.Key];
 
             //DesignOption有効無効取得
             DesignOptions = [];
@@ -116,7 +116,7 @@ namespace SyraNex.Features.Output
             }
             else
             {
-                Object.Transform = Transform.Identity;
+                Object.Transform = Autodesk.Revit.DB.Transform.Identity;
             }
 
             Object.Document = documentData.Key;
@@ -168,7 +168,7 @@ namespace SyraNex.Features.Output
         public RootProcess(
             vwmOutput vwmOutput,
             Dictionary<Document, Dictionary<Type, ICollection<Element>>> documentDatas,
-            Dictionary<Document, Transform> transformDatas,
+            Dictionary<Document, Autodesk.Revit.DB.Transform> transformDatas,
             Dictionary<Document, Dictionary<string, Dictionary<string, bool>>> documentDesignOptions,
             string parameterListVersion) : base()
         {
@@ -981,7 +981,7 @@ namespace SyraNex.Features.Output
         public RootProcess(
             vwmOutputTypes vwmOutput,
             Dictionary<Document, Dictionary<Type, ICollection<Element>>> documentDatas,
-            Dictionary<Document, Transform> transformDatas,
+            Dictionary<Document, Autodesk.Revit.DB.Transform> transformDatas,
             Dictionary<Document, Dictionary<string, Dictionary<string, bool>>> documentDesignOptions,
             string parameterListVersion) : base()
         {

@@ -99,20 +99,20 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
 
       // 床対象のレベル情報を取得
       int sumOfMembers = 0;
-      Dictionary<Autodesk.Revit.DB.Document, List<AreaScheme>> areaSchemes = [];
+      Dictionary<Autodesk.Revit.DB.Document, List<Autodesk.Revit.DB.AreaScheme>> areaSchemes = [];
       Dictionary<Autodesk.Revit.DB.Document, List<Phase>> Phases = [];
-      Dictionary<string, List<Level>> originalLevels = [];// 標高で纏める
-      Dictionary<string, List<Level>> linkLevels = [];// 標高で纏める
+      Dictionary<string, List<Autodesk.Revit.DB.Level>> originalLevels = [];// 標高で纏める
+      Dictionary<string, List<Autodesk.Revit.DB.Level>> linkLevels = [];// 標高で纏める
       foreach (var d in output.Documents)
       {
          FilteredElementCollector areaSchemeCollector = new(d);
          System.Collections.Generic.ICollection<Autodesk.Revit.DB.Element> collection
             = areaSchemeCollector.OfCategory(BuiltInCategory.OST_AreaSchemes).ToElements();
-         List<AreaScheme> temp
+         List<Autodesk.Revit.DB.AreaScheme> temp
             = [];
          foreach (Autodesk.Revit.DB.Element e in collection)
          {
-            temp.Add((AreaScheme)e);
+            temp.Add((Autodesk.Revit.DB.AreaScheme)e);
          }
          areaSchemes.Add(d,
             [.. temp.OrderBy(x => x.get_Parameter(BuiltInParameter.AREA_SCHEME_NAME).AsString())]);
@@ -135,7 +135,7 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
          sumOfMembers += list.Count;
 
          FilteredElementCollector elevationCollector = new(d);
-         foreach (Level level in elevationCollector.OfClass(typeof(Level)).ToElements())
+         foreach (Autodesk.Revit.DB.Level level in elevationCollector.OfClass(typeof(Level)).ToElements())
          {
             // プロジェクト基準点取得
             BasePoint basePoint
@@ -161,7 +161,7 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
       }
 
       // 対象のレベルとそれ以外に分けていた辞書を対象のレベルに入れてしまう
-      Dictionary<string, List<Level>> levels = [];
+      Dictionary<string, List<Autodesk.Revit.DB.Level>> levels = [];
       foreach (string key in originalLevels.Keys)
       {
          if (!levels.ContainsKey(key)) levels.Add(key, []);
@@ -233,7 +233,7 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
 
       // ■　最初の面積・体積
       bool first = true;
-      foreach (AreaScheme scheme in areaSchemes[doc])
+      foreach (Autodesk.Revit.DB.AreaScheme scheme in areaSchemes[doc])
       {
          newItem = vwmSelectSpatial.Object.AddItem();
          // Only the first row of each document is visible and labelled, so rows group under one
@@ -252,12 +252,12 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
       // This runs after the host schemes are added and before the linked ones, so any match found
       // here comes from the host model.
       vwmSelectSpatial.Object.SetSelectedAreaScheme(outputDocumentFilePath, outputAreaScheme, true);
-      foreach (KeyValuePair<Autodesk.Revit.DB.Document, List<AreaScheme>> item in areaSchemes)
+      foreach (KeyValuePair<Autodesk.Revit.DB.Document, List<Autodesk.Revit.DB.AreaScheme>> item in areaSchemes)
       {
          if (item.Key.PathName != doc.PathName)
          {
             first = true;
-            foreach (AreaScheme scheme in item.Value)
+            foreach (Autodesk.Revit.DB.AreaScheme scheme in item.Value)
             {
                newItem = vwmSelectSpatial.Object.AddItem();
                newItem.Visibile = first;
@@ -404,7 +404,7 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
          // 対象のドキュメントのレベルの名称
          wk = "";
          if (originalLevels.ContainsKey(item))
-            foreach (Level level in originalLevels[item]) wk += "\n" + level.Name;
+            foreach (Autodesk.Revit.DB.Level level in originalLevels[item]) wk += "\n" + level.Name;
          // Level names are joined by line breaks, and "-" marks a floor with no level from that
          // side.
          if (0 < wk.Length) wk = wk[1..]; else wk = "-";
@@ -412,7 +412,7 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
          // 対象のドキュメント以外のレベルの名称
          wk = "";
          if (linkLevels.ContainsKey(item))
-            foreach (Level level in linkLevels[item]) wk += "\n" + level.Name;
+            foreach (Autodesk.Revit.DB.Level level in linkLevels[item]) wk += "\n" + level.Name;
          if (0 < wk.Length) wk = wk[1..]; else wk = "-";
          sFloorItem.LinkNames = wk;
          sFloorItem.Elevation = item;
@@ -422,7 +422,7 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
             // The first level with a saved entry marked output decides. A saved entry set to false
             // is skipped without checking the structural flag, so the next level is tried. A level
             // with no saved entry is a floor if it is marked structural.
-            foreach (Level levelX in levels[item])
+            foreach (Autodesk.Revit.DB.Level levelX in levels[item])
             {
                XmlElement? outputFloor
                   = XmlDef.SelectElement(settingData, ["level" + XmlDef.CreateAttString("uid", levelX.UniqueId)]);
@@ -456,7 +456,7 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
          if (null != settingData)
          {
             bool ground = false;
-            foreach (Level levelX in levels[item])
+            foreach (Autodesk.Revit.DB.Level levelX in levels[item])
             {
                XmlElement? outputFloor
                   = XmlDef.SelectElement(settingData, ["level" + XmlDef.CreateAttString("uid", levelX.UniqueId)]);
@@ -504,7 +504,7 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
          if (null != settingData)
          {
             string useLevel = "";
-            foreach (Level levelX in levels[item])
+            foreach (Autodesk.Revit.DB.Level levelX in levels[item])
             {
                XmlElement? outputFloor
                   = XmlDef.SelectElement(settingData, ["level" + XmlDef.CreateAttString("uid", levelX.UniqueId)]);
