@@ -1,49 +1,97 @@
-// Part of the plain stand-in for the Revit API (Autodesk.Revit.DB): walls, floors, ceilings, roofs,
-// openings and their types, compound structures, materials and thermal properties, as the SyraNex
-// export (003 Features/Output) reads them. Each member returns what a test or the example put in.
+// Part of the plain stand-in for the Revit API (Autodesk.Revit.DB): additions to the core stand-in for
+// floors, ceilings, roofs, openings and their types, compound structures (layers), materials and
+// thermal properties, as the SyraNex export (003 Features/Output) reads them. Each member returns
+// what a test or the example put in. Test helpers: `new Floor(doc, floorType, level)`,
+// `type.CompoundStructure = new CompoundStructure()` with `.Layers.Add(...)`.
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public partial class HostObject : Element { }
+    /// <summary>Types of host objects; a null CompoundStructure is a type with no layers.</summary>
     public partial class HostObjAttributes : ElementType
     {
-        /// <summary>Null for a type with no layers (curtain walls, stacked walls, in-place types).</summary>
+        public HostObjAttributes(Document document, string name, BuiltInCategory category) : base(document, name, category) { }
         public CompoundStructure CompoundStructure { get; set; }
         public CompoundStructure GetCompoundStructure() { return CompoundStructure; }
         public ThermalProperties ThermalProperties { get; set; }
     }
 
-    public enum WallKind { Unknown, Basic, Curtain, Stacked }
+    /// <summary>The core WallType is a plain ElementType: it carries the same layer members here.</summary>
+    public partial class WallType
+    {
+        public CompoundStructure CompoundStructure { get; set; }
+        public CompoundStructure GetCompoundStructure() { return CompoundStructure; }
+        public ThermalProperties ThermalProperties { get; set; }
+    }
 
-    public partial class Wall : HostObject
+    public partial class Wall
     {
-        public WallType WallType { get; set; }
-        public double Width { get; set; }
-        public bool Flipped { get; set; }
-        public XYZ Orientation { get; set; } = XYZ.BasisY;
+        public bool IsStackedWall => WallType?.Kind == WallKind.Stacked;
+        public bool IsStackedWallMember => StackedWallOwnerId != ElementId.InvalidElementId;
+        public ElementId StackedWallOwnerId { get; set; } = ElementId.InvalidElementId;
     }
-    public partial class WallType : HostObjAttributes
-    {
-        public WallKind Kind { get; set; } = WallKind.Basic;
-        public double Width { get; set; }
-    }
+
     public partial class Floor : HostObject
     {
+        public Floor(Document document, FloorType floorType, Level level) : base(document, BuiltInCategory.OST_Floors)
+        {
+            FloorType = floorType;
+            TypeId = floorType?.Id;
+            LevelId = level?.Id ?? ElementId.InvalidElementId;
+            Name = floorType?.Name ?? string.Empty;
+        }
         public FloorType FloorType { get; set; }
     }
-    public partial class FloorType : HostObjAttributes { }
-    public partial class Ceiling : HostObject { }
-    public partial class CeilingType : HostObjAttributes { }
+    public partial class FloorType : HostObjAttributes
+    {
+        public FloorType(Document document, string name) : base(document, name, BuiltInCategory.OST_Floors) { }
+    }
+    public partial class Ceiling : HostObject
+    {
+        public Ceiling(Document document, CeilingType type, Level level) : base(document, BuiltInCategory.OST_Ceilings)
+        {
+            TypeId = type?.Id;
+            LevelId = level?.Id ?? ElementId.InvalidElementId;
+            Name = type?.Name ?? string.Empty;
+        }
+    }
+    public partial class CeilingType : HostObjAttributes
+    {
+        public CeilingType(Document document, string name) : base(document, name, BuiltInCategory.OST_Ceilings) { }
+    }
     public partial class RoofBase : HostObject
     {
+        public RoofBase(Document document, RoofType type, Level level) : base(document, BuiltInCategory.OST_Roofs)
+        {
+            RoofType = type;
+            TypeId = type?.Id;
+            LevelId = level?.Id ?? ElementId.InvalidElementId;
+            Name = type?.Name ?? string.Empty;
+        }
         public RoofType RoofType { get; set; }
     }
-    public partial class FootPrintRoof : RoofBase { }
-    public partial class RoofType : HostObjAttributes { }
+    public partial class FootPrintRoof : RoofBase
+    {
+        public FootPrintRoof(Document document, RoofType type, Level level) : base(document, type, level) { }
+        /// <summary>The footprint's model curve loops, as a test gives them.</summary>
+        public ModelCurveArrArray Profiles { get; set; } = new ModelCurveArrArray();
+        public ModelCurveArrArray GetProfiles() { return Profiles; }
+    }
+    public partial class ModelCurveArrArray : System.Collections.IEnumerable
+    {
+        public List<ModelCurveArray> Items { get; } = new();
+        public int Size => Items.Count;
+        public void Append(ModelCurveArray loop) { Items.Add(loop); }
+        public System.Collections.IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
+    }
+    public partial class RoofType : HostObjAttributes
+    {
+        public RoofType(Document document, string name) : base(document, name, BuiltInCategory.OST_Roofs) { }
+    }
     public partial class Opening : Element
     {
+        public Opening(Document document, Element host) : base(document) { Host = host; }
         public Element Host { get; set; }
         public bool IsRectBoundary { get; set; }
         public IList<XYZ> BoundaryRect { get; set; } = new List<XYZ>();
@@ -75,12 +123,16 @@ namespace Autodesk.Revit.DB
 
     public partial class Material : Element
     {
+        public Material(Document document, string name) : base(document) { Name = name; }
         public string MaterialClass { get; set; }
         public string MaterialCategory { get; set; }
         public ElementId ThermalAssetId { get; set; } = ElementId.InvalidElementId;
     }
 
-    public partial class PropertySetElement : Element { }
+    public partial class PropertySetElement : Element
+    {
+        public PropertySetElement(Document document, string name) : base(document) { Name = name; }
+    }
 
     public partial class ThermalProperties
     {

@@ -9,12 +9,6 @@ namespace Autodesk.Revit.DB
     public enum UnitSystem { Metric, Imperial }
     public enum DisplayUnit { METRIC, IMPERIAL }
 
-    public static partial class SpecTypeId
-    {
-        public static ForgeTypeId Length { get; } = new ForgeTypeId("autodesk.spec.aec:length-2.0.0");
-        public static ForgeTypeId Area { get; } = new ForgeTypeId("autodesk.spec.aec:area-2.0.0");
-    }
-
     public static partial class ParameterTypeId
     {
         public static ForgeTypeId MaterialIdParam { get; } = new ForgeTypeId("autodesk.parameter:materialIdParam-1.0.0");
@@ -72,8 +66,7 @@ namespace Autodesk.Revit.DB
 
     public static partial class LabelUtils
     {
-        /// <summary>The label is the part of the id between ':' and '-' (e.g. "length" for the length spec).</summary>
-        public static string GetLabelForSpec(ForgeTypeId specTypeId) { return Label(specTypeId); }
+        /// <summary>The label is the part of the id between ':' and '-' (e.g. "m" for the metre symbol).</summary>
         public static string GetLabelForSymbol(ForgeTypeId symbolTypeId) { return Label(symbolTypeId); }
         private static string Label(ForgeTypeId id)
         {
