@@ -17,6 +17,7 @@ namespace Autodesk.Revit.DB
         public double RadiusY { get; private set; }
         public XYZ XDirection { get; private set; }
         public XYZ YDirection { get; private set; }
+        public XYZ Normal => XDirection.CrossProduct(YDirection);
         public static Ellipse CreateCurve(XYZ center, double xRadius, double yRadius, XYZ xAxis, XYZ yAxis, double startParameter, double endParameter)
         {
             return new Ellipse { Center = center, RadiusX = xRadius, RadiusY = yRadius, XDirection = xAxis.Normalize(), YDirection = yAxis.Normalize(), Start = startParameter, End = endParameter };
@@ -142,13 +143,12 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>Faces and edges a test gives the solid (the core keeps its extrusion profile).</summary>
-    public partial class Solid : IDisposable
+    public partial class Solid
     {
         /// <summary>Test helper: an empty solid, to be given faces and edges.</summary>
         public Solid() : this(new List<CurveLoop>(), XYZ.BasisZ, 0) { }
         public FaceArray Faces { get; } = new FaceArray();
         public EdgeArray Edges { get; } = new EdgeArray();
-        public void Dispose() { }
     }
 
     public enum BooleanOperationsType { Union, Difference, Intersect }
@@ -188,6 +188,7 @@ namespace Autodesk.Revit.DB
         public bool IsEmpty => Items.Count == 0;
         public void Append(ModelCurve curve) { Items.Add(curve); }
         public void Insert(ModelCurve curve, int index) { Items.Insert(index, curve); }
+        public ModelCurve this[int index] => Items[index];
         public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
     }
 

@@ -18,6 +18,7 @@ namespace Autodesk.Revit.DB
     {
         public bool UseDefault { get; set; } = true;
         public bool UseDigitGrouping { get; set; }
+        public bool UsePlusPrefix { get; set; }
         public ForgeTypeId UnitTypeId { get; set; } = new ForgeTypeId();
         private ForgeTypeId symbolTypeId = new ForgeTypeId();
         public ForgeTypeId GetSymbolTypeId() { return symbolTypeId; }
@@ -29,6 +30,10 @@ namespace Autodesk.Revit.DB
     public partial class FormatValueOptions
     {
         public bool AppendUnitSymbol { get; set; }
+        private FormatOptions formatOptions;
+        /// <summary>Options that stand in for the units' own when a value is formatted.</summary>
+        public void SetFormatOptions(FormatOptions options) { formatOptions = options?.Clone(); }
+        public FormatOptions GetFormatOptions() { return formatOptions; }
     }
 
     public partial class Units
@@ -55,9 +60,10 @@ namespace Autodesk.Revit.DB
     {
         public static string Format(Units units, ForgeTypeId specTypeId, double value, bool forEditing, FormatValueOptions options)
         {
-            var formatOptions = units.GetFormatOptions(specTypeId);
+            var formatOptions = options?.GetFormatOptions() ?? units.GetFormatOptions(specTypeId);
             string text = value.ToString(formatOptions.UseDigitGrouping ? "#,0.###" : "0.###", CultureInfo.InvariantCulture);
             if (formatOptions.UseDigitGrouping) text = text.Replace(",", " ");
+            if (formatOptions.UsePlusPrefix && value > 0) text = "+" + text;
             string symbol = formatOptions.GetSymbolTypeId().TypeId;
             if (options != null && options.AppendUnitSymbol && symbol != "") text += " " + LabelUtils.GetLabelForSymbol(formatOptions.GetSymbolTypeId());
             return text;

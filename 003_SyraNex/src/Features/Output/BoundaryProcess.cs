@@ -16,7 +16,7 @@ namespace SyraNex.Features.Output
 		/// With an area, boundary lines are split using the area's level walls; without one,
 		/// segments come from the analysis object.
 		/// </summary>
-		public BoundaryProcess(List<BoundarySegment> segments, Autodesk.Revit.DB.Transform transform, int id, Area area = null)
+		public BoundaryProcess(IList<BoundarySegment> segments, Autodesk.Revit.DB.Transform transform, int id, Autodesk.Revit.DB.Area area = null)
 		{
 			Id = id;
 			var index = 0;

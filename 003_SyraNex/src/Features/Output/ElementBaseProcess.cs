@@ -195,7 +195,7 @@ namespace SyraNex.Features.Output
       return flag;
     }
 
-    public static bool IsOutputSpatial(Space space)
+    public static bool IsOutputSpatial(Autodesk.Revit.DB.Mechanical.Space space)
     {
       bool flag = false;
 

@@ -111,7 +111,7 @@ namespace SyraNex.Features.Output
 				location = RootProcess.Object.Transform.OfPoint(point.Point);
 				// Rotation is rebuilt as an X direction and measured again as an angle from world
 				// X about Z.
-				var basisX = Transform.CreateRotation(XYZ.BasisZ, point.Rotation).OfVector(XYZ.BasisX);
+				var basisX = Autodesk.Revit.DB.Transform.CreateRotation(XYZ.BasisZ, point.Rotation).OfVector(XYZ.BasisX);
 				rotation = XYZ.BasisX.AngleOnPlaneTo(basisX, XYZ.BasisZ);
 			}
 			else

@@ -122,7 +122,7 @@ public class PositionAnalysis
                 dic.Add(spatialElement, null);
 
                 string elevation = spatialElement.get_Parameter(BuiltInParameter.ROOM_UPPER_OFFSET).AsValueString();
-                Level level = spatialElement.Level;
+                Autodesk.Revit.DB.Level level = spatialElement.Level;
                 if (level != null)
                 {
                     string levelName = level.get_Parameter(BuiltInParameter.LEVEL_NAME).AsValueString();

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using Autodesk.Revit.DB;
 using SyraNex.RevitAnalysis;
 using ElreTor;
 using BelnedexLic;

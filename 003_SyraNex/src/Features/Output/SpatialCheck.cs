@@ -12,7 +12,7 @@ namespace SyraNex.Features.Output
         /// Levels are grouped by project elevation, so separate levels at the same height are
         /// checked against each other as one floor.
         /// </summary>
-        private Dictionary<double, List<Level>> _LevelsDictionary = new Dictionary<double, List<Level>>();
+        private Dictionary<double, List<Autodesk.Revit.DB.Level>> _LevelsDictionary = new Dictionary<double, List<Autodesk.Revit.DB.Level>>();
         private Dictionary<double, List<SpatialData>> _SpatialList = new Dictionary<double, List<SpatialData>>();
         private List<string> _MessageList = new List<string>();
         private int _SpatialCount;
@@ -31,7 +31,7 @@ namespace SyraNex.Features.Output
 
                 if (!_LevelsDictionary.ContainsKey(elevation))
                 {
-                    _LevelsDictionary.Add(elevation, new List<Level>());
+                    _LevelsDictionary.Add(elevation, new List<Autodesk.Revit.DB.Level>());
                 }
                 if (!_LevelsDictionary[elevation].Contains(level))
                 {
@@ -177,7 +177,7 @@ namespace SyraNex.Features.Output
         private static Solid GetPlanSolid(SpatialElement spatialElement)
         {
             Solid retSolid = null;
-            var trans = Transform.Identity;
+            var trans = Autodesk.Revit.DB.Transform.Identity;
             if (null != RootProcess.Object.Transform) { trans = RootProcess.Object.Transform; }
 
             var boundaryLocation = SpatialElementBoundaryLocation.Center;
@@ -190,7 +190,7 @@ namespace SyraNex.Features.Output
 
             foreach (var boundaries in boundariesCol)
             {
-                var curves = new List<Curve>();
+                var curves = new List<Autodesk.Revit.DB.Curve>();
                 foreach (var boundary in boundaries)
                 {
                     var curve = boundary.GetCurve().CreateTransformed(trans);
@@ -216,10 +216,10 @@ namespace SyraNex.Features.Output
         /// the tolerance, then moves the loop so its first point sits at the given bottom height.
         /// Throws when the list is empty, because curves[0] is read outside any try.
         /// </summary>
-        public static Solid CreateSolid(List<Curve> curves, double bottom, XYZ direction)
+        public static Solid CreateSolid(List<Autodesk.Revit.DB.Curve> curves, double bottom, XYZ direction)
         {
             Solid retSolid = null;
-            var lines = new List<Curve>();
+            var lines = new List<Autodesk.Revit.DB.Curve>();
             foreach (var curve in curves)
             {
                 if (0 < lines.Count)
@@ -253,7 +253,7 @@ namespace SyraNex.Features.Output
                     }
                 }
             }
-            var translation = Transform.CreateTranslation(XYZ.BasisZ * ((curves[0].GetEndPoint(0).Z * -1) + bottom));
+            var translation = Autodesk.Revit.DB.Transform.CreateTranslation(XYZ.BasisZ * ((curves[0].GetEndPoint(0).Z * -1) + bottom));
             try
             {
                 var profile = new CurveLoop();

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using Visibility = System.Windows.Visibility;
 using System.Windows.Interop;
 using System.Xml;
 

@@ -6,6 +6,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Windows;
+using Visibility = System.Windows.Visibility;
 using System.Windows.Interop;
 
 namespace SyraNex.Features.Output

@@ -4,6 +4,7 @@ using Autodesk.Revit.DB;
 using SyraNex.Features.Common;
 using SyraNex.Constants;
 using System.Windows;
+using Visibility = System.Windows.Visibility;
 using System.Windows.Input;
 using Belnedex.Revit.Infrastructure.Revit;
 

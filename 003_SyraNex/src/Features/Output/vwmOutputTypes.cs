@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows;
+using Visibility = System.Windows.Visibility;
 using SyraNex.Features.Common;
 using System.Xml;
 using System.Runtime.Versioning;
