@@ -70,15 +70,6 @@ namespace Autodesk.Revit.DB
         public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
     }
 
-    public partial class CurveArrArray : IEnumerable
-    {
-        public List<CurveArray> Items { get; } = new();
-        public int Size => Items.Count;
-        public void Append(CurveArray loop) { Items.Add(loop); }
-        public CurveArray get_Item(int index) { return Items[index]; }
-        public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
-    }
-
     public partial class Edge : GeometryObject
     {
         public Curve Curve { get; set; }
