@@ -1,8 +1,9 @@
 // Tests of the .rblp export (003 Features/Output, run by cmdOutput) as far as Mono runs it.
 // Mono cannot set up the view models (Features/Common/ViewModelBase holds a WPF Window), so these do
-// not run here: Output's constructor body (GetLinkDocument calls MessageBox.Show with WPF enums),
-// both RootProcess constructors (Config reads vwmSetBoundary; the export one takes a vwmOutput),
-// LevelProcess (vwmSetFloor), SpaceProcess and RoomProcess (vwmSetBoundary) and
+// not run here: Output's GetLinkDocument (it calls MessageBox.Show with WPF enums; the constructor
+// stops there after setting Output.Object), both RootProcess constructors (Config reads vwmSetBoundary;
+// the export one takes a vwmOutput, the types one a vwmOutputTypes) and their private DocumentSetting
+// (vwmSetPhase), LevelProcess (vwmSetFloor), SpaceProcess and RoomProcess (vwmSetBoundary) and
 // DocumentInformationProcess (vwmSetPhase). The harness below runs everything else in the order
 // Output.Execute and RootProcess run it, and sets the state the unreachable parts would have set.
 using System;
@@ -107,13 +108,18 @@ public class ExportTests
 
     static object Get(object o, string name) => o.GetType().GetProperty(name, Any).GetValue(o);
 
-    /// <summary>Output as its constructor and ReadParameterList leave it: the constructor's field
-    /// set-up and Output.Object run, then what GetLinkDocument does besides its warnings.</summary>
+    /// <summary>Output as cmdOutput makes it: the constructor sets Output.Object and stops at
+    /// GetLinkDocument (it calls MessageBox.Show), so this does what GetLinkDocument does besides its
+    /// warnings, then evaluates the parameter list as ReadParameterList does.</summary>
+    static Out Construct(Document host)
+    {
+        try { new Out(host, IntPtr.Zero); } catch (TypeLoadException) { }
+        return Out.Object;
+    }
+
     static Out NewOutput(Document host)
     {
-        var output = (Out)FormatterServices.GetUninitializedObject(typeof(Out));
-        try { typeof(Out).GetConstructor(new[] { typeof(Document), typeof(IntPtr) }).Invoke(output, new object[] { host, IntPtr.Zero }); }
-        catch (TargetInvocationException e) when (e.InnerException is TypeLoadException) { }
+        var output = Construct(host);
         var transforms = (Dictionary<Document, RevitTransform>)Get(output, "TransformDatas");
         transforms.Add(host, null);
         var notLoaded = (List<string>)typeof(Out).GetMethod("GetLinkDocumentSub", Any).Invoke(output, new object[] { host, new List<string>() });
@@ -147,13 +153,12 @@ public class ExportTests
         ParameterProcess.Units = new Units(UnitSystem.Metric);
     }
 
-    /// <summary>Runs the export of walls, floors and project information as Execute does and returns
-    /// the JSON Execute writes.</summary>
-    static JsonElement Export(Model model)
+    /// <summary>Runs the export of project information, walls and floors (or, for cmdOutputTypes, of
+    /// their types) as Execute and RootProcess do and returns the JSON Execute writes.</summary>
+    static JsonElement Export(Model model, bool types = false)
     {
         var output = NewOutput(model.Host);
-        output.GetElementsMain();
-        output.GetWallsColumns();
+        if (types) output.GetTypesMain(); else { output.GetElementsMain(); output.GetWallsColumns(); }
         Out.OutputFiles = new List<KeyValuePair<string, string>>();
         var root = NewRoot();
         var documentDatas = (Dictionary<Document, Dictionary<Type, ICollection<Autodesk.Revit.DB.Element>>>)Get(output, "DocumentDatas");
@@ -164,6 +169,17 @@ public class ExportTests
             foreach (ProjectInfo info in data.Value[typeof(ProjectInformation)]) root.ProjectInformations.Add(new ProjectInformationProcess(info));
             Out.FileOut(root, "Grid");
             Out.ClearList(root.ProjectInformations);
+            if (types)
+            {
+                foreach (Autodesk.Revit.DB.WallType type in data.Value[typeof(SyraNex.Features.Output.WallType)]) root.WallTypes.Add(new WallTypeProcess(type));
+                Out.FileOut(root, "Wall");
+                Out.ClearList(root.WallTypes);
+                foreach (Autodesk.Revit.DB.FloorType type in data.Value[typeof(SyraNex.Features.Output.FloorType)]) root.FloorTypes.Add(new FloorTypeProcess(type));
+                Out.FileOut(root, "Floor");
+                Out.ClearList(root.FloorTypes);
+                root.DocumentId++;
+                continue;
+            }
             foreach (Autodesk.Revit.DB.Wall wall in data.Value[typeof(SyraNex.Features.Output.Wall)].Where(ElementBaseProcess.IsOutput))
             {
                 root.Walls.Add(new WallProcess(wall));
@@ -189,7 +205,7 @@ public class ExportTests
     }
 
     [Fact]
-    public void Export_writes_the_host_and_the_linked_documents_walls_floors_types_parameters_and_materials()
+    public void Export_writes_the_host_and_the_linked_documents_walls_floors_parameters_and_materials()
     {
         var model = new Model();
         var json = Export(model);
@@ -202,18 +218,29 @@ public class ExportTests
         Assert.Equal(1, walls[0].GetProperty("Geometry").GetArrayLength());
         // The link's wall is written in host coordinates: its instance is placed 100 ft east.
         Assert.Contains("100", walls[2].GetProperty("Location").GetRawText());
-
-        var types = json.GetProperty("WallTypes").EnumerateArray().ToDictionary(t => t.GetProperty("GUID").GetString());
-        var layers = types[model.WallA.WallType.UniqueId].GetProperty("CompoundStructure");
-        Assert.Equal(model.Concrete.UniqueId, layers[0].GetProperty("MaterialId").GetString());
-        // A type with no compound structure is written with an empty layer list.
-        Assert.Equal(0, types[model.WallB.WallType.UniqueId].GetProperty("CompoundStructure").GetArrayLength());
-        Assert.Equal("Curtain", types[model.WallB.WallType.UniqueId].GetProperty("Kind").GetString());
+        Assert.Equal(3, json.GetProperty("WallTypes").GetArrayLength());
         Assert.Equal(model.Concrete.UniqueId, Assert.Single(json.GetProperty("Materials").EnumerateArray()).GetProperty("GUID").GetString());
 
         var floor = Assert.Single(json.GetProperty("Floors").EnumerateArray());
         Assert.Equal("F", floor.GetProperty("Parameters")[0].GetProperty("Value").GetString());
         Assert.Single(json.GetProperty("ProjectInformations").EnumerateArray());
+    }
+
+    [Fact]
+    public void Types_export_writes_every_type_with_its_layers_and_a_type_without_layers_with_none()
+    {
+        var model = new Model();
+        var json = Export(model, types: true);
+
+        var types = json.GetProperty("WallTypes").EnumerateArray().ToDictionary(t => t.GetProperty("GUID").GetString());
+        Assert.Equal(3, types.Count);
+        var layers = types[model.WallA.WallType.UniqueId].GetProperty("CompoundStructure");
+        Assert.Equal(model.Concrete.UniqueId, layers[0].GetProperty("MaterialId").GetString());
+        Assert.Equal(0, types[model.WallB.WallType.UniqueId].GetProperty("CompoundStructure").GetArrayLength());
+        Assert.Equal("Curtain", types[model.WallB.WallType.UniqueId].GetProperty("Kind").GetString());
+        Assert.Equal(model.Floor.FloorType.UniqueId, Assert.Single(json.GetProperty("FloorTypes").EnumerateArray()).GetProperty("GUID").GetString());
+        Assert.Empty(json.GetProperty("Walls").EnumerateArray());
+        Assert.Equal(model.Concrete.UniqueId, Assert.Single(json.GetProperty("Materials").EnumerateArray()).GetProperty("GUID").GetString());
     }
 
     [Fact]
@@ -223,15 +250,15 @@ public class ExportTests
         var output = NewOutput(model.Host);
         output.GetElementsMain();
         output.GetWallsColumns();
-        var root = NewRoot();
-        DocumentSetting(root, model.Host, null);
+        DocumentSetting(NewRoot(), model.Host, null);
         var options = new SpatialElementBoundaryOptions { SpatialElementBoundaryLocation = SpatialElementBoundaryLocation.Center, StoreFreeBoundaryFaces = true };
+        List<BoundaryProcess> Boundaries(Autodesk.Revit.DB.Mechanical.Space space) =>
+            space.GetBoundarySegments(options).Select((b, i) => new BoundaryProcess(b, SyraNex.RevitAnalysis.Analysis.GetTransform(space), i, null)).ToList();
 
-        var loops = model.Bounded.GetBoundarySegments(options).Select((b, i) => new BoundaryProcess(b, SyraNex.RevitAnalysis.Analysis.GetTransform(model.Bounded), i, null)).ToList();
-        var segments = Assert.Single(loops).Segments;
+        var segments = Assert.Single(Boundaries(model.Bounded)).Segments;
         Assert.Equal(3, segments.Count);
         Assert.Equal(new[] { model.WallA.UniqueId, model.WallB.UniqueId }, segments.Take(2).Select(s => s.ElementID));
-        Assert.Empty(model.Unbounded.GetBoundarySegments(options));
+        Assert.Empty(Boundaries(model.Unbounded));
     }
 
     [Theory]
@@ -242,8 +269,6 @@ public class ExportTests
     [InlineData(new[] { "*Wall", "*Wall" }, 2)]           // a class twice
     public void Parameter_list_reports_the_line_it_fails_on(string[] lines, int errorLine)
     {
-        var output = NewOutput(new Model().Host);
-        typeof(Out).GetField("_ParameterList", Any).SetValue(output, new Dictionary<string, List<string[]>>());
-        Assert.Equal(errorLine, output.EvaluteParameterList(lines));
+        Assert.Equal(errorLine, Construct(new Document(new Autodesk.Revit.ApplicationServices.Application(), "/tmp/p.rvt")).EvaluteParameterList(lines));
     }
 }

@@ -1,10 +1,6 @@
-using System;
 using Autodesk.Revit.DB;
-using System.Collections.Generic;
 using ElreTor;
-using BelnedexLic;
 using System.Linq;
-using static SyraNex.Features.Update.Common;
 
 namespace SyraNex.Features.Output
 {

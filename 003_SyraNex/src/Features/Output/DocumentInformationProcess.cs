@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using Autodesk.Revit.DB;
 namespace SyraNex.Features.Output
 {

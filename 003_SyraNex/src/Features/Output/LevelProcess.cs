@@ -1,4 +1,3 @@
-using System.Linq;
 namespace SyraNex.Features.Output
 {
 	public class LevelProcess : Level

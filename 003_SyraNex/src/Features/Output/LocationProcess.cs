@@ -1,6 +1,4 @@
-using System;
 using Autodesk.Revit.DB;
-using System.Collections.Generic;
 namespace SyraNex.Features.Output
 {
 	public class LocationProcess : Location

@@ -1,8 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
-using PeldaTo.GlobalParameters;
 using SyraNex.RevitAnalysis;
-using SyraNex.vwmCommon;
 using SyraNex.WebFileUpdater;
 using ElreTor;
 using System;

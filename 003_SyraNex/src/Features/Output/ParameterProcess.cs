@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using System;
 using System.Text.Json.Serialization;
 using PeldaTo.Logics.Constants;
 

@@ -1,10 +1,6 @@
-using System;
-using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using SyraNex.RevitAnalysis;
 using ElreTor;
-using BelnedexLic;
-using static SyraNex.Features.Update.Common;
 
 namespace SyraNex.Features.Output
 {

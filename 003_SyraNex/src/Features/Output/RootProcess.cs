@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Mechanical;
 using SyraNex.RevitAnalysis;
-using SyraNex.PropertySetJson;
 using System;
 using System.Collections.Generic;
 using System.IO;

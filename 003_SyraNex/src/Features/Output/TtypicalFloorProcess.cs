@@ -1,5 +1,3 @@
-using SyraNex.DocumentOutput;
-using static SyraNex.Features.Update.Common;
 using static SyraNex.Features.Output.Level;
 
 namespace SyraNex.Features.Output

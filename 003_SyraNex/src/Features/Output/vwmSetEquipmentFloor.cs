@@ -1,7 +1,5 @@
 using SyraNex.Features.Common;
-using System.Collections.Generic;
 using System.ComponentModel;
-using System.Linq;
 
 namespace SyraNex.Features.Output
 {
