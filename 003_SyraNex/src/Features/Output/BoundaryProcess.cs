@@ -1,7 +1,6 @@
+using Autodesk.Revit.DB;
 using ElreTor;
-using BelnedexLic;
 using System.Linq;
-using static SyraNex.Features.Update.Common;
 
 namespace SyraNex.Features.Output
 {
@@ -13,7 +12,7 @@ namespace SyraNex.Features.Output
 		/// With an area, boundary lines are split using the area's level walls; without one,
 		/// segments come from the analysis object.
 		/// </summary>
-		public BoundaryProcess(List<BoundarySegment> segments, Autodesk.Revit.DB.Transform transform, int id, Area area = null)
+		public BoundaryProcess(IList<BoundarySegment> segments, Autodesk.Revit.DB.Transform transform, int id, Autodesk.Revit.DB.Area area = null)
 		{
 			Id = id;
 			var index = 0;

@@ -1,3 +1,5 @@
+using System.IO;
+using Autodesk.Revit.DB;
 namespace SyraNex.Features.Output
 {
 	public class DocumentInformationProcess : DocumentInformation

@@ -1,3 +1,5 @@
+using Autodesk.Revit.DB;
+using System.Text.Json.Serialization;
 using PeldaTo.Logics.Constants;
 
 namespace SyraNex.Features.Output

@@ -1,7 +1,6 @@
+using Autodesk.Revit.DB;
 using SyraNex.RevitAnalysis;
 using ElreTor;
-using BelnedexLic;
-using static SyraNex.Features.Update.Common;
 
 namespace SyraNex.Features.Output
 {

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Mechanical;
 using SyraNex.RevitAnalysis;
-using SyraNex.PropertySetJson;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,7 +21,7 @@ namespace SyraNex.Features.Output
         public XYZ BasePoint { get; private set; }
 
         [JsonIgnore]
-        public Transform Transform;
+        public Autodesk.Revit.DB.Transform Transform;
 
         [JsonIgnore]
         public Document Document { get; private set; }
@@ -74,7 +73,7 @@ namespace SyraNex.Features.Output
         private void DocumentSetting(
             KeyValuePair<Document, Dictionary<Type,
             ICollection<Element>>> documentData,
-            Dictionary<Document, Transform> transformDatas,
+            Dictionary<Document, Autodesk.Revit.DB.Transform> transformDatas,
             Dictionary<Document, Dictionary<string, Dictionary<string, bool>>> documentDesignOptions)
         {
             //プロジェクト基準点Xyzの取得
@@ -87,7 +86,7 @@ namespace SyraNex.Features.Output
             BasePoint = basePoint.Position;
 
             //Xfrom取得
-            Transform trans = transformDatas[documentData.Key];
+            Autodesk.Revit.DB.Transform trans = transformDatas[documentData.Key];
 
             //DesignOption有効無効取得
             DesignOptions = [];
@@ -116,7 +115,7 @@ namespace SyraNex.Features.Output
             }
             else
             {
-                Object.Transform = Transform.Identity;
+                Object.Transform = Autodesk.Revit.DB.Transform.Identity;
             }
 
             Object.Document = documentData.Key;
@@ -168,7 +167,7 @@ namespace SyraNex.Features.Output
         public RootProcess(
             vwmOutput vwmOutput,
             Dictionary<Document, Dictionary<Type, ICollection<Element>>> documentDatas,
-            Dictionary<Document, Transform> transformDatas,
+            Dictionary<Document, Autodesk.Revit.DB.Transform> transformDatas,
             Dictionary<Document, Dictionary<string, Dictionary<string, bool>>> documentDesignOptions,
             string parameterListVersion) : base()
         {
@@ -981,7 +980,7 @@ namespace SyraNex.Features.Output
         public RootProcess(
             vwmOutputTypes vwmOutput,
             Dictionary<Document, Dictionary<Type, ICollection<Element>>> documentDatas,
-            Dictionary<Document, Transform> transformDatas,
+            Dictionary<Document, Autodesk.Revit.DB.Transform> transformDatas,
             Dictionary<Document, Dictionary<string, Dictionary<string, bool>>> documentDesignOptions,
             string parameterListVersion) : base()
         {

@@ -1,0 +1,155 @@
+// Part of the plain stand-in for the Revit API (Autodesk.Revit.DB): additions to the core stand-in for
+// floors, ceilings, roofs, openings and their types, compound structures (layers), materials and
+// thermal properties, as the SyraNex export (003 Features/Output) reads them. Each member returns
+// what a test or the example put in. Test helpers: `new Floor(doc, floorType, level)`,
+// `type.CompoundStructure = new CompoundStructure()` with `.Layers.Add(...)`.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    /// <summary>Types of host objects; a null CompoundStructure is a type with no layers.</summary>
+    public partial class HostObjAttributes : ElementType
+    {
+        public HostObjAttributes(Document document, string name, BuiltInCategory category) : base(document, name, category) { }
+        public CompoundStructure CompoundStructure { get; set; }
+        public CompoundStructure GetCompoundStructure() { return CompoundStructure; }
+        public ThermalProperties ThermalProperties { get; set; }
+    }
+
+    /// <summary>The core WallType is a plain ElementType: it carries the same layer members here.</summary>
+    public partial class WallType
+    {
+        public CompoundStructure CompoundStructure { get; set; }
+        public CompoundStructure GetCompoundStructure() { return CompoundStructure; }
+        public ThermalProperties ThermalProperties { get; set; }
+    }
+
+    public partial class Wall
+    {
+        public bool IsStackedWall => WallType?.Kind == WallKind.Stacked;
+        public bool IsStackedWallMember => StackedWallOwnerId != ElementId.InvalidElementId;
+        public ElementId StackedWallOwnerId { get; set; } = ElementId.InvalidElementId;
+    }
+
+    public partial class Floor : HostObject
+    {
+        public Floor(Document document, FloorType floorType, Level level) : base(document, BuiltInCategory.OST_Floors)
+        {
+            FloorType = floorType;
+            TypeId = floorType?.Id;
+            LevelId = level?.Id ?? ElementId.InvalidElementId;
+            Name = floorType?.Name ?? string.Empty;
+        }
+        public FloorType FloorType { get; set; }
+    }
+    public partial class FloorType : HostObjAttributes
+    {
+        public FloorType(Document document, string name) : base(document, name, BuiltInCategory.OST_Floors) { }
+    }
+    public partial class Ceiling : HostObject
+    {
+        public Ceiling(Document document, CeilingType type, Level level) : base(document, BuiltInCategory.OST_Ceilings)
+        {
+            TypeId = type?.Id;
+            LevelId = level?.Id ?? ElementId.InvalidElementId;
+            Name = type?.Name ?? string.Empty;
+        }
+    }
+    public partial class CeilingType : HostObjAttributes
+    {
+        public CeilingType(Document document, string name) : base(document, name, BuiltInCategory.OST_Ceilings) { }
+    }
+    public partial class RoofBase : HostObject
+    {
+        public RoofBase(Document document, RoofType type, Level level) : base(document, BuiltInCategory.OST_Roofs)
+        {
+            RoofType = type;
+            TypeId = type?.Id;
+            LevelId = level?.Id ?? ElementId.InvalidElementId;
+            Name = type?.Name ?? string.Empty;
+        }
+        public RoofType RoofType { get; set; }
+    }
+    public partial class FootPrintRoof : RoofBase
+    {
+        public FootPrintRoof(Document document, RoofType type, Level level) : base(document, type, level) { }
+        /// <summary>The footprint's model curve loops, as a test gives them.</summary>
+        public ModelCurveArrArray Profiles { get; set; } = new ModelCurveArrArray();
+        public ModelCurveArrArray GetProfiles() { return Profiles; }
+    }
+    public partial class ModelCurveArrArray : System.Collections.IEnumerable
+    {
+        public List<ModelCurveArray> Items { get; } = new();
+        public int Size => Items.Count;
+        public void Append(ModelCurveArray loop) { Items.Add(loop); }
+        public System.Collections.IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
+    }
+    public partial class RoofType : HostObjAttributes
+    {
+        public RoofType(Document document, string name) : base(document, name, BuiltInCategory.OST_Roofs) { }
+    }
+    public partial class Opening : Element
+    {
+        public Opening(Document document, Element host) : base(document) { Host = host; }
+        public Element Host { get; set; }
+        public bool IsRectBoundary { get; set; }
+        public IList<XYZ> BoundaryRect { get; set; } = new List<XYZ>();
+        public CurveArray BoundaryCurves { get; set; } = new CurveArray();
+    }
+
+    public enum MaterialFunctionAssignment { None, Structure, Substrate, Insulation, Finish1, Finish2, Membrane, StructuralDeck }
+
+    public partial class CompoundStructureLayer
+    {
+        public CompoundStructureLayer() { }
+        public CompoundStructureLayer(double width, MaterialFunctionAssignment function, ElementId materialId)
+        {
+            Width = width; Function = function; MaterialId = materialId;
+        }
+        public double Width { get; set; }
+        public MaterialFunctionAssignment Function { get; set; }
+        public ElementId MaterialId { get; set; } = ElementId.InvalidElementId;
+        public int LayerId { get; set; }
+    }
+
+    public partial class CompoundStructure
+    {
+        public List<CompoundStructureLayer> Layers { get; } = new();
+        public IList<CompoundStructureLayer> GetLayers() { return Layers; }
+        public int LayerCount => Layers.Count;
+        public double GetWidth() { return Layers.Sum(x => x.Width); }
+    }
+
+    public partial class Material : Element
+    {
+        public Material(Document document, string name) : base(document) { Name = name; }
+        public string MaterialClass { get; set; }
+        public string MaterialCategory { get; set; }
+        public ElementId ThermalAssetId { get; set; } = ElementId.InvalidElementId;
+    }
+
+    public partial class PropertySetElement : Element
+    {
+        public PropertySetElement(Document document, string name) : base(document) { Name = name; }
+    }
+
+    public partial class ThermalProperties
+    {
+        public double Absorptance { get; set; }
+        public double HeatTransferCoefficient { get; set; }
+        public double ThermalMass { get; set; }
+        public double ThermalResistance { get; set; }
+        public int Roughness { get; set; }
+    }
+
+    public partial class FamilyThermalProperties
+    {
+        public double HeatTransferCoefficient { get; set; }
+        public double SolarHeatGainCoefficient { get; set; }
+        public double ThermalResistance { get; set; }
+        public double VisualLightTransmittance { get; set; }
+        public string AnalyticConstructionName { get; set; }
+        public string AnalyticConstructionTypeId { get; set; }
+    }
+}
