@@ -5,20 +5,15 @@ namespace ElreTor
     public partial class JsonData
     {
         /// <summary>
-        /// Reads the value under key into ret through the reader for T (Child, String, Integer,
-        /// Double, Array, ArrayJsonData); any other T takes the stored value when it is a T.
-        /// ret is left unchanged when the key is missing or the value does not fit.
+        /// Reads the value under key into ret: a List&lt;JsonData&gt; through ArrayJsonData, any other
+        /// T takes the stored value when it is a T. ret is left unchanged when the key is missing
+        /// or the value does not fit.
         /// </summary>
         public bool GetValue<T>(string key, ref T ret)
         {
             bool ok;
             object value;
-            if (typeof(T) == typeof(JsonData)) { JsonData v = null; ok = Child(key, ref v); value = v; }
-            else if (typeof(T) == typeof(string)) { string v = null; ok = String(key, ref v); value = v; }
-            else if (typeof(T) == typeof(int)) { int v = 0; ok = Integer(key, ref v); value = v; }
-            else if (typeof(T) == typeof(double)) { double v = 0; ok = Double(key, ref v); value = v; }
-            else if (typeof(T) == typeof(List<object>)) { List<object> v = null; ok = Array(key, ref v); value = v; }
-            else if (typeof(T) == typeof(List<JsonData>)) { List<JsonData> v = null; ok = ArrayJsonData(key, ref v); value = v; }
+            if (typeof(T) == typeof(List<JsonData>)) { List<JsonData> v = null; ok = ArrayJsonData(key, ref v); value = v; }
             else { ok = Data.TryGetValue(key, out value) && value is T; }
 
             if (ok) ret = (T)value;

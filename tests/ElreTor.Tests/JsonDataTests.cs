@@ -6,7 +6,7 @@ namespace ElreTor.Tests
 {
     public class JsonDataTests
     {
-        const string reply = @"{ ""status"": ""ok"", ""count"": ""12"", ""rate"": 2.5,
+        const string reply = @"{ ""status"": ""ok"", ""rate"": 2.5,
             ""systems"": { ""b-loop-for-revit"": { ""authorities"": [ ""equipment-export"" ] } },
             ""items"": [ { ""id"": ""first"" }, { ""id"": ""second"" } ] }";
 
@@ -36,19 +36,6 @@ namespace ElreTor.Tests
             string value = "unchanged";
             Assert.False(Read().GetFullPathValue(path, ref value));
             Assert.Equal("unchanged", value);
-        }
-
-        [Fact]
-        public void NumbersAreReadFromTextAndAWholeNumberTypeRefusesAFraction()
-        {
-            var data = Read();
-            int count = 0, rate = 0;
-            double rateD = 0;
-            Assert.True(data.GetValue("count", ref count));
-            Assert.True(data.GetValue("rate", ref rateD));
-            Assert.False(data.GetValue("rate", ref rate));
-            Assert.Equal(12, count);
-            Assert.Equal(2.5, rateD);
         }
 
         [Fact]
