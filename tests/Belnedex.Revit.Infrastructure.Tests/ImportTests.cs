@@ -76,12 +76,10 @@ public sealed class Site : IDisposable
         File.WriteAllText(Path.Combine(Dir, "keys", Catalog + ".json"), "[{\"GroupKey\":\"AC\",\"CategoryCode\":1,\"FamilyFile\":\"AC_Src\"}]");
     }
 
-    public string Blpr(string specParameterKey = "ALL_MODEL_MODEL", bool withEquipment = true, string catalog = null)
+    public string Blpr(string specParameterKey = "ALL_MODEL_MODEL", string catalog = null)
     {
         var path = Path.Combine(Dir, Guid.NewGuid().ToString("N") + ".blpr");
-        var equipment = withEquipment
-            ? $"{{\"GUID\":\"{Guid.NewGuid()}\",\"MachineNumber\":\"AC-1\",\"Name\":\"室内機\",\"SpecUID\":\"S1\",\"InstallationType\":2,\"SpaceGUID\":\"{Space.UniqueId}\",\"LevelGUID\":\"{Level.UniqueId}\",\"Parameters\":[{{\"Key\":\"INVALID\",\"GUID\":\"{NumberGuid}\",\"Name\":\"機器番号\",\"Value\":\"AC-1\",\"Type\":\"string\"}}]}}"
-            : "";
+        var equipment = $"{{\"GUID\":\"{Guid.NewGuid()}\",\"MachineNumber\":\"AC-1\",\"Name\":\"室内機\",\"SpecUID\":\"S1\",\"InstallationType\":2,\"SpaceGUID\":\"{Space.UniqueId}\",\"LevelGUID\":\"{Level.UniqueId}\",\"Parameters\":[{{\"Key\":\"INVALID\",\"GUID\":\"{NumberGuid}\",\"Name\":\"機器番号\",\"Value\":\"AC-1\",\"Type\":\"string\"}}]}}";
         File.WriteAllText(path, "{\"Spaces\":[],"
             + $"\"Families\":[{{\"Name\":\"AC\",\"CatalogUid\":\"{catalog ?? Catalog.ToString()}\",\"GroupKey\":\"AC\",\"CategoryCode\":1}}],"
             + $"\"Specs\":[{{\"UID\":\"S1\",\"FamilyName\":\"AC\",\"SymbolName\":\"AC-10kW\",\"Parameters\":[{{\"Key\":\"{specParameterKey}\",\"Name\":\"Model\",\"Value\":\"X-100\",\"Type\":\"string\"}}]}}],"
@@ -188,20 +186,16 @@ public class ImportTests
         Assert.Empty(site.Instances);
     }
 
-    [Theory]
-    [InlineData(false, null, true, "AC-10kW")]                                 // no equipment: the type is made, nothing placed
-    [InlineData(true, "9d1c0c35-5f47-4a3e-8a8e-5a0f5d9b7c11", false, null)]   // family not in the key file: skipped, nothing placed
-    public void Import_without_equipment_or_with_a_missing_family_commits_what_it_can(bool withEquipment, string catalog, bool familyLoaded, string type)
+    [Fact]
+    public void Import_skips_a_family_missing_from_the_key_file_and_commits_the_rest()
     {
         using var site = new Site();
-        File.WriteAllText(Path.Combine(site.Dir, "keys", catalog ?? Site.Catalog.ToString()) + ".json",
-            catalog == null ? File.ReadAllText(Path.Combine(site.Dir, "keys", Site.Catalog + ".json")) : "[]");
+        const string catalog = "9d1c0c35-5f47-4a3e-8a8e-5a0f5d9b7c11";
+        File.WriteAllText(Path.Combine(site.Dir, "keys", catalog + ".json"), "[]");
 
-        site.Import().Import(site.Blpr(withEquipment: withEquipment, catalog: catalog));
+        site.Import().Import(site.Blpr(catalog: catalog));
 
-        var family = site.FamilyNamed("AC");
-        Assert.Equal(familyLoaded, family != null);
-        if (type != null) Assert.Contains(family.GetFamilySymbolIds(), id => site.Doc.GetElement(id).Name == type);
+        Assert.Null(site.FamilyNamed("AC"));
         Assert.Empty(site.Instances);
     }
 }

@@ -46,7 +46,7 @@ namespace Belnedex.Revit.Domain.Logics
         #region 公開メソッド
         public static ValueObjectBase Convert(ParameterDto dto, DomainParamDataType toUnit)
         {
-            // Text is checked before the blank test, so an empty value still yields a TextVO
+            // String is checked before the blank test, so an empty value still yields a TextVO
             // rather than a NullVO.
             if (toUnit == DomainParamDataType.String)
             {

@@ -5,28 +5,16 @@ using System.Collections.Generic;
 namespace Belnedex.Revit.Infrastructure.Common.BlprModels
 {
     /// <summary>
-    /// .blpr ファイル（JSON）のルート。Spaces は PeldaTo のスペースパラメータのインポートが読む部分で、
-    /// ファミリ・機器仕様（タイプ）・機器（インスタンス）がファミリのロードと配置の元になる
+    /// .blpr ファイル（JSON）のルート。ファミリ・機器仕様（タイプ）・機器（インスタンス）がファミリのロードと配置の元になる
+    /// （スペースは PeldaTo のスペースパラメータのインポートが読む）
     /// </summary>
     public class BlprRoot
     {
-        public List<BlprSpace> Spaces { get; set; } = new List<BlprSpace>();
-
         public List<BlprFamily> Families { get; set; } = new List<BlprFamily>();
 
         public List<BlprSpec> Specs { get; set; } = new List<BlprSpec>();
 
         public List<BlprEquipment> Equipments { get; set; } = new List<BlprEquipment>();
-    }
-
-    /// <summary>
-    /// スペース（GUID は Revit のスペースの UniqueId）
-    /// </summary>
-    public class BlprSpace
-    {
-        public string GUID { get; set; } = string.Empty;
-
-        public List<BlprParameterValue> Parameters { get; set; } = new List<BlprParameterValue>();
     }
 
     /// <summary>

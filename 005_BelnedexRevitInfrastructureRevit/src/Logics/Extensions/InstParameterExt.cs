@@ -49,8 +49,7 @@ public static class InstParameterExt
         {
             case ParameterKeyTypes.BuiltInParameter:
                 {
-                    // Instance parameters carry no value at this point (NullVO), and Upsert lets
-                    // them merge with an existing entry.
+                    // Instance parameters carry no value at this point (NullVO).
                     return new DBuiltInParameter(
                         rvtParameter.Id.ToDElementId(),           // パラメータID
                         domainDefinition,       // パラメータ定義

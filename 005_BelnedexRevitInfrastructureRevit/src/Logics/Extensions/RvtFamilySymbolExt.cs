@@ -25,7 +25,7 @@ public static class RvtFamilySymbolExt
             // パラメーターを D の DParameter に変換する
             if (obj is Parameter rvtParameter)
             {
-                // Insert mode marks these as new entries. Null results, such as family-only or
+                // FamilySymbol mode marks these as type parameters. Null results, such as family-only or
                 // non-internal parameters, are dropped.
                 var domainParameter = rvtParameter.ToDomainParameter(AddMode.FamilySymbol);
                 if (domainParameter is not null)

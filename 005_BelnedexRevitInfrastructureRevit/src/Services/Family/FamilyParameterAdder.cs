@@ -51,7 +51,7 @@ namespace Belnedex.Revit.Infrastructure.Revit.Services.Family
                     // parameters are still added and committed.
                     if (def is not null && gId.IsValidObject)
                     {
-                        // AddMode Instance makes an instance parameter; every other mode makes a
+                        // AddMode FamilyInstance makes an instance parameter; every other mode makes a
                         // type parameter.
                         fManager.AddParameter(def, gId, param.AddMode == Domain.Dto.AddMode.FamilyInstance);
                     }
