@@ -395,7 +395,7 @@ namespace SyraNex
             {
                 // Without the equipment-export authority an empty list is still stored. Later code
                 // then finds the key present and simply exports no items.
-                if (ElreTor.CustomAuthority.Authority.Contains("equipment-export"))
+                if (ElreTor.CustumAuthority.Authority.Contains("equipment-export"))
                 {
                     FilteredElementCollector fecMech = new FilteredElementCollector(document);
                     ICollection<Element> mech = fecMech.OfCategory(BuiltInCategory.OST_MechanicalEquipment).OfClass(typeof(FamilyInstance)).ToElements();
@@ -409,7 +409,7 @@ namespace SyraNex
             // 照明
             if (ContainsClass(typeof(Lighting).Name))
             {
-                if (ElreTor.CustomAuthority.Authority.Contains("equipment-export"))
+                if (ElreTor.CustumAuthority.Authority.Contains("equipment-export"))
                 {
                     FilteredElementCollector fecLight = new FilteredElementCollector(document);
                     ICollection<Element> light = fecLight.OfCategory(BuiltInCategory.OST_LightingFixtures).OfClass(typeof(FamilyInstance)).ToElements();
@@ -423,7 +423,7 @@ namespace SyraNex
             // 電気設備
             if (ContainsClass(typeof(Electric).Name))
             {
-                if (ElreTor.CustomAuthority.Authority.Contains("equipment-export"))
+                if (ElreTor.CustumAuthority.Authority.Contains("equipment-export"))
                 {
                     FilteredElementCollector fecElectrical = new FilteredElementCollector(document);
                     ICollection<Element> electrical = fecElectrical.OfCategory(BuiltInCategory.OST_ElectricalFixtures).OfClass(typeof(FamilyInstance)).ToElements();
@@ -437,7 +437,7 @@ namespace SyraNex
             // 給排水設備
             if (ContainsClass(typeof(Plumbing).Name))
             {
-                if (ElreTor.CustomAuthority.Authority.Contains("equipment-export"))
+                if (ElreTor.CustumAuthority.Authority.Contains("equipment-export"))
                 {
                     FilteredElementCollector fecPlumb = new FilteredElementCollector(document);
                     ICollection<Element> plumb = fecPlumb.OfCategory(BuiltInCategory.OST_PlumbingFixtures).OfClass(typeof(FamilyInstance)).ToElements();

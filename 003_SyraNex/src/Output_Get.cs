@@ -129,7 +129,7 @@ namespace SyraNex
                 dataRoot.Date = process.Date;
                 dataRoot.RoomBoundaryLocation = vwmSetBoundary.Object.BoundaryCore ? 3 : 1;
 
-                dataRoot.authorities = ElreTor.CustomAuthority.Authority;
+                dataRoot.authorities = ElreTor.CustumAuthority.Authority;
 
                 // Levels belonging to a selected floor come first, then the rest, each group
                 // ordered by GUID. This gives a stable output order.

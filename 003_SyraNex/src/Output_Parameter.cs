@@ -21,7 +21,7 @@ namespace SyraNex
             // The same web setting is used whether or not the sbs-transform authority is present.
             string url = Application.WebConfig?.ParameterListFile;
 
-            if (ElreTor.CustomAuthority.Authority.Contains("sbs-transform"))
+            if (ElreTor.CustumAuthority.Authority.Contains("sbs-transform"))
             {
                 url = Application.WebConfig?.ParameterListFile;
             }
@@ -501,7 +501,7 @@ namespace SyraNex
                     outRoot.ParameterListVersion = outRootX.ParameterListVersion;
                     outRoot.ProjectInformations.AddRange(outRootX.ProjectInformations);
                     outRoot.ExportedModelType = outRootX.ExportedModelType;
-                    if (ElreTor.CustomAuthority.Authority.Contains("sbs-transform"))
+                    if (ElreTor.CustumAuthority.Authority.Contains("sbs-transform"))
                     {
                         outRoot.BuildingArea = outRootX.BuildingArea;
                     }

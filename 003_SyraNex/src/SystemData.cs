@@ -96,15 +96,10 @@ namespace SyraNex
             return configDocument.CreateElement(name);
         }
 
-        /// <summary>Sets parameters/parameter[@name]/@value in the user config, adding what is missing.</summary>
+        /// <summary>Sets parameters/parameter[@name]/@value in the user config, adding the parameter when missing.</summary>
         public static void SetParameterToConfig(string name, string value)
         {
             XmlElement parameters = ConfigSelectElement("parameters");
-            if (parameters == null)
-            {
-                parameters = CreateConfigElement("parameters");
-                configDocument.DocumentElement.AppendChild(parameters);
-            }
             XmlElement parameter = XmlDef.SelectElement(parameters, "parameter" + XmlDef.CreateAttString("name", name));
             if (parameter == null)
             {

@@ -10,13 +10,9 @@ namespace Belnedex.NetworkLicense
         public ProductManageArgs(string serverRootDir, string productKey, int appNumber, Version appVersion,
             string userName, string companyName, string installCode, string activateCode)
         {
-            ServerRootDir = serverRootDir;
-            ProductKey = productKey;
             ActivateCode = activateCode;
         }
 
-        public string ServerRootDir { get; }
-        public string ProductKey { get; }
         public string ActivateCode { get; set; }
         public ProxyOptionAgrs ProxyOption { get; set; }
 

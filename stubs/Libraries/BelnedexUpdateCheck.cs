@@ -29,12 +29,9 @@ namespace Belnedex.UpdateCheck
             this.updateInfoElementName = updateInfoElementName;
             this.updateInfoFileUrl = updateInfoFileUrl;
             CurrentVersion = currentVersion;
-            InstalledLicenseRegKeyFullPath = installedLicenseRegKeyFullPath;
         }
 
         public Version CurrentVersion { get; }
-
-        public string InstalledLicenseRegKeyFullPath { get; }
 
         /// <summary>The newer version found by CheckStart; null when the running version is current.</summary>
         public UpdateInfo UpdateInfo { get; private set; }
@@ -63,7 +60,7 @@ namespace Belnedex.UpdateCheck
                 if (element == null) return false;
 
                 var latest = new Version(element.GetAttribute("latestVersion"));
-                if (CurrentVersion == null || latest > CurrentVersion)
+                if (latest > CurrentVersion)
                 {
                     UpdateInfo = new UpdateInfo
                     {

@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.Xaml.Behaviors (the XAML behaviours library, Microsoft.Xaml.Behaviors.Wpf):
-// Behavior, Behavior<T> and TriggerAction<T>, with only the members the suite calls. Attach/Detach
-// keep the associated object and call the OnAttached/OnDetaching hooks, as the library does.
-using System;
+// Behavior, Behavior<T> and TriggerAction<T>, with only the members the suite uses. Attach/Detach
+// keep the associated object and call the OnAttached/OnDetaching hooks, as the library does; CallInvoke
+// runs the action, as a trigger does.
 using System.Windows;
 
 namespace Microsoft.Xaml.Behaviors
@@ -12,7 +12,6 @@ namespace Microsoft.Xaml.Behaviors
 
         public void Attach(DependencyObject dependencyObject)
         {
-            if (AssociatedObject != null) throw new InvalidOperationException("The behavior is already attached.");
             AssociatedObject = dependencyObject;
             OnAttached();
         }
@@ -35,32 +34,13 @@ namespace Microsoft.Xaml.Behaviors
 
     public abstract class TriggerAction : DependencyObject
     {
-        public DependencyObject AssociatedObject { get; private set; }
-
-        public void Attach(DependencyObject dependencyObject)
-        {
-            AssociatedObject = dependencyObject;
-            OnAttached();
-        }
-
-        public void Detach()
-        {
-            OnDetaching();
-            AssociatedObject = null;
-        }
-
         /// <summary>Called by the trigger with the event's arguments.</summary>
         public void CallInvoke(object parameter) => Invoke(parameter);
 
         protected abstract void Invoke(object parameter);
-
-        protected virtual void OnAttached() { }
-
-        protected virtual void OnDetaching() { }
     }
 
     public abstract class TriggerAction<T> : TriggerAction where T : DependencyObject
     {
-        protected new T AssociatedObject => (T)base.AssociatedObject;
     }
 }

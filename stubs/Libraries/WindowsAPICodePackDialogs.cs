@@ -4,7 +4,6 @@
 // file: ShowDialog reports Cancel and FileName stays empty.
 using System;
 using System.Collections.ObjectModel;
-using System.Linq;
 
 namespace Microsoft.WindowsAPICodePack.Dialogs
 {
@@ -17,19 +16,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
     public class CommonFileDialogFilter
     {
-        public CommonFileDialogFilter(string rawDisplayName, string extensionList)
-        {
-            DisplayName = rawDisplayName;
-            // The list is separated by ';' or ','; each entry is kept without "*." or ".".
-            Extensions = new Collection<string>(extensionList
-                .Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries)
-                .Select(e => e.Trim().TrimStart('*').TrimStart('.'))
-                .ToList());
-        }
-
-        public string DisplayName { get; set; }
-
-        public Collection<string> Extensions { get; }
+        public CommonFileDialogFilter(string rawDisplayName, string extensionList) { }
     }
 
     public abstract class CommonFileDialog : IDisposable

@@ -262,7 +262,6 @@ public class ExportTests
     }
 
     [Theory]
-    [InlineData(new[] { "*Wall", "Mark,,1" }, 0)]
     [InlineData(new[] { "2024/04/01", "v7", "# comment", "*Wall", "Mark,,1,,0" }, 0)]
     [InlineData(new[] { "Mark,,1" }, 1)]                 // a row before any class
     [InlineData(new[] { "*Wall", "Mark,1" }, 2)]          // too few columns

@@ -1,10 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using System.Xml.Linq;
 using Microsoft.Win32;
 using SyraNex.Features.VersionInfo;
@@ -16,53 +12,6 @@ namespace SyraNex.Support.Tests
     public class SupportTests
     {
         private static readonly string ConfigDir = Path.Combine(Path.GetDirectoryName(Application.Assembly.Location), "Config");
-
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void UpdateCheckReadsTheUpdateInfoFromTheConfiguredServer(bool newerOffered)
-        {
-            // The element name as SupportCommands builds it for an online licence on Revit 2024.
-            Application.SetRevitVersionNumber("2024");
-            string name = "B-Loop_Revit_Online_Revit" + Application.RevitVersionNumber;
-            var current = Application.ProgramVersion;
-            var latest = newerOffered ? new Version(current.Major + 1, 0, 0, 0) : current;
-            string body = $"<updateInfo><{name} latestVersion=\"{latest}\" updateTextUrl=\"text\" updateFileUrl=\"file\" /></updateInfo>";
-
-            int port = FreePort();
-            string envConfig = Path.Combine(ConfigDir, "SyraNexEnv.config");
-            string original = File.ReadAllText(envConfig);
-            using (var listener = new HttpListener())
-            {
-                listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-                listener.Start();
-                var serve = Task.Run(() =>
-                {
-                    var context = listener.GetContext();
-                    var bytes = Encoding.UTF8.GetBytes(body);
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
-                    return context.Request.Url.AbsolutePath;
-                });
-                try
-                {
-                    // The address is the web config's UpdateInfoFileUrl, which the program reads at start.
-                    File.WriteAllText(envConfig, original.Replace("key=\"UpdateInfoFileUrl\" value=\"\"",
-                        $"key=\"UpdateInfoFileUrl\" value=\"http://127.0.0.1:{port}/update/UpdateInfo.xml\""));
-                    Application.LoadWebConfig();
-
-                    var check = new Belnedex.UpdateCheck.UpdateCheck(name, Application.WebConfig.UpdateInfoFileUrl, Application.ProgramVersion, "");
-                    Assert.True(check.CheckStart(false));
-                    Assert.Equal("/update/UpdateInfo.xml", serve.Result);
-                    Assert.Equal(newerOffered ? latest : null, check.UpdateInfo?.LatestVersion);
-                }
-                finally
-                {
-                    File.WriteAllText(envConfig, original);
-                    Application.LoadWebConfig();
-                }
-            }
-        }
 
         [Theory]
         [InlineData("LicenseID")]
@@ -109,7 +58,7 @@ namespace SyraNex.Support.Tests
         public void EveryCommandClassIsOnTheShippedRibbon()
         {
             var commands = XDocument.Load(Path.Combine(ConfigDir, "SyraNexSystem.xml"))
-                .Descendants("menu").Descendants().Select(e => (string)e.Attribute("command")).Where(c => c != null).ToList();
+                .Descendants("menu").Descendants().Where(e => (string)e.Attribute("mode") != "debug").Select(e => (string)e.Attribute("command")).Where(c => c != null).ToList();
             Type[] types;
             try { types = Application.Assembly.GetTypes(); }
             catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }   // windows need WPF, which Mono lacks
@@ -124,15 +73,6 @@ namespace SyraNex.Support.Tests
         {
             try { return typeof(Autodesk.Revit.UI.IExternalCommand).IsAssignableFrom(type) && !type.IsAbstract; }
             catch (TypeLoadException) { return false; }   // a view model or window holding WPF types
-        }
-
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
     }
 }

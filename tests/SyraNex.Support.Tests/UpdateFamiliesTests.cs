@@ -27,7 +27,7 @@ namespace SyraNex.Support.Tests
             {
                 var project = new Document(new Autodesk.Revit.ApplicationServices.Application(), "project.rvt");
 
-                // The step Execute runs once the folder is chosen and the overwrite confirmed.
+                // Update is private: Execute reaches it only after a folder dialog and a MessageBox (WPF enums, which Mono lacks).
                 typeof(UpdateFamiliesCommand).GetMethod("Update", BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(new UpdateFamiliesCommand(), new object[] { project, folder });
 

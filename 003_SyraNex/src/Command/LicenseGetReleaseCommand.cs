@@ -89,7 +89,7 @@ namespace SyraNex.Command
 
 					// Runs after every activation attempt, including a failed one; a null
 					// WebConfig leaves the directory null.
-					ElreTor.CustomAuthority.LicenseServerDir = Application.WebConfig?.LicenseServerDir;
+					ElreTor.CustumAuthority.LicenseServerDir = Application.WebConfig?.LicenseServerDir;
 					Application.LicenseManager.GetAuthority();
 				}
 			}

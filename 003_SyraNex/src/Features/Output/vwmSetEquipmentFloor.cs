@@ -1,5 +1,4 @@
 using SyraNex.Features.Common;
-using System.ComponentModel;
 
 namespace SyraNex.Features.Output
 {
@@ -29,7 +28,7 @@ namespace SyraNex.Features.Output
         }
     }
 
-    public class EquipmentFloorListItem : INotifyPropertyChanged
+    public class EquipmentFloorListItem
     {
         private readonly vwmSetEquipmentFloor _vwmDialog;
 
@@ -65,7 +64,5 @@ namespace SyraNex.Features.Output
             values.AddRange(_vwmDialog.FloorList.Where(x => x.IsFloor && isBase(x)).Select(x => x.SelectedName));
             return values;
         }
-
-        public event PropertyChangedEventHandler? PropertyChanged;
     }
 }
