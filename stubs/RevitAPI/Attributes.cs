@@ -6,9 +6,7 @@ namespace Autodesk.Revit.Attributes
 {
     public enum TransactionMode { Automatic = 0, Manual = 1, ReadOnly = 2 }
 
-    public enum RegenerationOption { Automatic = 0, Manual = 1 }
 
-    public enum JournalingMode { UsingCommandData = 0, NoCommandData = 1 }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public partial class TransactionAttribute : Attribute
@@ -17,17 +15,5 @@ namespace Autodesk.Revit.Attributes
         public TransactionMode Mode { get; }
     }
 
-    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public partial class RegenerationAttribute : Attribute
-    {
-        public RegenerationAttribute(RegenerationOption option) { Option = option; }
-        public RegenerationOption Option { get; }
-    }
 
-    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public partial class JournalingAttribute : Attribute
-    {
-        public JournalingAttribute(JournalingMode mode) { Mode = mode; }
-        public JournalingMode Mode { get; }
-    }
 }

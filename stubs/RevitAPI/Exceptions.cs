@@ -40,8 +40,4 @@ namespace Autodesk.Revit.Exceptions
         public FileNotFoundException(string message) : base(message) { }
     }
 
-    public partial class OperationCanceledException : System.OperationCanceledException
-    {
-        public OperationCanceledException(string message) : base(message) { }
-    }
 }

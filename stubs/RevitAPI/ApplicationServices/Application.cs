@@ -22,20 +22,13 @@ namespace Autodesk.Revit.ApplicationServices
         }
 
         public string VersionNumber { get; set; } = "2024";
-        public string VersionName { get; set; } = "Autodesk Revit 2024";
-        public string VersionBuild { get; set; } = "24.0.0.0";
-        public string SubVersionNumber { get; set; } = "2024";
-        public string Language { get; set; } = "Japanese";
-        public string Username { get; set; } = Environment.UserName;
         public double ShortCurveTolerance => 0.00256026455729167;
         public Autodesk.Revit.Creation.Application Create { get; }
         public string SharedParametersFilename { get; set; } = string.Empty;
-        public string CurrentUsersDataFolderPath { get; set; } = Path.GetTempPath();
 
         /// <summary>The ribbon of this session (tabs and their panels), shared by the UI objects.</summary>
         internal readonly Autodesk.Revit.UI.Ribbon Ribbon = new Autodesk.Revit.UI.Ribbon();
 
-        public DocumentSet Documents => new DocumentSet(_documents);
         internal void AddDocument(Document document) { if (!_documents.Contains(document)) _documents.Add(document); }
         internal void RemoveDocument(Document document)
         {
@@ -84,8 +77,6 @@ namespace Autodesk.Revit.ApplicationServices
         public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
         public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized;
 
-        /// <summary>Test helper: raises ApplicationInitialized as the host does once it has started.</summary>
-        public void RaiseApplicationInitialized() => ApplicationInitialized?.Invoke(this, new ApplicationInitializedEventArgs());
     }
 
     /// <summary>The application as an external application sees it during OnStartup.</summary>
@@ -95,10 +86,6 @@ namespace Autodesk.Revit.ApplicationServices
         internal Application Application { get; }
 
         public string VersionNumber => Application.VersionNumber;
-        public string VersionName => Application.VersionName;
-        public string VersionBuild => Application.VersionBuild;
-        public string SubVersionNumber => Application.SubVersionNumber;
-        public string Language => Application.Language;
         public string SharedParametersFilename { get => Application.SharedParametersFilename; set => Application.SharedParametersFilename = value; }
 
         public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized
@@ -123,16 +110,6 @@ namespace Autodesk.Revit.ApplicationServices
 
 namespace Autodesk.Revit.DB
 {
-    public partial class DocumentSet : IEnumerable<Document>
-    {
-        private readonly List<Document> _items;
-        internal DocumentSet(IEnumerable<Document> items) { _items = items.ToList(); }
-        public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
-        public bool Contains(Document document) => _items.Contains(document);
-        public IEnumerator<Document> GetEnumerator() => _items.GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
-    }
 
     public partial class Document
     {
@@ -144,7 +121,6 @@ namespace Autodesk.Revit.DB.Events
 {
     public partial class RevitAPIEventArgs : EventArgs
     {
-        public bool Cancellable => false;
     }
 
     public partial class ApplicationInitializedEventArgs : RevitAPIEventArgs { }
@@ -153,7 +129,6 @@ namespace Autodesk.Revit.DB.Events
     {
         internal DocumentClosingEventArgs(Document document) { Document = document; }
         public Document Document { get; }
-        public bool IsCancelled() => false;
     }
 
     public partial class DocumentOpenedEventArgs : RevitAPIEventArgs
@@ -174,8 +149,5 @@ namespace Autodesk.Revit.Creation
         public CategorySet NewCategorySet() => new CategorySet();
         public InstanceBinding NewInstanceBinding(CategorySet categorySet) => new InstanceBinding(categorySet);
         public InstanceBinding NewInstanceBinding() => new InstanceBinding();
-        public TypeBinding NewTypeBinding(CategorySet categorySet) => new TypeBinding(categorySet);
-        public TypeBinding NewTypeBinding() => new TypeBinding();
-        public XYZ NewXYZ(double x, double y, double z) => new XYZ(x, y, z);
     }
 }

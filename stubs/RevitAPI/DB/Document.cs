@@ -306,13 +306,11 @@ namespace Autodesk.Revit.DB
     {
         public bool OverwriteExistingFile { get; set; }
         public int MaximumBackups { get; set; } = 20;
-        public bool Compact { get; set; }
     }
 
     public partial class OpenOptions
     {
         public bool Audit { get; set; }
-        public bool AllowOpeningLocalByWrongUser { get; set; }
     }
 
     /// <summary>A path to a model file.</summary>
@@ -329,11 +327,6 @@ namespace Autodesk.Revit.DB
         public FilePath(string path) : base(path) { }
     }
 
-    public static partial class ModelPathUtils
-    {
-        public static ModelPath ConvertUserVisiblePathToModelPath(string path) => new FilePath(path);
-        public static string ConvertModelPathToUserVisiblePath(ModelPath path) => path?.ToString();
-    }
 
     /// <summary>The document's settings: its categories.</summary>
     public partial class Settings
@@ -372,7 +365,6 @@ namespace Autodesk.Revit.DB
         }
 
         public int Size => _categories.Count;
-        public bool IsEmpty => _categories.Count == 0;
         public IEnumerator<Category> GetEnumerator() => _categories.Values.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -39,16 +39,12 @@ namespace Autodesk.Revit.DB
         public Category Category { get; set; }
         public Location Location { get; set; }
         public virtual ElementId LevelId { get; set; } = ElementId.InvalidElementId;
-        public bool Pinned { get; set; }
         public ElementId OwnerViewId { get; set; } = ElementId.InvalidElementId;
         public virtual ElementId GetTypeId() => TypeId ?? ElementId.InvalidElementId;
         /// <summary>Test helper: the type of an element that is not a family instance.</summary>
         public ElementId TypeId { get; set; }
-        public void ChangeTypeId(ElementId typeId) { Document?.EnsureModifiable(); TypeId = typeId; }
 
         public ParameterSet Parameters => new ParameterSet(ParameterList);
-        public IList<Parameter> GetOrderedParameters() => ParameterList.ToList();
-        public IList<Parameter> GetParameters(string name) => ParameterList.Where(p => p.Definition.Name == name).ToList();
 
         public Parameter LookupParameter(string name) => ParameterList.FirstOrDefault(p => p.Definition.Name == name);
 
@@ -180,9 +176,6 @@ namespace Autodesk.Revit.DB
         public ElementId Id { get; }
         public string Name { get; set; }
         public BuiltInCategory BuiltInCategory { get; }
-        public Category Parent => null;
-        public bool AllowsBoundParameters => true;
-        public CategoryType CategoryType { get; set; } = CategoryType.Model;
         public bool IsValid => true;
 
         public static Category GetCategory(Document document, BuiltInCategory categoryId)
@@ -196,7 +189,6 @@ namespace Autodesk.Revit.DB
         public override string ToString() => Name;
     }
 
-    public enum CategoryType { Invalid = 0, Model = 1, Annotation = 2, Internal = 3, AnalyticalModel = 4 }
 
     public partial class CategorySet : IEnumerable<Category>
     {
@@ -212,10 +204,8 @@ namespace Autodesk.Revit.DB
         }
 
         public bool Contains(Category item) => item is not null && _items.Any(c => c.Id == item.Id);
-        public int Erase(Category item) => _items.RemoveAll(c => item is not null && c.Id == item.Id);
         public void Clear() => _items.Clear();
         public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
         public IEnumerator<Category> GetEnumerator() => _items.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -234,25 +224,19 @@ namespace Autodesk.Revit.DB
         }
 
         public bool Contains(Element item) => _items.Contains(item);
-        public int Erase(Element item) => _items.Remove(item) ? 1 : 0;
         public void Clear() => _items.Clear();
         public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
         public IEnumerator<Element> GetEnumerator() => _items.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public partial class Location
-    {
-        public virtual bool Move(XYZ translation) => false;
-    }
+    public partial class Location { }
 
     public partial class LocationPoint : Location
     {
         public LocationPoint(XYZ point, double rotation = 0) { Point = point; Rotation = rotation; }
         public XYZ Point { get; set; }
         public double Rotation { get; set; }
-        public override bool Move(XYZ translation) { Point = Point + translation; return true; }
     }
 
     public partial class LocationCurve : Location
@@ -295,8 +279,6 @@ namespace Autodesk.Revit.DB
     public partial class View : Element
     {
         public View(Document document, string name) : base(document, BuiltInCategory.OST_Views) { Name = name; }
-        public Level GenLevel { get; set; }
-        public bool IsTemplate { get; set; }
     }
 
     public partial class Phase : Element
@@ -314,6 +296,5 @@ namespace Autodesk.Revit.DB
     {
         public Reference(Element element) { ElementId = element.Id; }
         public ElementId ElementId { get; }
-        public ElementId LinkedElementId { get; set; } = ElementId.InvalidElementId;
     }
 }

@@ -23,9 +23,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public SchemaBuilder SetVendorId(string vendorId) { _vendorId = vendorId; return this; }
         public SchemaBuilder SetReadAccessLevel(AccessLevel level) { _read = level; return this; }
         public SchemaBuilder SetWriteAccessLevel(AccessLevel level) { _write = level; return this; }
-        public SchemaBuilder SetDocumentation(string documentation) => this;
-        public FieldBuilder AddSimpleField(string fieldName, Type fieldType) { _fields[fieldName] = (null, fieldType); return new FieldBuilder(); }
-        public FieldBuilder AddArrayField(string fieldName, Type fieldType) { _fields[fieldName] = (null, typeof(IList<>).MakeGenericType(fieldType)); return new FieldBuilder(); }
         public FieldBuilder AddMapField(string fieldName, Type keyType, Type valueType) { _fields[fieldName] = (keyType, valueType); return new FieldBuilder(); }
 
         /// <summary>Registers the schema for the process; a GUID already registered gives that schema.</summary>
@@ -41,8 +38,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
     public partial class FieldBuilder
     {
-        public FieldBuilder SetDocumentation(string documentation) => this;
-        public FieldBuilder SetSpec(ForgeTypeId spec) => this;
     }
 
     public partial class Schema
@@ -63,7 +58,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public bool IsValidObject => true;
 
         public static Schema Lookup(Guid guid) => Registry.TryGetValue(guid, out var s) ? s : null;
-        public static IList<Schema> ListSchemas() => Registry.Values.ToList();
     }
 
     /// <summary>Values of a schema's fields. Map fields are copied in and out, as the host program does.</summary>
@@ -76,7 +70,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public Entity(Guid schemaGuid) { Schema = Schema.Lookup(schemaGuid); }
 
         public Schema Schema { get; }
-        public ElementId SchemaGUID => null;
         public bool IsValid() => Schema is not null;
 
         public void Set<T>(string fieldName, T value)
@@ -136,15 +129,6 @@ namespace Autodesk.Revit.DB
             Document?.Record(() => { if (had) _entities[guid] = old; else _entities.Remove(guid); });
         }
 
-        public bool DeleteEntity(Schema schema)
-        {
-            Document?.EnsureModifiable();
-            if (!_entities.TryGetValue(schema.GUID, out var old)) return false;
-            _entities.Remove(schema.GUID);
-            Document?.Record(() => _entities[schema.GUID] = old);
-            return true;
-        }
 
-        public IList<Guid> GetEntitySchemaGuids() => _entities.Keys.ToList();
     }
 }

@@ -35,16 +35,7 @@ namespace Autodesk.Revit.DB
         public XYZ Normalize() { var l = GetLength(); return l == 0 ? Zero : Divide(l); }
         public double DistanceTo(XYZ source) => Subtract(source).GetLength();
         public bool IsZeroLength() => GetLength() < 1e-9;
-        public bool IsUnitLength() => Math.Abs(GetLength() - 1) < 1e-9;
-        public bool IsAlmostEqualTo(XYZ source) => IsAlmostEqualTo(source, 1e-9);
-        public bool IsAlmostEqualTo(XYZ source, double tolerance) => DistanceTo(source) <= tolerance;
 
-        /// <summary>The angle (0..pi) between the two vectors.</summary>
-        public double AngleTo(XYZ source)
-        {
-            var d = Normalize().DotProduct(source.Normalize());
-            return Math.Acos(Math.Max(-1, Math.Min(1, d)));
-        }
 
         /// <summary>The angle (0..2pi) from this vector to the other, turning about the normal.</summary>
         public double AngleOnPlaneTo(XYZ right, XYZ normal)
@@ -63,13 +54,6 @@ namespace Autodesk.Revit.DB
         public override string ToString() => $"({X:0.000000000}, {Y:0.000000000}, {Z:0.000000000})";
     }
 
-    public partial class UV
-    {
-        public UV() { }
-        public UV(double u, double v) { U = u; V = v; }
-        public double U { get; }
-        public double V { get; }
-    }
 
     /// <summary>An affine transform: point' = Origin + x BasisX + y BasisY + z BasisZ.</summary>
     public partial class Transform
@@ -86,8 +70,6 @@ namespace Autodesk.Revit.DB
         public XYZ BasisY { get; set; }
         public XYZ BasisZ { get; set; }
         public double Scale => BasisX.GetLength();
-        public bool IsIdentity => Origin.IsZeroLength() && BasisX.IsAlmostEqualTo(XYZ.BasisX) && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
-        public bool IsTranslation => BasisX.IsAlmostEqualTo(XYZ.BasisX) && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
 
         public static Transform Identity => new Transform(XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ);
         public static Transform CreateTranslation(XYZ vector) => new Transform(vector, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ);
@@ -107,7 +89,6 @@ namespace Autodesk.Revit.DB
         /// <summary>The same transform with its basis vectors scaled (the origin stays).</summary>
         public Transform ScaleBasis(double scale) => new Transform(Origin, BasisX * scale, BasisY * scale, BasisZ * scale);
 
-        public Transform ScaleBasisAndOrigin(double scale) => new Transform(Origin * scale, BasisX * scale, BasisY * scale, BasisZ * scale);
 
         public XYZ OfVector(XYZ vector) => BasisX * vector.X + BasisY * vector.Y + BasisZ * vector.Z;
         public XYZ OfPoint(XYZ point) => Origin + OfVector(point);
@@ -144,7 +125,6 @@ namespace Autodesk.Revit.DB
         public XYZ Min { get; set; } = XYZ.Zero;
         public XYZ Max { get; set; } = XYZ.Zero;
         public Transform Transform { get; set; } = Transform.Identity;
-        public bool Enabled { get; set; } = true;
     }
 
     public partial class IntersectionResult
@@ -153,17 +133,12 @@ namespace Autodesk.Revit.DB
         public XYZ XYZPoint { get; }
         public double Parameter { get; }
         public double Distance { get; }
-        public UV UVPoint { get; set; }
     }
 
     public abstract partial class GeometryObject
     {
-        public ElementId GraphicsStyleId { get; set; } = ElementId.InvalidElementId;
-        public bool IsElementGeometry => true;
-        public Visibility Visibility { get; set; } = Visibility.Visible;
     }
 
-    public enum Visibility { Invisible = 0, Visible = 1 }
 
     public partial class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
     {
@@ -193,7 +168,6 @@ namespace Autodesk.Revit.DB
         public double GetEndParameter(int index) => index == 0 ? Start : End;
         public XYZ GetEndPoint(int index) => Evaluate(GetEndParameter(index), false);
         public abstract double Length { get; }
-        public double ApproximateLength => Length;
 
         /// <summary>Point at a raw parameter, or at a 0..1 fraction of the range when normalized.</summary>
         public XYZ Evaluate(double parameter, bool normalized)
@@ -209,7 +183,6 @@ namespace Autodesk.Revit.DB
             Start = startParameter; End = endParameter; IsBound = true;
         }
 
-        public void MakeUnbound() => IsBound = false;
 
         public abstract Curve CreateTransformed(Transform transform);
         public abstract Curve CreateReversed();
@@ -258,8 +231,6 @@ namespace Autodesk.Revit.DB
             return new Line(endpoint1, (endpoint2 - endpoint1).Normalize(), 0, length);
         }
 
-        public static Line CreateUnbound(XYZ origin, XYZ direction)
-            => new Line(origin, direction.Normalize(), 0, 1) { IsBound = false };
 
         /// <summary>The host program's short-curve tolerance in feet (about 0.8 mm).</summary>
         internal const double ShortCurveTolerance = 0.00256026455729167;
@@ -378,9 +349,7 @@ namespace Autodesk.Revit.DB
             _curves.Add(curve);
         }
 
-        public int NumberOfCurves() => _curves.Count;
         public bool IsOpen() => _curves.Count == 0 || _curves.Last().GetEndPoint(1).DistanceTo(_curves[0].GetEndPoint(0)) > Line.ShortCurveTolerance;
-        public double GetExactLength() => _curves.Sum(c => c.Length);
 
         public CurveLoop CreateTransformed(Transform transform) => Create(_curves.Select(c => c.CreateTransformed(transform)).ToList());
 
@@ -414,7 +383,6 @@ namespace Autodesk.Revit.DB
         public double Volume => Profile.Count == 0 ? 0 : Math.Abs(SignedArea(Profile[0].Points())) * Depth
             - Profile.Skip(1).Sum(l => Math.Abs(SignedArea(l.Points()))) * Depth;
 
-        public double SurfaceArea => 0;
 
         private double SignedArea(IList<XYZ> points)
         {
@@ -497,12 +465,6 @@ namespace Autodesk.Revit.DB
         internal SolidCurveIntersection(Curve curve, List<CurveExtents> extents) { _curve = curve; _extents = extents; }
         public int SegmentCount => _extents.Count;
         public CurveExtents GetCurveSegmentExtents(int index) => _extents[index];
-        public Curve GetCurveSegment(int index)
-        {
-            var c = _curve.Clone();
-            c.MakeBound(_extents[index].StartParameter, _extents[index].EndParameter);
-            return c;
-        }
     }
 
     public partial class CurveExtents

@@ -87,15 +87,6 @@ namespace Autodesk.Revit.DB
         public bool Set(double value) => SetChecked(StorageType.Double, value);
         public bool Set(ElementId value) => SetChecked(StorageType.ElementId, value);
 
-        /// <summary>Parses text in the display unit (doubles) or as a number (integers).</summary>
-        public bool SetValueString(string valueString)
-        {
-            if (StorageType == StorageType.Double && double.TryParse(valueString, NumberStyles.Float, CultureInfo.InvariantCulture, out var d))
-                return Set(UnitUtils.ConvertToInternalUnits(d, GetUnitTypeId()));
-            if (StorageType == StorageType.Integer && int.TryParse(valueString, out var i)) return Set(i);
-            if (StorageType == StorageType.String) return Set(valueString);
-            return false;
-        }
 
         /// <summary>Needs an open transaction on the element's document; a read-only parameter refuses the
         /// write and a value of another storage type is not taken (false).</summary>
@@ -123,7 +114,6 @@ namespace Autodesk.Revit.DB
         public ParameterSet() { _items = new List<Parameter>(); }
         internal ParameterSet(IEnumerable<Parameter> items) { _items = items.ToList(); }
         public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
         public bool Contains(Parameter item) => _items.Contains(item);
         public bool Insert(Parameter item) { if (_items.Contains(item)) return false; _items.Add(item); return true; }
         public IEnumerator<Parameter> GetEnumerator() => _items.GetEnumerator();
@@ -145,7 +135,6 @@ namespace Autodesk.Revit.DB
         internal ForgeTypeId Group { get; set; }
         public ForgeTypeId GetDataType() => _spec;
         public ForgeTypeId GetGroupTypeId() => Group;
-        public virtual void SetGroupTypeId(ForgeTypeId groupTypeId) => Group = groupTypeId ?? new ForgeTypeId();
 
         internal abstract Guid? SharedKey { get; }
 
@@ -208,7 +197,6 @@ namespace Autodesk.Revit.DB
 
         public BuiltInParameter BuiltInParameter { get; }
         public ElementId Id { get; internal set; }
-        public bool VariesAcrossGroups { get; set; }
         public bool Visible { get; set; } = true;
         internal Guid? SharedGuid { get; }
         internal override Guid? SharedKey => SharedGuid;
@@ -306,7 +294,6 @@ namespace Autodesk.Revit.DB
 
         public bool Contains(Definition key) => key is not null && Find(key) is not null;
         public int Size => _entries.Count;
-        public bool IsEmpty => _entries.Count == 0;
 
         public bool Insert(Definition key, Binding item, ForgeTypeId groupTypeId)
         {
@@ -375,10 +362,6 @@ namespace Autodesk.Revit.DB
                 element.RemoveParametersRecorded(p => Definition.Same(p.Definition, entry.Definition));
         }
 
-        public DefinitionBindingMapIterator ForwardIterator()
-            => new DefinitionBindingMapIterator(_entries.Select(e => new KeyValuePair<Definition, Binding>(e.Definition, e.Binding)).ToList());
-        public DefinitionBindingMapIterator ReverseIterator()
-            => new DefinitionBindingMapIterator(_entries.Select(e => new KeyValuePair<Definition, Binding>(e.Definition, e.Binding)).Reverse().ToList());
 
         public IEnumerator<Binding> GetEnumerator() => _entries.Select(e => (Binding)e.Binding).ToList().GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
@@ -437,16 +420,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public partial class DefinitionBindingMapIterator
-    {
-        private readonly List<KeyValuePair<Definition, Binding>> _items;
-        private int _index = -1;
-        internal DefinitionBindingMapIterator(List<KeyValuePair<Definition, Binding>> items) { _items = items; }
-        public bool MoveNext() => ++_index < _items.Count;
-        public void Reset() => _index = -1;
-        public Definition Key => _items[_index].Key;
-        public object Current => _items[_index].Value;
-    }
 
     /// <summary>The element a shared parameter has in a document once it is bound or added.</summary>
     public partial class SharedParameterElement : Element
@@ -462,7 +435,6 @@ namespace Autodesk.Revit.DB
 
         public Guid GuidValue { get; }
         public InternalDefinition GetDefinition() => IsValidObject ? _definition : null;
-        public bool ShouldHideWhenNoValue() => false;
 
         public static SharedParameterElement Lookup(Document document, Guid guid)
             => document.Elements.OfType<SharedParameterElement>().FirstOrDefault(e => e.GuidValue == guid);

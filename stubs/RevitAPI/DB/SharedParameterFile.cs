@@ -158,7 +158,6 @@ namespace Autodesk.Revit.DB
 
         public DefinitionGroup get_Item(string name) => Items.FirstOrDefault(g => g.Name == name);
         public int Size => Items.Count;
-        public bool IsEmpty => Items.Count == 0;
         public bool Contains(DefinitionGroup item) => Items.Contains(item);
 
         public DefinitionGroup Create(string name)
@@ -201,7 +200,6 @@ namespace Autodesk.Revit.DB
 
         public Definition get_Item(string name) => Items.FirstOrDefault(d => d.Name == name);
         public int Size => Items.Count;
-        public bool IsEmpty => Items.Count == 0;
         public bool Contains(Definition definition) => Items.Contains(definition);
 
         /// <summary>Adds a definition to the group and writes the file; a name used in the group or a GUID

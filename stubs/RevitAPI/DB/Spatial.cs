@@ -43,7 +43,6 @@ namespace Autodesk.Revit.DB
             set => get_Parameter(BuiltInParameter.ROOM_AREA)?.SetRaw(value);
         }
 
-        public double Perimeter => BoundaryLoops.FirstOrDefault()?.Sum(s => s.GetCurve().Length) ?? 0;
 
         /// <summary>Test helper: the boundary loops GetBoundarySegments returns.</summary>
         public List<IList<BoundarySegment>> BoundaryLoops { get; } = new List<IList<BoundarySegment>>();
@@ -57,7 +56,6 @@ namespace Autodesk.Revit.DB
             : base(document, BuiltInCategory.OST_Areas, level, number, name, point) { }
 
         public AreaScheme AreaScheme { get; set; }
-        public bool IsGrossInterior { get; set; }
     }
 
     public partial class AreaScheme : Element
@@ -68,7 +66,6 @@ namespace Autodesk.Revit.DB
             AddParameter(BuiltInParameter.AREA_SCHEME_NAME, StorageType.String, name);
         }
 
-        public bool IsGrossBuildingArea { get; set; }
     }
 
     public partial class BoundarySegment
@@ -145,7 +142,6 @@ namespace Autodesk.Revit.DB
         public WallType WallType { get; set; }
         public double Width => WallType?.Width ?? 0;
         public bool Flipped { get; set; }
-        public XYZ Orientation { get; set; } = XYZ.BasisY;
     }
 
     /// <summary>A link type: the linked document is loaded until Unload.</summary>
@@ -214,7 +210,6 @@ namespace Autodesk.Revit.DB
     {
         public Instance(Document document, BuiltInCategory category) : base(document, category) { }
         internal Transform Transform { get; set; } = Transform.Identity;
-        public Transform GetTransform() => Transform;
         public Transform GetTotalTransform() => Transform;
     }
 }

@@ -20,8 +20,6 @@ namespace Autodesk.Revit.DB
         }
 
         public string Name { get; private set; }
-        public string GetName() => Name;
-        public void SetName(string name) => Name = name;
         public bool IsValidObject => true;
 
         public TransactionStatus Start(string name)
@@ -64,9 +62,6 @@ namespace Autodesk.Revit.DB
             return _status;
         }
 
-        public TransactionStatus GetStatus() => _status;
-        public bool HasStarted() => _status != TransactionStatus.Uninitialized;
-        public bool HasEnded() => _status == TransactionStatus.Committed || _status == TransactionStatus.RolledBack;
 
         private void EnsureStarted()
         {
@@ -81,32 +76,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public partial class SubTransaction : IDisposable
-    {
-        private readonly Document _document;
-        private TransactionStatus _status = TransactionStatus.Uninitialized;
-        private int _mark;
-
-        public SubTransaction(Document document) { _document = document; }
-
-        public TransactionStatus Start()
-        {
-            _document.EnsureModifiable();
-            _mark = _document.UndoMark;
-            return _status = TransactionStatus.Started;
-        }
-
-        public TransactionStatus Commit() => _status = TransactionStatus.Committed;
-
-        public TransactionStatus RollBack()
-        {
-            _document.UndoTo(_mark);
-            return _status = TransactionStatus.RolledBack;
-        }
-
-        public TransactionStatus GetStatus() => _status;
-        public void Dispose() { if (_status == TransactionStatus.Started) RollBack(); }
-    }
 
     /// <summary>Groups transactions: Commit and Assimilate keep what they did, RollBack undoes all of it.</summary>
     public partial class TransactionGroup : IDisposable
@@ -124,10 +93,7 @@ namespace Autodesk.Revit.DB
         }
 
         public string Name { get; private set; }
-        public string GetName() => Name;
-        public void SetName(string name) => Name = name;
         public bool IsValidObject => true;
-        public bool IsFailureHandlingForcedModal { get; set; }
 
         public TransactionStatus Start(string name)
         {
@@ -176,9 +142,6 @@ namespace Autodesk.Revit.DB
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("A transaction is still open inside the group.");
         }
 
-        public TransactionStatus GetStatus() => _status;
-        public bool HasStarted() => _status != TransactionStatus.Uninitialized;
-        public bool HasEnded() => _status == TransactionStatus.Committed || _status == TransactionStatus.RolledBack;
 
         /// <summary>A group still open when disposed is rolled back.</summary>
         public void Dispose()

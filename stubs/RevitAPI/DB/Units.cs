@@ -61,20 +61,16 @@ namespace Autodesk.Revit.DB
     {
         public static ForgeTypeId Fixed => new ForgeTypeId("autodesk.unit.unit:fixed-1.0.1");
         public static ForgeTypeId General => new ForgeTypeId("autodesk.unit.unit:general-1.0.1");
-        public static ForgeTypeId Feet => new ForgeTypeId("autodesk.unit.unit:feet-1.0.1");
         public static ForgeTypeId Meters => new ForgeTypeId("autodesk.unit.unit:meters-1.0.1");
         public static ForgeTypeId Centimeters => new ForgeTypeId("autodesk.unit.unit:centimeters-1.0.1");
         public static ForgeTypeId Millimeters => new ForgeTypeId("autodesk.unit.unit:millimeters-1.0.1");
-        public static ForgeTypeId SquareFeet => new ForgeTypeId("autodesk.unit.unit:squareFeet-1.0.1");
         public static ForgeTypeId SquareMeters => new ForgeTypeId("autodesk.unit.unit:squareMeters-1.0.1");
-        public static ForgeTypeId CubicFeet => new ForgeTypeId("autodesk.unit.unit:cubicFeet-1.0.1");
         public static ForgeTypeId CubicMeters => new ForgeTypeId("autodesk.unit.unit:cubicMeters-1.0.1");
         public static ForgeTypeId Percentage => new ForgeTypeId("autodesk.unit.unit:percentage-1.0.1");
         public static ForgeTypeId Watts => new ForgeTypeId("autodesk.unit.unit:watts-1.0.1");
         public static ForgeTypeId Kilowatts => new ForgeTypeId("autodesk.unit.unit:kilowatts-1.0.1");
         public static ForgeTypeId Pascals => new ForgeTypeId("autodesk.unit.unit:pascals-1.0.1");
         public static ForgeTypeId Kilograms => new ForgeTypeId("autodesk.unit.unit:kilograms-1.0.1");
-        public static ForgeTypeId Grams => new ForgeTypeId("autodesk.unit.unit:grams-1.0.1");
         public static ForgeTypeId Tonnes => new ForgeTypeId("autodesk.unit.unit:tonnes-1.0.1");
         public static ForgeTypeId Celsius => new ForgeTypeId("autodesk.unit.unit:celsius-1.0.1");
         public static ForgeTypeId Kelvin => new ForgeTypeId("autodesk.unit.unit:kelvin-1.0.1");
@@ -153,10 +149,6 @@ namespace Autodesk.Revit.DB
             throw new Autodesk.Revit.Exceptions.ArgumentException("The given unit is not a measurable unit known to the stand-in: " + id);
         }
 
-        public static bool IsUnit(ForgeTypeId typeId)
-        {
-            try { Lookup(typeId); return true; } catch (Autodesk.Revit.Exceptions.ArgumentException) { return false; }
-        }
 
         public static double ConvertToInternalUnits(double value, ForgeTypeId unitTypeId)
         {
@@ -170,8 +162,6 @@ namespace Autodesk.Revit.DB
             return (value - offset) / factor;
         }
 
-        public static double Convert(double value, ForgeTypeId currentUnitTypeId, ForgeTypeId desiredUnitTypeId)
-            => ConvertFromInternalUnits(ConvertToInternalUnits(value, currentUnitTypeId), desiredUnitTypeId);
     }
 
     public static partial class ParameterUtils

@@ -10,18 +10,9 @@ namespace Autodesk.Revit.DB
     /// its enum name, a category's is its name without "OST_", an id's is its last path part.</summary>
     public static partial class LabelUtils
     {
-        public static string GetLabelFor(BuiltInParameter builtInParameter) => builtInParameter.ToString();
 
-        public static string GetLabelFor(BuiltInCategory builtInCategory)
-        {
-            var name = builtInCategory.ToString();
-            return name.StartsWith("OST_") ? name.Substring(4) : name;
-        }
 
         public static string GetLabelForSpec(ForgeTypeId specTypeId) => LastPart(specTypeId);
-        public static string GetLabelForGroup(ForgeTypeId groupTypeId) => LastPart(groupTypeId);
-        public static string GetLabelForUnit(ForgeTypeId unitTypeId) => LastPart(unitTypeId);
-        public static string GetLabelForBuiltInParameter(ForgeTypeId parameterTypeId) => LastPart(parameterTypeId);
 
         private static string LastPart(ForgeTypeId id)
         {
@@ -33,39 +24,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public static partial class ElementTransformUtils
-    {
-        /// <summary>Moves the element's location point or curve. Needs an open transaction.</summary>
-        public static void MoveElement(Document document, ElementId elementId, XYZ translation)
-        {
-            document.EnsureModifiable();
-            var element = document.GetElement(elementId) ?? throw new Autodesk.Revit.Exceptions.ArgumentException("No such element.");
-            var old = element.Location;
-            element.Location = old switch
-            {
-                LocationPoint p => new LocationPoint(p.Point + translation, p.Rotation),
-                LocationCurve c => new LocationCurve(c.Curve.CreateTransformed(Transform.CreateTranslation(translation))),
-                _ => throw new Autodesk.Revit.Exceptions.InvalidOperationException("The element has no location to move."),
-            };
-            document.Record(() => element.Location = old);
-        }
-
-        /// <summary>Rotates the element's location point about the (vertical) axis. Needs an open transaction.</summary>
-        public static void RotateElement(Document document, ElementId elementId, Line axis, double angle)
-        {
-            document.EnsureModifiable();
-            var element = document.GetElement(elementId) ?? throw new Autodesk.Revit.Exceptions.ArgumentException("No such element.");
-            var old = element.Location;
-            var t = Transform.CreateRotationAtPoint(axis.Direction, angle, axis.Origin);
-            element.Location = old switch
-            {
-                LocationPoint p => new LocationPoint(t.OfPoint(p.Point), p.Rotation + angle),
-                LocationCurve c => new LocationCurve(c.Curve.CreateTransformed(t)),
-                _ => throw new Autodesk.Revit.Exceptions.InvalidOperationException("The element has no location to rotate."),
-            };
-            document.Record(() => element.Location = old);
-        }
-    }
 
     public partial class SpatialElement
     {
@@ -108,6 +66,5 @@ namespace Autodesk.Revit.DB.Architecture
 {
     public partial class Room
     {
-        public bool IsPointInRoom(XYZ point) => Contains(point, UnboundedHeight);
     }
 }

@@ -18,10 +18,6 @@ namespace Autodesk.Revit.DB
         public XYZ XDirection { get; private set; }
         public XYZ YDirection { get; private set; }
         public XYZ Normal => XDirection.CrossProduct(YDirection);
-        public static Ellipse CreateCurve(XYZ center, double xRadius, double yRadius, XYZ xAxis, XYZ yAxis, double startParameter, double endParameter)
-        {
-            return new Ellipse { Center = center, RadiusX = xRadius, RadiusY = yRadius, XDirection = xAxis.Normalize(), YDirection = yAxis.Normalize(), Start = startParameter, End = endParameter };
-        }
         protected override XYZ PointAt(double a)
         {
             return Center + XDirection * (RadiusX * Math.Cos(a)) + YDirection * (RadiusY * Math.Sin(a));
@@ -60,15 +56,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public partial class CurveArray : IEnumerable
-    {
-        public List<Curve> Items { get; } = new();
-        public int Size => Items.Count;
-        public bool IsEmpty => Items.Count == 0;
-        public void Append(Curve curve) { Items.Add(curve); }
-        public Curve get_Item(int index) { return Items[index]; }
-        public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
-    }
 
     public partial class Edge : GeometryObject
     {
@@ -93,10 +80,6 @@ namespace Autodesk.Revit.DB
         public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
     }
 
-    public partial class Mesh : GeometryObject
-    {
-        public List<XYZ> Vertices { get; } = new();
-    }
 
     /// <summary>
     /// A face holds its edge loops, area, normal and the mesh a test gives it; Triangulate returns that mesh.
@@ -105,23 +88,11 @@ namespace Autodesk.Revit.DB
     {
         public EdgeArrayArray EdgeLoops { get; } = new EdgeArrayArray();
         public double Area { get; set; }
-        public XYZ FaceNormal { get; set; } = XYZ.BasisZ;
         public XYZ Origin { get; set; } = XYZ.Zero;
-        public ElementId MaterialElementId { get; set; } = ElementId.InvalidElementId;
-        public Mesh Mesh { get; set; } = new Mesh();
-        public Mesh Triangulate() { return Mesh; }
-        public Mesh Triangulate(double levelOfDetail) { return Mesh; }
-        public XYZ ComputeNormal(UV point) { return FaceNormal; }
-        public IList<CurveLoop> GetEdgesAsCurveLoops()
-        {
-            return EdgeLoops.Items.Select(l => CurveLoop.Create(l.Items.Select(e => e.Curve).ToList())).ToList();
-        }
     }
 
     public partial class PlanarFace : Face
     {
-        public XYZ XVector { get; set; } = XYZ.BasisX;
-        public XYZ YVector { get; set; } = XYZ.BasisY;
     }
 
     public partial class FaceArray : IEnumerable
@@ -139,7 +110,6 @@ namespace Autodesk.Revit.DB
         /// <summary>Test helper: an empty solid, to be given faces and edges.</summary>
         public Solid() : this(new List<CurveLoop>(), XYZ.BasisZ, 0) { }
         public FaceArray Faces { get; } = new FaceArray();
-        public EdgeArray Edges { get; } = new EdgeArray();
     }
 
     public enum BooleanOperationsType { Union, Difference, Intersect }
@@ -169,14 +139,12 @@ namespace Autodesk.Revit.DB
         public GeometryElement SymbolGeometry { get; set; } = new GeometryElement(new GeometryObject[0]);
         public Transform Transform { get; set; } = Transform.Identity;
         public GeometryElement GetInstanceGeometry() { return SymbolGeometry.GetTransformed(Transform); }
-        public GeometryElement GetSymbolGeometry() { return SymbolGeometry; }
     }
 
     public partial class ModelCurveArray : IEnumerable
     {
         public List<ModelCurve> Items { get; } = new();
         public int Size => Items.Count;
-        public bool IsEmpty => Items.Count == 0;
         public void Append(ModelCurve curve) { Items.Add(curve); }
         public void Insert(ModelCurve curve, int index) { Items.Insert(index, curve); }
         public ModelCurve this[int index] => Items[index];

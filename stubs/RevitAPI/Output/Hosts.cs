@@ -93,9 +93,6 @@ namespace Autodesk.Revit.DB
     {
         public Opening(Document document, Element host) : base(document) { Host = host; }
         public Element Host { get; set; }
-        public bool IsRectBoundary { get; set; }
-        public IList<XYZ> BoundaryRect { get; set; } = new List<XYZ>();
-        public CurveArray BoundaryCurves { get; set; } = new CurveArray();
     }
 
     public enum MaterialFunctionAssignment { None, Structure, Substrate, Insulation, Finish1, Finish2, Membrane, StructuralDeck }
@@ -117,15 +114,11 @@ namespace Autodesk.Revit.DB
     {
         public List<CompoundStructureLayer> Layers { get; } = new();
         public IList<CompoundStructureLayer> GetLayers() { return Layers; }
-        public int LayerCount => Layers.Count;
-        public double GetWidth() { return Layers.Sum(x => x.Width); }
     }
 
     public partial class Material : Element
     {
         public Material(Document document, string name) : base(document) { Name = name; }
-        public string MaterialClass { get; set; }
-        public string MaterialCategory { get; set; }
         public ElementId ThermalAssetId { get; set; } = ElementId.InvalidElementId;
     }
 

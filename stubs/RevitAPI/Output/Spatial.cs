@@ -39,14 +39,6 @@ namespace Autodesk.Revit.DB
     public partial class ProjectInfo : Element
     {
         public string Number { get; set; }
-        public string ClientName { get; set; }
-        public string Address { get; set; }
-        public string BuildingName { get; set; }
-        public string Author { get; set; }
-        public string OrganizationName { get; set; }
-        public string OrganizationDescription { get; set; }
-        public string IssueDate { get; set; }
-        public string Status { get; set; }
     }
 
     public partial class AreaVolumeSettings : Element
@@ -69,9 +61,6 @@ namespace Autodesk.Revit.DB.Architecture
 {
     public partial class Room
     {
-        public Level UpperLimit { get; set; }
-        public double LimitOffset { get; set; }
-        public double BaseOffset { get; set; }
     }
 }
 
@@ -79,9 +68,6 @@ namespace Autodesk.Revit.DB.Mechanical
 {
     public partial class Space
     {
-        public Level UpperLimit { get; set; }
-        public double LimitOffset { get; set; }
-        public double BaseOffset { get; set; }
         public Zone Zone { get; set; }
     }
 

@@ -80,7 +80,6 @@ namespace Autodesk.Revit.UI
         public string Name { get; }
         public string Title { get; set; }
         public string TabName { get; }
-        public bool Enabled { get; set; } = true;
         public bool Visible { get; set; } = true;
         public IReadOnlyList<RibbonPanelEntry> Layout => _layout.ToList();
 
@@ -137,7 +136,6 @@ namespace Autodesk.Revit.UI
         public ContextualHelp(ContextualHelpType helpType, string helpPath) { HelpType = helpType; HelpPath = helpPath; }
         public ContextualHelpType HelpType { get; }
         public string HelpPath { get; }
-        public string HelpTopicUrl { get; set; }
     }
 
     public enum RibbonItemType { PushButton, PulldownButton, SplitButton, ToggleButton, RadioButtonGroup, ComboBox, ComboBoxMember, TextBox }
@@ -152,10 +150,8 @@ namespace Autodesk.Revit.UI
         public string ToolTip { get; set; }
         public string LongDescription { get; set; }
         internal object ToolTipImageValue;
-        public System.Windows.Media.ImageSource ToolTipImage { get => (System.Windows.Media.ImageSource)ToolTipImageValue; set => ToolTipImageValue = value; }
         internal ContextualHelp Help;
         public void SetContextualHelp(ContextualHelp contextualHelp) => Help = contextualHelp;
-        public ContextualHelp GetContextualHelp() => Help;
         internal abstract RibbonItem CreateItem();
 
         internal void CopyTo(RibbonItem item)
@@ -173,7 +169,6 @@ namespace Autodesk.Revit.UI
     {
         protected ButtonData(string name, string text) : base(name) { Text = text; }
         internal object ImageValue, LargeImageValue;
-        public System.Windows.Media.ImageSource Image { get => (System.Windows.Media.ImageSource)ImageValue; set => ImageValue = value; }
         public System.Windows.Media.ImageSource LargeImage { get => (System.Windows.Media.ImageSource)LargeImageValue; set => LargeImageValue = value; }
 
         internal void CopyButton(RibbonButton button)
@@ -266,7 +261,6 @@ namespace Autodesk.Revit.UI
         public ComboBoxMemberData(string name, string text) : base(name) { Text = text; }
         public string GroupName { get; set; }
         internal object ImageValue;
-        public System.Windows.Media.ImageSource Image { get => (System.Windows.Media.ImageSource)ImageValue; set => ImageValue = value; }
         internal override RibbonItem CreateItem() { var m = new ComboBoxMember { GroupName = GroupName }; CopyTo(m); return m; }
     }
 
@@ -284,27 +278,21 @@ namespace Autodesk.Revit.UI
         public string ItemText { get; set; }
         public string ToolTip { get; set; }
         public string LongDescription { get; set; }
-        public bool Enabled { get; set; } = true;
         public bool Visible { get; set; } = true;
         internal object ToolTipImageValue;
-        public System.Windows.Media.ImageSource ToolTipImage { get => (System.Windows.Media.ImageSource)ToolTipImageValue; set => ToolTipImageValue = value; }
         internal ContextualHelp Help;
         public void SetContextualHelp(ContextualHelp contextualHelp) => Help = contextualHelp;
-        public ContextualHelp GetContextualHelp() => Help;
         public abstract RibbonItemType ItemType { get; }
 
         /// <summary>Stand-in read-back: the panel the item is on, whether it is in a stack or the slide-out.</summary>
         public RibbonPanel Panel { get; internal set; }
         public bool IsStacked { get; internal set; }
         public bool IsInSlideOut { get; internal set; }
-        /// <summary>Stand-in read-back: whether an image has been set on the item.</summary>
-        public bool HasImage => ToolTipImageValue is not null || (this is RibbonButton b && (b.ImageValue is not null || b.LargeImageValue is not null));
     }
 
     public abstract partial class RibbonButton : RibbonItem
     {
         internal object ImageValue, LargeImageValue;
-        public System.Windows.Media.ImageSource Image { get => (System.Windows.Media.ImageSource)ImageValue; set => ImageValue = value; }
         public System.Windows.Media.ImageSource LargeImage { get => (System.Windows.Media.ImageSource)LargeImageValue; set => LargeImageValue = value; }
     }
 
@@ -344,8 +332,6 @@ namespace Autodesk.Revit.UI
     public partial class SplitButton : PulldownButton
     {
         private PushButton _current;
-        public PushButton CurrentButton { get => _current ?? GetItems().FirstOrDefault(); set => _current = value; }
-        public bool IsSynchronizedWithCurrentItem { get; set; } = true;
         public override RibbonItemType ItemType => RibbonItemType.SplitButton;
     }
 
@@ -381,7 +367,6 @@ namespace Autodesk.Revit.UI
             return member;
         }
 
-        public IList<ComboBoxMember> AddItems(IList<ComboBoxMemberData> memberData) => memberData.Select(AddItem).ToList();
         public void AddSeparator() => SeparatorCount++;
         public IList<ComboBoxMember> GetItems() => _items.ToList();
         public ComboBoxMember Current { get; set; }
@@ -397,9 +382,7 @@ namespace Autodesk.Revit.UI
     public partial class TextBox : RibbonItem
     {
         public object Value { get; set; }
-        public string PromptText { get; set; }
         public double Width { get; set; }
-        public bool ShowImageAsButton { get; set; }
         public override RibbonItemType ItemType => RibbonItemType.TextBox;
     }
 }

@@ -11,9 +11,7 @@ namespace Autodesk.Revit.UI
 
     public enum TaskDialogResult { None = 0, Ok = 1, Cancel = 2, Retry = 4, Yes = 6, No = 7, Close = 8, CommandLink1 = 1001, CommandLink2 = 1002, CommandLink3 = 1003, CommandLink4 = 1004 }
 
-    public enum TaskDialogIcon { TaskDialogIconNone = 0, TaskDialogIconWarning = 1, TaskDialogIconError = 2, TaskDialogIconInformation = 3, TaskDialogIconShield = 4 }
 
-    public enum TaskDialogCommandLinkId { CommandLink1 = 1001, CommandLink2 = 1002, CommandLink3 = 1003, CommandLink4 = 1004 }
 
     public partial class TaskDialog
     {
@@ -30,21 +28,12 @@ namespace Autodesk.Revit.UI
         public string MainContent { get; set; }
         public string FooterText { get; set; }
         public string ExpandedContent { get; set; }
-        public string VerificationText { get; set; }
-        public string ExtraCheckBoxText { get; set; }
         public bool TitleAutoPrefix { get; set; } = true;
-        public bool AllowCancellation { get; set; } = true;
-        public TaskDialogIcon MainIcon { get; set; }
         public TaskDialogCommonButtons CommonButtons { get; set; } = TaskDialogCommonButtons.Close;
         public TaskDialogResult DefaultButton { get; set; }
-        public Dictionary<TaskDialogCommandLinkId, string> CommandLinks { get; } = new Dictionary<TaskDialogCommandLinkId, string>();
         /// <summary>Stand-in read-back: the answer this dialog gave.</summary>
         public TaskDialogResult Result { get; private set; }
 
-        public void AddCommandLink(TaskDialogCommandLinkId id, string mainContent) => CommandLinks[id] = mainContent;
-        public void AddCommandLink(TaskDialogCommandLinkId id, string mainContent, string supportingContent) => CommandLinks[id] = mainContent;
-        public bool WasVerificationChecked() => false;
-        public bool WasExtraCheckBoxChecked() => false;
 
         public TaskDialogResult Show()
         {

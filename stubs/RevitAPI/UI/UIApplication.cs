@@ -33,7 +33,6 @@ namespace Autodesk.Revit.UI
         /// <summary>Test helper: the data a command gets when its button is pressed.</summary>
         public ExternalCommandData(UIApplication application) { Application = application; }
         public UIApplication Application { get; set; }
-        public IDictionary<string, string> JournalData { get; set; } = new Dictionary<string, string>();
         public View View => Application?.ActiveUIDocument?.ActiveView;
     }
 
@@ -51,11 +50,6 @@ namespace Autodesk.Revit.UI
         public IntPtr MainWindowHandle { get; set; } = IntPtr.Zero;
         public bool IsValidObject => true;
 
-        public UIDocument OpenAndActivateDocument(string fileName)
-        {
-            ActiveUIDocument = new UIDocument(Application.OpenDocumentFile(fileName));
-            return ActiveUIDocument;
-        }
 
         public void CreateRibbonTab(string tabName) => Application.Ribbon.CreateTab(tabName);
         public RibbonPanel CreateRibbonPanel(string tabName, string panelName) => Application.Ribbon.CreatePanel(tabName, panelName);
@@ -64,7 +58,6 @@ namespace Autodesk.Revit.UI
         public List<RibbonPanel> GetRibbonPanels() => Application.Ribbon.GetPanels(Ribbon.AddInsTab);
 
         public event EventHandler<Autodesk.Revit.UI.Events.ApplicationClosingEventArgs> ApplicationClosing;
-        internal void RaiseApplicationClosing() => ApplicationClosing?.Invoke(this, new Autodesk.Revit.UI.Events.ApplicationClosingEventArgs());
     }
 
     /// <summary>What an external application gets in OnStartup: the ribbon to build and the application's events.</summary>
@@ -83,7 +76,6 @@ namespace Autodesk.Revit.UI
 
         public Autodesk.Revit.ApplicationServices.ControlledApplication ControlledApplication { get; }
         public IntPtr MainWindowHandle { get; set; } = IntPtr.Zero;
-        public bool IsLateAddinLoading => false;
 
         /// <summary>A tab name already used (or a built-in tab's) is refused with an ArgumentException.</summary>
         public void CreateRibbonTab(string tabName) => _application.Ribbon.CreateTab(tabName);
@@ -97,8 +89,6 @@ namespace Autodesk.Revit.UI
 
         public event EventHandler<Autodesk.Revit.UI.Events.ApplicationClosingEventArgs> ApplicationClosing;
 
-        /// <summary>Test helper: raises ApplicationClosing as the host does when it closes.</summary>
-        public void RaiseApplicationClosing() => ApplicationClosing?.Invoke(this, new Autodesk.Revit.UI.Events.ApplicationClosingEventArgs());
     }
 
     public partial class UIDocument
@@ -113,9 +103,6 @@ namespace Autodesk.Revit.UI
         public Autodesk.Revit.UI.Selection.Selection Selection { get; }
         public View ActiveView { get => Document.ActiveView; set => Document.ActiveView = value; }
         public UIApplication Application { get; set; }
-        public void RefreshActiveView() { }
-        public void ShowElements(ElementId elementId) { }
-        public void ShowElements(ICollection<ElementId> elementIds) { }
     }
 }
 
@@ -123,27 +110,13 @@ namespace Autodesk.Revit.UI.Selection
 {
     using Autodesk.Revit.DB;
 
-    public enum ObjectType { Nothing = 0, Element = 1, PointOnElement = 2, Edge = 3, Face = 4, LinkedElement = 5 }
 
-    public interface ISelectionFilter
-    {
-        bool AllowElement(Element elem);
-        bool AllowReference(Reference reference, XYZ position);
-    }
 
     /// <summary>The selection holds the ids set on it; picking needs a user and is refused as cancelled.</summary>
     public partial class Selection
     {
         private List<ElementId> _ids = new List<ElementId>();
-        public ICollection<ElementId> GetElementIds() => _ids.ToList();
-        public void SetElementIds(ICollection<ElementId> elementIds) => _ids = elementIds?.ToList() ?? new List<ElementId>();
 
-        public Reference PickObject(ObjectType objectType, string statusPrompt = null)
-            => throw new Autodesk.Revit.Exceptions.OperationCanceledException("No user to pick in the stand-in.");
-        public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt = null)
-            => throw new Autodesk.Revit.Exceptions.OperationCanceledException("No user to pick in the stand-in.");
-        public IList<Reference> PickObjects(ObjectType objectType, string statusPrompt = null)
-            => throw new Autodesk.Revit.Exceptions.OperationCanceledException("No user to pick in the stand-in.");
     }
 }
 
