@@ -6,14 +6,10 @@ namespace Autodesk.Revit.Attributes
 {
     public enum TransactionMode { Automatic = 0, Manual = 1, ReadOnly = 2 }
 
-
-
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public partial class TransactionAttribute : Attribute
     {
         public TransactionAttribute(TransactionMode mode) { Mode = mode; }
         public TransactionMode Mode { get; }
     }
-
-
 }

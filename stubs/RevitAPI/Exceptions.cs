@@ -39,5 +39,4 @@ namespace Autodesk.Revit.Exceptions
     {
         public FileNotFoundException(string message) : base(message) { }
     }
-
 }

@@ -1,5 +1,5 @@
-// Revit API stand-in (Autodesk.Revit.DB): members that 003's analysis code (SimpleAna) calls, added to
-// the partial stand-in types.
+// Part of the plain stand-in for the Revit API (the host program's assemblies), not the real API.
+// Members that 003's analysis code (SimpleAna) calls, added to the partial stand-in types.
 namespace Autodesk.Revit.DB
 {
     public abstract partial class Curve

@@ -12,7 +12,6 @@ namespace Autodesk.Revit.ApplicationServices
 {
     public partial class Application
     {
-        private readonly List<Document> _documents = new List<Document>();
         private readonly Dictionary<string, Document> _files = new Dictionary<string, Document>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>Test helper: a stand-in application (Revit 2024 by default).</summary>
@@ -29,12 +28,7 @@ namespace Autodesk.Revit.ApplicationServices
         /// <summary>The ribbon of this session (tabs and their panels), shared by the UI objects.</summary>
         internal readonly Autodesk.Revit.UI.Ribbon Ribbon = new Autodesk.Revit.UI.Ribbon();
 
-        internal void AddDocument(Document document) { if (!_documents.Contains(document)) _documents.Add(document); }
-        internal void RemoveDocument(Document document)
-        {
-            _documents.Remove(document);
-            DocumentClosing?.Invoke(this, new DocumentClosingEventArgs(document));
-        }
+        internal void RemoveDocument(Document document) => DocumentClosing?.Invoke(this, new DocumentClosingEventArgs());
 
         /// <summary>Test helper: the document OpenDocumentFile and LoadFamily give for a path.</summary>
         public void RegisterDocument(string path, Document document) => _files[path ?? string.Empty] = document;
@@ -61,22 +55,14 @@ namespace Autodesk.Revit.ApplicationServices
                 document = new Document(this, fileName, string.Equals(Path.GetExtension(fileName), ".rfa", StringComparison.OrdinalIgnoreCase));
                 _files[fileName] = document;
             }
-            Reopen(document);
+            document.Reopen();
             return document;
         }
 
         public Document OpenDocumentFile(ModelPath modelPath, OpenOptions openOptions) => OpenDocumentFile(modelPath?.ToString());
 
-        internal void Reopen(Document document)
-        {
-            document.Reopen();
-            AddDocument(document);
-        }
-
         public event EventHandler<DocumentClosingEventArgs> DocumentClosing;
-        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
         public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized;
-
     }
 
     /// <summary>The application as an external application sees it during OnStartup.</summary>
@@ -86,31 +72,17 @@ namespace Autodesk.Revit.ApplicationServices
         internal Application Application { get; }
 
         public string VersionNumber => Application.VersionNumber;
-        public string SharedParametersFilename { get => Application.SharedParametersFilename; set => Application.SharedParametersFilename = value; }
 
         public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized
         {
             add => Application.ApplicationInitialized += value;
             remove => Application.ApplicationInitialized -= value;
         }
-
-        public event EventHandler<DocumentClosingEventArgs> DocumentClosing
-        {
-            add => Application.DocumentClosing += value;
-            remove => Application.DocumentClosing -= value;
-        }
-
-        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened
-        {
-            add => Application.DocumentOpened += value;
-            remove => Application.DocumentOpened -= value;
-        }
     }
 }
 
 namespace Autodesk.Revit.DB
 {
-
     public partial class Document
     {
         internal void Reopen() { IsValidObject = true; }
@@ -119,23 +91,9 @@ namespace Autodesk.Revit.DB
 
 namespace Autodesk.Revit.DB.Events
 {
-    public partial class RevitAPIEventArgs : EventArgs
-    {
-    }
+    public partial class ApplicationInitializedEventArgs : EventArgs { }
 
-    public partial class ApplicationInitializedEventArgs : RevitAPIEventArgs { }
-
-    public partial class DocumentClosingEventArgs : RevitAPIEventArgs
-    {
-        internal DocumentClosingEventArgs(Document document) { Document = document; }
-        public Document Document { get; }
-    }
-
-    public partial class DocumentOpenedEventArgs : RevitAPIEventArgs
-    {
-        internal DocumentOpenedEventArgs(Document document) { Document = document; }
-        public Document Document { get; }
-    }
+    public partial class DocumentClosingEventArgs : EventArgs { }
 }
 
 namespace Autodesk.Revit.Creation
@@ -148,6 +106,5 @@ namespace Autodesk.Revit.Creation
         internal Application() { }
         public CategorySet NewCategorySet() => new CategorySet();
         public InstanceBinding NewInstanceBinding(CategorySet categorySet) => new InstanceBinding(categorySet);
-        public InstanceBinding NewInstanceBinding() => new InstanceBinding();
     }
 }

@@ -1,6 +1,6 @@
 // Part of the plain stand-in for the Revit API (the host program's assemblies), not the real API.
 // FilteredElementCollector: filters a document's live elements (in id order) by class, category,
-// type/instance and element filters.
+// type/instance.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,12 +54,4 @@ namespace Autodesk.Revit.DB
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
         public void Dispose() { }
     }
-
-
-
-
-
-
-
-
 }

@@ -31,7 +31,6 @@ namespace Autodesk.Revit.DB
             ParameterBindings = new BindingMap(this);
             Create = new Autodesk.Revit.Creation.Document(this);
             if (isFamilyDocument) FamilyManager = new FamilyManager(this);
-            Application.AddDocument(this);
         }
 
         public Autodesk.Revit.ApplicationServices.Application Application { get; }
@@ -48,13 +47,11 @@ namespace Autodesk.Revit.DB
             set => _title = value;
         }
         public bool IsLinked { get; set; }
-        public bool IsReadOnly { get; set; }
         public bool IsValidObject { get; private set; } = true;
         /// <summary>For a family document opened by EditFamily: the family it was opened from.</summary>
         public Family OwnerFamily { get; internal set; }
         /// <summary>The category of the family a family document defines.</summary>
         public Category FamilyCategory { get; set; }
-        public View ActiveView { get; set; }
 
         /// <summary>True while a transaction is open on this document.</summary>
         public bool IsModifiable => OpenTransactions > 0;
@@ -73,8 +70,6 @@ namespace Autodesk.Revit.DB
             if (string.IsNullOrEmpty(uniqueId)) return null;
             return _elements.Values.FirstOrDefault(e => e.UniqueId == uniqueId);
         }
-
-        public Element GetElement(Reference reference) => reference is null ? null : GetElement(reference.ElementId);
 
         /// <summary>Adds an element to the document and gives it its id (used by element constructors).</summary>
         internal void AddElement(Element element)
@@ -99,16 +94,6 @@ namespace Autodesk.Revit.DB
             return deleted;
         }
 
-        public ICollection<ElementId> Delete(ICollection<ElementId> elementIds)
-        {
-            var deleted = new List<ElementId>();
-            foreach (var id in elementIds.ToList())
-            {
-                if (GetElement(id) is not null) deleted.AddRange(Delete(id));
-            }
-            return deleted;
-        }
-
         private void DeleteCore(Element element, List<ElementId> deleted)
         {
             if (!_elements.ContainsKey(element.Id.Value)) return;
@@ -121,9 +106,7 @@ namespace Autodesk.Revit.DB
             deleted.Add(element.Id);
         }
 
-        public void Regenerate() { RegenerateCount++; }
-        /// <summary>How many times Regenerate was called (stand-in read-back).</summary>
-        public int RegenerateCount { get; private set; }
+        public void Regenerate() { }
 
         internal void EnsureModifiable()
         {
@@ -263,9 +246,6 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
-        public bool LoadFamily(string filename, out Family family) => LoadFamily(filename, null, out family);
-        public bool LoadFamily(string filename) => LoadFamily(filename, null, out _);
-
         // ----- files -----
 
         /// <summary>Writes a small text file naming the document (the stand-in keeps no model format).</summary>
@@ -277,8 +257,6 @@ namespace Autodesk.Revit.DB
             PathName = filepath;
             _title = null;
         }
-
-        public void SaveAs(string filepath) => SaveAs(filepath, null);
 
         public void Save()
         {
@@ -294,8 +272,6 @@ namespace Autodesk.Revit.DB
             Application.RemoveDocument(this);
             return true;
         }
-
-        public bool Close() => Close(true);
 
         public void Dispose() { }
 
@@ -318,7 +294,6 @@ namespace Autodesk.Revit.DB
     {
         protected ModelPath(string path) { Path = path; }
         internal string Path { get; }
-        public bool Empty => string.IsNullOrEmpty(Path);
         public override string ToString() => Path;
     }
 
@@ -326,7 +301,6 @@ namespace Autodesk.Revit.DB
     {
         public FilePath(string path) : base(path) { }
     }
-
 
     /// <summary>The document's settings: its categories.</summary>
     public partial class Settings
@@ -356,15 +330,6 @@ namespace Autodesk.Revit.DB
             return category;
         }
 
-        public Category get_Item(string name) => _categories.Values.FirstOrDefault(c => c.Name == name);
-
-        public Category get_Item(ElementId id)
-        {
-            var bic = (BuiltInCategory)id.IntegerValue;
-            return Enum.IsDefined(typeof(BuiltInCategory), bic) ? get_Item(bic) : null;
-        }
-
-        public int Size => _categories.Count;
         public IEnumerator<Category> GetEnumerator() => _categories.Values.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -181,14 +181,10 @@ namespace Autodesk.Revit.DB
         public static Category GetCategory(Document document, BuiltInCategory categoryId)
             => document.Settings.Categories.get_Item(categoryId);
 
-        public static Category GetCategory(Document document, ElementId categoryId)
-            => document.Settings.Categories.get_Item(categoryId);
-
         public override bool Equals(object obj) => obj is Category c && c.Id == Id;
         public override int GetHashCode() => Id.GetHashCode();
         public override string ToString() => Name;
     }
-
 
     public partial class CategorySet : IEnumerable<Category>
     {
@@ -289,12 +285,5 @@ namespace Autodesk.Revit.DB
     public partial class ProjectInfo : Element
     {
         public ProjectInfo(Document document) : base(document, BuiltInCategory.OST_ProjectInformation) { Name = "Project Information"; }
-    }
-
-    /// <summary>A reference to (part of) an element.</summary>
-    public partial class Reference
-    {
-        public Reference(Element element) { ElementId = element.Id; }
-        public ElementId ElementId { get; }
     }
 }

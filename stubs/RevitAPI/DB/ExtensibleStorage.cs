@@ -128,7 +128,5 @@ namespace Autodesk.Revit.DB
             _entities[guid] = entity.Clone();
             Document?.Record(() => { if (had) _entities[guid] = old; else _entities.Remove(guid); });
         }
-
-
     }
 }

@@ -36,7 +36,6 @@ namespace Autodesk.Revit.DB
         public double DistanceTo(XYZ source) => Subtract(source).GetLength();
         public bool IsZeroLength() => GetLength() < 1e-9;
 
-
         /// <summary>The angle (0..2pi) from this vector to the other, turning about the normal.</summary>
         public double AngleOnPlaneTo(XYZ right, XYZ normal)
         {
@@ -53,7 +52,6 @@ namespace Autodesk.Revit.DB
 
         public override string ToString() => $"({X:0.000000000}, {Y:0.000000000}, {Z:0.000000000})";
     }
-
 
     /// <summary>An affine transform: point' = Origin + x BasisX + y BasisY + z BasisZ.</summary>
     public partial class Transform
@@ -88,7 +86,6 @@ namespace Autodesk.Revit.DB
 
         /// <summary>The same transform with its basis vectors scaled (the origin stays).</summary>
         public Transform ScaleBasis(double scale) => new Transform(Origin, BasisX * scale, BasisY * scale, BasisZ * scale);
-
 
         public XYZ OfVector(XYZ vector) => BasisX * vector.X + BasisY * vector.Y + BasisZ * vector.Z;
         public XYZ OfPoint(XYZ point) => Origin + OfVector(point);
@@ -139,7 +136,6 @@ namespace Autodesk.Revit.DB
     {
     }
 
-
     public partial class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
     {
         private readonly List<GeometryObject> _items;
@@ -182,7 +178,6 @@ namespace Autodesk.Revit.DB
             if (endParameter <= startParameter) throw new Autodesk.Revit.Exceptions.ArgumentException("The end parameter must be greater than the start.");
             Start = startParameter; End = endParameter; IsBound = true;
         }
-
 
         public abstract Curve CreateTransformed(Transform transform);
         public abstract Curve CreateReversed();
@@ -230,7 +225,6 @@ namespace Autodesk.Revit.DB
                 throw new Autodesk.Revit.Exceptions.ArgumentsInconsistentException("The points are too close together.");
             return new Line(endpoint1, (endpoint2 - endpoint1).Normalize(), 0, length);
         }
-
 
         /// <summary>The host program's short-curve tolerance in feet (about 0.8 mm).</summary>
         internal const double ShortCurveTolerance = 0.00256026455729167;
@@ -382,7 +376,6 @@ namespace Autodesk.Revit.DB
         /// <summary>The area of the outer loop (projected on the plane normal to the direction) times the depth.</summary>
         public double Volume => Profile.Count == 0 ? 0 : Math.Abs(SignedArea(Profile[0].Points())) * Depth
             - Profile.Skip(1).Sum(l => Math.Abs(SignedArea(l.Points()))) * Depth;
-
 
         private double SignedArea(IList<XYZ> points)
         {

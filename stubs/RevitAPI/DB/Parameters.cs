@@ -87,7 +87,6 @@ namespace Autodesk.Revit.DB
         public bool Set(double value) => SetChecked(StorageType.Double, value);
         public bool Set(ElementId value) => SetChecked(StorageType.ElementId, value);
 
-
         /// <summary>Needs an open transaction on the element's document; a read-only parameter refuses the
         /// write and a value of another storage type is not taken (false).</summary>
         private bool SetChecked(StorageType storageType, object value)
@@ -258,7 +257,6 @@ namespace Autodesk.Revit.DB
 
     public partial class InstanceBinding : ElementBinding
     {
-        public InstanceBinding() { }
         public InstanceBinding(CategorySet categories) : base(categories) { }
         internal override bool Covers(Element element)
             => element is not ElementType && element.Category is not null && Categories.Contains(element.Category);
@@ -362,7 +360,6 @@ namespace Autodesk.Revit.DB
                 element.RemoveParametersRecorded(p => Definition.Same(p.Definition, entry.Definition));
         }
 
-
         public IEnumerator<Binding> GetEnumerator() => _entries.Select(e => (Binding)e.Binding).ToList().GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
@@ -419,7 +416,6 @@ namespace Autodesk.Revit.DB
             }
         }
     }
-
 
     /// <summary>The element a shared parameter has in a document once it is bound or added.</summary>
     public partial class SharedParameterElement : Element

@@ -43,7 +43,6 @@ namespace Autodesk.Revit.DB
             set => get_Parameter(BuiltInParameter.ROOM_AREA)?.SetRaw(value);
         }
 
-
         /// <summary>Test helper: the boundary loops GetBoundarySegments returns.</summary>
         public List<IList<BoundarySegment>> BoundaryLoops { get; } = new List<IList<BoundarySegment>>();
 
@@ -65,7 +64,6 @@ namespace Autodesk.Revit.DB
             Name = name;
             AddParameter(BuiltInParameter.AREA_SCHEME_NAME, StorageType.String, name);
         }
-
     }
 
     public partial class BoundarySegment

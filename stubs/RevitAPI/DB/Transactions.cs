@@ -62,7 +62,6 @@ namespace Autodesk.Revit.DB
             return _status;
         }
 
-
         private void EnsureStarted()
         {
             if (_status != TransactionStatus.Started)
@@ -75,7 +74,6 @@ namespace Autodesk.Revit.DB
             if (_status == TransactionStatus.Started) RollBack();
         }
     }
-
 
     /// <summary>Groups transactions: Commit and Assimilate keep what they did, RollBack undoes all of it.</summary>
     public partial class TransactionGroup : IDisposable
@@ -141,7 +139,6 @@ namespace Autodesk.Revit.DB
             if (_document.OpenTransactions > 0)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("A transaction is still open inside the group.");
         }
-
 
         /// <summary>A group still open when disposed is rolled back.</summary>
         public void Dispose()

@@ -149,7 +149,6 @@ namespace Autodesk.Revit.DB
             throw new Autodesk.Revit.Exceptions.ArgumentException("The given unit is not a measurable unit known to the stand-in: " + id);
         }
 
-
         public static double ConvertToInternalUnits(double value, ForgeTypeId unitTypeId)
         {
             var (factor, offset) = Lookup(unitTypeId);
@@ -161,7 +160,6 @@ namespace Autodesk.Revit.DB
             var (factor, offset) = Lookup(unitTypeId);
             return (value - offset) / factor;
         }
-
     }
 
     public static partial class ParameterUtils

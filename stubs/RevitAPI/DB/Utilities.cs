@@ -10,8 +10,6 @@ namespace Autodesk.Revit.DB
     /// its enum name, a category's is its name without "OST_", an id's is its last path part.</summary>
     public static partial class LabelUtils
     {
-
-
         public static string GetLabelForSpec(ForgeTypeId specTypeId) => LastPart(specTypeId);
 
         private static string LastPart(ForgeTypeId id)
@@ -23,7 +21,6 @@ namespace Autodesk.Revit.DB
             return dash >= 0 ? text.Substring(0, dash) : text;
         }
     }
-
 
     public partial class SpatialElement
     {

@@ -56,7 +56,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-
     public partial class Edge : GeometryObject
     {
         public Curve Curve { get; set; }
@@ -79,7 +78,6 @@ namespace Autodesk.Revit.DB
         public void Append(EdgeArray loop) { Items.Add(loop); }
         public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
     }
-
 
     /// <summary>
     /// A face holds its edge loops, area, normal and the mesh a test gives it; Triangulate returns that mesh.

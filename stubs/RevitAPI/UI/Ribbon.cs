@@ -37,7 +37,7 @@ namespace Autodesk.Revit.UI
                 throw new Autodesk.Revit.Exceptions.ArgumentException("There is no tab named \"" + tabName + "\".");
             if (panels.Any(p => p.Name == panelName))
                 throw new Autodesk.Revit.Exceptions.ArgumentException("The tab \"" + tabName + "\" already has a panel named \"" + panelName + "\".");
-            var panel = new RibbonPanel(tabName, panelName);
+            var panel = new RibbonPanel(panelName);
             panels.Add(panel);
             return panel;
         }
@@ -70,17 +70,9 @@ namespace Autodesk.Revit.UI
         private readonly List<RibbonPanelEntry> _layout = new List<RibbonPanelEntry>();
         private bool _inSlideOut;
 
-        internal RibbonPanel(string tabName, string name)
-        {
-            TabName = tabName;
-            Name = name;
-            Title = name;
-        }
+        internal RibbonPanel(string name) { Name = name; }
 
         public string Name { get; }
-        public string Title { get; set; }
-        public string TabName { get; }
-        public bool Visible { get; set; } = true;
         public IReadOnlyList<RibbonPanelEntry> Layout => _layout.ToList();
 
         public IList<RibbonItem> GetItems() => _layout.SelectMany(e => e.Items).ToList();
@@ -101,7 +93,6 @@ namespace Autodesk.Revit.UI
         private IList<RibbonItem> AddStack(RibbonItemData[] datas)
         {
             var items = datas.Select(Make).ToList();
-            foreach (var item in items) item.IsStacked = true;
             _layout.Add(new RibbonPanelEntry(RibbonPanelEntryKind.Stack, items));
             return items;
         }
@@ -123,7 +114,6 @@ namespace Autodesk.Revit.UI
             if (GetItems().Any(i => i.Name == data.Name))
                 throw new Autodesk.Revit.Exceptions.ArgumentException("The panel already has an item named \"" + data.Name + "\".");
             var item = data.CreateItem();
-            item.Panel = this;
             item.IsInSlideOut = _inSlideOut;
             return item;
         }
@@ -133,9 +123,7 @@ namespace Autodesk.Revit.UI
 
     public partial class ContextualHelp
     {
-        public ContextualHelp(ContextualHelpType helpType, string helpPath) { HelpType = helpType; HelpPath = helpPath; }
-        public ContextualHelpType HelpType { get; }
-        public string HelpPath { get; }
+        public ContextualHelp(ContextualHelpType helpType, string helpPath) { }
     }
 
     public enum RibbonItemType { PushButton, PulldownButton, SplitButton, ToggleButton, RadioButtonGroup, ComboBox, ComboBoxMember, TextBox }
@@ -148,10 +136,6 @@ namespace Autodesk.Revit.UI
         public string Name { get; }
         public string Text { get; set; }
         public string ToolTip { get; set; }
-        public string LongDescription { get; set; }
-        internal object ToolTipImageValue;
-        internal ContextualHelp Help;
-        public void SetContextualHelp(ContextualHelp contextualHelp) => Help = contextualHelp;
         internal abstract RibbonItem CreateItem();
 
         internal void CopyTo(RibbonItem item)
@@ -159,35 +143,21 @@ namespace Autodesk.Revit.UI
             item.Name = Name;
             item.ItemText = Text ?? Name;
             item.ToolTip = ToolTip;
-            item.LongDescription = LongDescription;
-            item.ToolTipImageValue = ToolTipImageValue;
-            item.Help = Help;
         }
     }
 
     public abstract partial class ButtonData : RibbonItemData
     {
         protected ButtonData(string name, string text) : base(name) { Text = text; }
-        internal object ImageValue, LargeImageValue;
-        public System.Windows.Media.ImageSource LargeImage { get => (System.Windows.Media.ImageSource)LargeImageValue; set => LargeImageValue = value; }
-
-        internal void CopyButton(RibbonButton button)
-        {
-            CopyTo(button);
-            button.ImageValue = ImageValue;
-            button.LargeImageValue = LargeImageValue;
-        }
     }
 
     public partial class PushButtonData : ButtonData
     {
         public PushButtonData(string name, string text, string assemblyName, string className) : base(name, text)
         {
-            AssemblyName = assemblyName;
             ClassName = className;
         }
 
-        public string AssemblyName { get; set; }
         public string ClassName { get; set; }
         public string AvailabilityClassName { get; set; }
 
@@ -200,8 +170,7 @@ namespace Autodesk.Revit.UI
 
         internal void Fill(PushButton button)
         {
-            CopyButton(button);
-            button.AssemblyName = AssemblyName;
+            CopyTo(button);
             button.ClassName = ClassName;
             button.AvailabilityClassName = AvailabilityClassName;
         }
@@ -209,7 +178,6 @@ namespace Autodesk.Revit.UI
 
     public partial class ToggleButtonData : PushButtonData
     {
-        public ToggleButtonData(string name, string text) : base(name, text, null, null) { }
         public ToggleButtonData(string name, string text, string assemblyName, string className) : base(name, text, assemblyName, className) { }
 
         internal override RibbonItem CreateItem()
@@ -227,7 +195,7 @@ namespace Autodesk.Revit.UI
         internal override RibbonItem CreateItem()
         {
             var button = new PulldownButton();
-            CopyButton(button);
+            CopyTo(button);
             return button;
         }
     }
@@ -239,7 +207,7 @@ namespace Autodesk.Revit.UI
         internal override RibbonItem CreateItem()
         {
             var button = new SplitButton();
-            CopyButton(button);
+            CopyTo(button);
             return button;
         }
     }
@@ -259,9 +227,7 @@ namespace Autodesk.Revit.UI
     public partial class ComboBoxMemberData : RibbonItemData
     {
         public ComboBoxMemberData(string name, string text) : base(name) { Text = text; }
-        public string GroupName { get; set; }
-        internal object ImageValue;
-        internal override RibbonItem CreateItem() { var m = new ComboBoxMember { GroupName = GroupName }; CopyTo(m); return m; }
+        internal override RibbonItem CreateItem() { var m = new ComboBoxMember(); CopyTo(m); return m; }
     }
 
     public partial class TextBoxData : RibbonItemData
@@ -277,28 +243,22 @@ namespace Autodesk.Revit.UI
         public string Name { get; internal set; }
         public string ItemText { get; set; }
         public string ToolTip { get; set; }
-        public string LongDescription { get; set; }
-        public bool Visible { get; set; } = true;
-        internal object ToolTipImageValue;
         internal ContextualHelp Help;
         public void SetContextualHelp(ContextualHelp contextualHelp) => Help = contextualHelp;
         public abstract RibbonItemType ItemType { get; }
 
-        /// <summary>Stand-in read-back: the panel the item is on, whether it is in a stack or the slide-out.</summary>
-        public RibbonPanel Panel { get; internal set; }
-        public bool IsStacked { get; internal set; }
+        /// <summary>Stand-in read-back: whether the item is in the slide-out.</summary>
         public bool IsInSlideOut { get; internal set; }
     }
 
     public abstract partial class RibbonButton : RibbonItem
     {
-        internal object ImageValue, LargeImageValue;
+        internal object LargeImageValue;
         public System.Windows.Media.ImageSource LargeImage { get => (System.Windows.Media.ImageSource)LargeImageValue; set => LargeImageValue = value; }
     }
 
     public partial class PushButton : RibbonButton
     {
-        public string AssemblyName { get; set; }
         public string ClassName { get; set; }
         public string AvailabilityClassName { get; set; }
         public override RibbonItemType ItemType => RibbonItemType.PushButton;
@@ -311,78 +271,51 @@ namespace Autodesk.Revit.UI
 
     public partial class PulldownButton : RibbonButton
     {
-        private readonly List<RibbonItem> _items = new List<RibbonItem>();
-        /// <summary>Stand-in read-back: count of separators added between the buttons.</summary>
-        public int SeparatorCount { get; private set; }
-
         public PushButton AddPushButton(PushButtonData buttonData)
         {
             if (buttonData is null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("buttonData");
-            var button = (PushButton)buttonData.CreateItem();
-            button.Panel = Panel;
-            _items.Add(button);
-            return button;
+            return (PushButton)buttonData.CreateItem();
         }
 
-        public void AddSeparator() => SeparatorCount++;
-        public IList<PushButton> GetItems() => _items.OfType<PushButton>().ToList();
+        public void AddSeparator() { }
         public override RibbonItemType ItemType => RibbonItemType.PulldownButton;
     }
 
     public partial class SplitButton : PulldownButton
     {
-        private PushButton _current;
         public override RibbonItemType ItemType => RibbonItemType.SplitButton;
     }
 
     public partial class RadioButtonGroup : RibbonItem
     {
-        private readonly List<ToggleButton> _items = new List<ToggleButton>();
-
         public ToggleButton AddItem(ToggleButtonData buttonData)
         {
             if (buttonData is null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("buttonData");
-            var button = (ToggleButton)buttonData.CreateItem();
-            button.Panel = Panel;
-            _items.Add(button);
-            return button;
+            return (ToggleButton)buttonData.CreateItem();
         }
 
-        public IList<ToggleButton> GetItems() => _items.ToList();
-        public ToggleButton Current { get; set; }
         public override RibbonItemType ItemType => RibbonItemType.RadioButtonGroup;
     }
 
     public partial class ComboBox : RibbonItem
     {
-        private readonly List<ComboBoxMember> _items = new List<ComboBoxMember>();
-        public int SeparatorCount { get; private set; }
-
         public ComboBoxMember AddItem(ComboBoxMemberData memberData)
         {
             if (memberData is null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("memberData");
-            var member = (ComboBoxMember)memberData.CreateItem();
-            member.Panel = Panel;
-            _items.Add(member);
-            return member;
+            return (ComboBoxMember)memberData.CreateItem();
         }
 
-        public void AddSeparator() => SeparatorCount++;
-        public IList<ComboBoxMember> GetItems() => _items.ToList();
-        public ComboBoxMember Current { get; set; }
+        public void AddSeparator() { }
         public override RibbonItemType ItemType => RibbonItemType.ComboBox;
     }
 
     public partial class ComboBoxMember : RibbonItem
     {
-        public string GroupName { get; internal set; }
         public override RibbonItemType ItemType => RibbonItemType.ComboBoxMember;
     }
 
     public partial class TextBox : RibbonItem
     {
-        public object Value { get; set; }
-        public double Width { get; set; }
         public override RibbonItemType ItemType => RibbonItemType.TextBox;
     }
 }

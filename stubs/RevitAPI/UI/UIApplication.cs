@@ -33,7 +33,6 @@ namespace Autodesk.Revit.UI
         /// <summary>Test helper: the data a command gets when its button is pressed.</summary>
         public ExternalCommandData(UIApplication application) { Application = application; }
         public UIApplication Application { get; set; }
-        public View View => Application?.ActiveUIDocument?.ActiveView;
     }
 
     public partial class UIApplication
@@ -48,16 +47,8 @@ namespace Autodesk.Revit.UI
         /// <summary>Test helper: the active document (null when no document is open).</summary>
         public UIDocument ActiveUIDocument { get; set; }
         public IntPtr MainWindowHandle { get; set; } = IntPtr.Zero;
-        public bool IsValidObject => true;
 
-
-        public void CreateRibbonTab(string tabName) => Application.Ribbon.CreateTab(tabName);
-        public RibbonPanel CreateRibbonPanel(string tabName, string panelName) => Application.Ribbon.CreatePanel(tabName, panelName);
-        public RibbonPanel CreateRibbonPanel(string panelName) => Application.Ribbon.CreatePanel(Ribbon.AddInsTab, panelName);
         public List<RibbonPanel> GetRibbonPanels(string tabName) => Application.Ribbon.GetPanels(tabName);
-        public List<RibbonPanel> GetRibbonPanels() => Application.Ribbon.GetPanels(Ribbon.AddInsTab);
-
-        public event EventHandler<Autodesk.Revit.UI.Events.ApplicationClosingEventArgs> ApplicationClosing;
     }
 
     /// <summary>What an external application gets in OnStartup: the ribbon to build and the application's events.</summary>
@@ -80,15 +71,12 @@ namespace Autodesk.Revit.UI
         /// <summary>A tab name already used (or a built-in tab's) is refused with an ArgumentException.</summary>
         public void CreateRibbonTab(string tabName) => _application.Ribbon.CreateTab(tabName);
         public RibbonPanel CreateRibbonPanel(string tabName, string panelName) => _application.Ribbon.CreatePanel(tabName, panelName);
-        public RibbonPanel CreateRibbonPanel(string panelName) => _application.Ribbon.CreatePanel(Ribbon.AddInsTab, panelName);
         public List<RibbonPanel> GetRibbonPanels(string tabName) => _application.Ribbon.GetPanels(tabName);
-        public List<RibbonPanel> GetRibbonPanels() => _application.Ribbon.GetPanels(Ribbon.AddInsTab);
 
         /// <summary>Stand-in read-back: the tabs created, in order (the Add-Ins tab first when used).</summary>
         public IReadOnlyList<string> RibbonTabs => _application.Ribbon.TabNames;
 
         public event EventHandler<Autodesk.Revit.UI.Events.ApplicationClosingEventArgs> ApplicationClosing;
-
     }
 
     public partial class UIDocument
@@ -96,34 +84,21 @@ namespace Autodesk.Revit.UI
         public UIDocument(Document document)
         {
             Document = document ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("document");
-            Selection = new Autodesk.Revit.UI.Selection.Selection();
         }
 
         public Document Document { get; }
-        public Autodesk.Revit.UI.Selection.Selection Selection { get; }
-        public View ActiveView { get => Document.ActiveView; set => Document.ActiveView = value; }
-        public UIApplication Application { get; set; }
     }
 }
 
 namespace Autodesk.Revit.UI.Selection
 {
-    using Autodesk.Revit.DB;
-
-
-
-    /// <summary>The selection holds the ids set on it; picking needs a user and is refused as cancelled.</summary>
-    public partial class Selection
-    {
-        private List<ElementId> _ids = new List<ElementId>();
-
-    }
+    /// <summary>The namespace 001 imports (an imported namespace needs one type).</summary>
+    public partial class Selection { }
 }
 
 namespace Autodesk.Revit.UI.Events
 {
-    public partial class ApplicationClosingEventArgs : Autodesk.Revit.DB.Events.RevitAPIEventArgs
+    public partial class ApplicationClosingEventArgs : EventArgs
     {
-        public ApplicationClosingEventArgs() { }
     }
 }
