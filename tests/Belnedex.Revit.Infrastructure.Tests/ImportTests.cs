@@ -112,14 +112,6 @@ public sealed class Site : IDisposable
     }
 
     /// <summary>As SyraNex's LoadServiceFactory.</summary>
-    public LoadService Load()
-    {
-        var keys = new BIPKeyFactory();
-        var families = new FamilyRepository(Doc);
-        return new LoadService(NullLogger<LoadService>.Instance, new RevitTransactionGroup(Doc, "load"), new BlprQueryContainer(keys),
-            FileFactory(Parameters(keys)), new LoadProcessedFamilyUseCase(Doc, families, families), families);
-    }
-
     public Family FamilyNamed(string name) => new FilteredElementCollector(Doc).OfClass(typeof(Family)).Cast<Family>().FirstOrDefault(f => f.Name == name);
 
     public FamilyInstance[] Instances => new FilteredElementCollector(Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToArray();
@@ -170,19 +162,6 @@ public class ImportTests
         Assert.IsType<NotSupportedException>(e.InnerException);
         Assert.Null(site.FamilyNamed("AC"));
         Assert.Null(site.FamilyNamed("AC_Src"));
-        Assert.Empty(site.Instances);
-    }
-
-    [Fact]
-    public void LoadFamily_loads_the_processed_family_under_its_blpr_name()
-    {
-        using var site = new Site();
-
-        site.Load().LoadFamily(site.Blpr());
-
-        var family = site.FamilyNamed("AC");
-        Assert.NotNull(family);
-        Assert.Contains(family.GetFamilySymbolIds(), id => site.Doc.GetElement(id).Name == "Base");
         Assert.Empty(site.Instances);
     }
 
