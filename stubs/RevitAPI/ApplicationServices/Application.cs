@@ -21,7 +21,7 @@ namespace Autodesk.Revit.ApplicationServices
         }
 
         public string VersionNumber { get; set; } = "2024";
-        public double ShortCurveTolerance => 0.00256026455729167;
+        public double ShortCurveTolerance => Line.ShortCurveTolerance;
         public Autodesk.Revit.Creation.Application Create { get; }
         public string SharedParametersFilename { get; set; } = string.Empty;
 

@@ -176,7 +176,6 @@ namespace Autodesk.Revit.DB
         public ElementId Id { get; }
         public string Name { get; set; }
         public BuiltInCategory BuiltInCategory { get; }
-        public bool IsValid => true;
 
         public static Category GetCategory(Document document, BuiltInCategory categoryId)
             => document.Settings.Categories.get_Item(categoryId);

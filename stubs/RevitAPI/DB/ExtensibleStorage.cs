@@ -55,7 +55,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public AccessLevel ReadAccessLevel { get; }
         public AccessLevel WriteAccessLevel { get; }
         internal List<string> FieldNames { get; }
-        public bool IsValidObject => true;
 
         public static Schema Lookup(Guid guid) => Registry.TryGetValue(guid, out var s) ? s : null;
     }

@@ -20,7 +20,6 @@ namespace Autodesk.Revit.DB
         }
 
         public string Name { get; private set; }
-        public bool IsValidObject => true;
 
         public TransactionStatus Start(string name)
         {
@@ -91,7 +90,6 @@ namespace Autodesk.Revit.DB
         }
 
         public string Name { get; private set; }
-        public bool IsValidObject => true;
 
         public TransactionStatus Start(string name)
         {
