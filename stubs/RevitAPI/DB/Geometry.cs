@@ -253,18 +253,66 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public partial class Arc : Curve
+    /// <summary>What arcs and ellipses share (stand-in only): a centre, two unit axes and a radius along each;
+    /// the point at angle a is Center + XDirection RadiusX cos a + YDirection RadiusY sin a. Copies,
+    /// transforms, reversals and offsets keep the kind of curve and whether it is bound.</summary>
+    public abstract partial class EllipticalCurve : Curve
     {
-        private Arc(XYZ center, double radius, XYZ xAxis, XYZ yAxis, double start, double end)
+        private protected EllipticalCurve(XYZ center, double radiusX, double radiusY, XYZ xAxis, XYZ yAxis, double start, double end)
         {
-            Center = center; Radius = radius; XDirection = xAxis.Normalize(); YDirection = yAxis.Normalize(); Start = start; End = end;
+            Center = center; AxisRadiusX = radiusX; AxisRadiusY = radiusY; XDirection = xAxis.Normalize(); YDirection = yAxis.Normalize(); Start = start; End = end;
         }
 
+        private protected double AxisRadiusX { get; }
+        private protected double AxisRadiusY { get; }
         public XYZ Center { get; }
-        public double Radius { get; }
         public XYZ XDirection { get; }
         public XYZ YDirection { get; }
         public XYZ Normal => XDirection.CrossProduct(YDirection);
+
+        /// <summary>A curve of the same kind (arc or ellipse) made of these values.</summary>
+        private protected abstract EllipticalCurve Make(XYZ center, double radiusX, double radiusY, XYZ xAxis, XYZ yAxis, double start, double end);
+
+        private Curve Like(XYZ center, double radiusX, double radiusY, XYZ xAxis, XYZ yAxis, double start, double end)
+        {
+            var curve = Make(center, radiusX, radiusY, xAxis, yAxis, start, end);
+            curve.IsBound = IsBound;
+            return curve;
+        }
+
+        protected override XYZ PointAt(double parameter)
+            => Center + XDirection * (AxisRadiusX * Math.Cos(parameter)) + YDirection * (AxisRadiusY * Math.Sin(parameter));
+        protected override Curve Copy() => Like(Center, AxisRadiusX, AxisRadiusY, XDirection, YDirection, Start, End);
+
+        public override Curve CreateTransformed(Transform transform)
+            => Like(transform.OfPoint(Center), AxisRadiusX * transform.Scale, AxisRadiusY * transform.Scale,
+                transform.OfVector(XDirection), transform.OfVector(YDirection), Start, End);
+
+        public override Curve CreateReversed()
+            => Like(Center, AxisRadiusX, AxisRadiusY, XDirection, -YDirection, 2 * Math.PI - End, 2 * Math.PI - Start);
+
+        /// <summary>The radii grow by the distance when the reference vector is on the normal's side, else shrink.</summary>
+        public override Curve CreateOffset(double offsetDist, XYZ referenceVector)
+        {
+            var shift = (Normal.DotProduct(referenceVector) >= 0 ? 1 : -1) * offsetDist;
+            if (AxisRadiusX + shift <= 0 || AxisRadiusY + shift <= 0)
+                throw new Autodesk.Revit.Exceptions.InvalidOperationException("The offset collapses the curve.");
+            return Like(Center, AxisRadiusX + shift, AxisRadiusY + shift, XDirection, YDirection, Start, End);
+        }
+
+        public override IList<XYZ> Tessellate()
+        {
+            var count = Math.Max(2, (int)Math.Ceiling((End - Start) / (Math.PI / 18)) + 1);
+            return Enumerable.Range(0, count).Select(i => PointAt(Start + (End - Start) * i / (count - 1))).ToList();
+        }
+    }
+
+    public partial class Arc : EllipticalCurve
+    {
+        private Arc(XYZ center, double radius, XYZ xAxis, XYZ yAxis, double start, double end)
+            : base(center, radius, radius, xAxis, yAxis, start, end) { }
+
+        public double Radius => AxisRadiusX;
 
         /// <summary>An arc from startAngle to endAngle (radians) about the centre in the plane of the axes.</summary>
         public static Arc Create(XYZ center, double radius, double startAngle, double endAngle, XYZ xAxis, XYZ yAxis)
@@ -298,29 +346,9 @@ namespace Autodesk.Revit.DB
         }
 
         public override double Length => Radius * (End - Start);
-        protected override XYZ PointAt(double parameter)
-            => Center + XDirection * (Radius * Math.Cos(parameter)) + YDirection * (Radius * Math.Sin(parameter));
-        protected override Curve Copy() => new Arc(Center, Radius, XDirection, YDirection, Start, End) { IsBound = IsBound };
 
-        public override Curve CreateTransformed(Transform transform)
-            => new Arc(transform.OfPoint(Center), Radius * transform.Scale, transform.OfVector(XDirection), transform.OfVector(YDirection), Start, End);
-
-        public override Curve CreateReversed()
-            => new Arc(Center, Radius, XDirection, -YDirection, 2 * Math.PI - End, 2 * Math.PI - Start);
-
-        public override Curve CreateOffset(double offsetDist, XYZ referenceVector)
-        {
-            var sign = Normal.DotProduct(referenceVector) >= 0 ? 1 : -1;
-            var radius = Radius + sign * offsetDist;
-            if (radius <= 0) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The offset collapses the arc.");
-            return new Arc(Center, radius, XDirection, YDirection, Start, End);
-        }
-
-        public override IList<XYZ> Tessellate()
-        {
-            var count = Math.Max(2, (int)Math.Ceiling((End - Start) / (Math.PI / 18)) + 1);
-            return Enumerable.Range(0, count).Select(i => PointAt(Start + (End - Start) * i / (count - 1))).ToList();
-        }
+        private protected override EllipticalCurve Make(XYZ center, double radiusX, double radiusY, XYZ xAxis, XYZ yAxis, double start, double end)
+            => new Arc(center, radiusX, xAxis, yAxis, start, end);
     }
 
     public partial class CurveLoop : IEnumerable<Curve>

@@ -111,7 +111,7 @@ namespace Autodesk.Revit.DB
         public HostObject(Document document, BuiltInCategory category) : base(document, category) { }
     }
 
-    public partial class WallType : ElementType
+    public partial class WallType : HostObjAttributes
     {
         public WallType(Document document, string name, double width) : base(document, name, BuiltInCategory.OST_Walls)
         {

@@ -10,21 +10,15 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public partial class Ellipse : Curve
+    public partial class Ellipse : EllipticalCurve
     {
-        public XYZ Center { get; private set; }
-        public double RadiusX { get; private set; }
-        public double RadiusY { get; private set; }
-        public XYZ XDirection { get; private set; }
-        public XYZ YDirection { get; private set; }
-        public XYZ Normal => XDirection.CrossProduct(YDirection);
-        protected override XYZ PointAt(double a)
+        private Ellipse(XYZ center, double radiusX, double radiusY, XYZ xAxis, XYZ yAxis, double start, double end)
+            : base(center, radiusX, radiusY, xAxis, yAxis, start, end) { }
+        public double RadiusX => AxisRadiusX;
+        public double RadiusY => AxisRadiusY;
+        private protected override EllipticalCurve Make(XYZ center, double radiusX, double radiusY, XYZ xAxis, XYZ yAxis, double start, double end)
         {
-            return Center + XDirection * (RadiusX * Math.Cos(a)) + YDirection * (RadiusY * Math.Sin(a));
-        }
-        protected override Curve Copy()
-        {
-            return new Ellipse { Center = Center, RadiusX = RadiusX, RadiusY = RadiusY, XDirection = XDirection, YDirection = YDirection, Start = Start, End = End, IsBound = IsBound };
+            return new Ellipse(center, radiusX, radiusY, xAxis, yAxis, start, end);
         }
         public override double Length
         {
@@ -36,24 +30,6 @@ namespace Autodesk.Revit.DB
                 return l;
             }
         }
-        public override Curve CreateTransformed(Transform transform)
-        {
-            return new Ellipse { Center = transform.OfPoint(Center), RadiusX = RadiusX, RadiusY = RadiusY, XDirection = transform.OfVector(XDirection), YDirection = transform.OfVector(YDirection), Start = Start, End = End, IsBound = IsBound };
-        }
-        public override Curve CreateReversed()
-        {
-            return new Ellipse { Center = Center, RadiusX = RadiusX, RadiusY = RadiusY, XDirection = XDirection, YDirection = -YDirection, Start = -End, End = -Start };
-        }
-        public override Curve CreateOffset(double offsetDist, XYZ referenceVector)
-        {
-            return new Ellipse { Center = Center, RadiusX = RadiusX + offsetDist, RadiusY = RadiusY + offsetDist, XDirection = XDirection, YDirection = YDirection, Start = Start, End = End };
-        }
-        public override IList<XYZ> Tessellate()
-        {
-            var points = new List<XYZ>();
-            for (int i = 0; i <= 32; i++) points.Add(Evaluate(i / 32.0, true));
-            return points;
-        }
     }
 
     public partial class Edge : GeometryObject
@@ -63,24 +39,25 @@ namespace Autodesk.Revit.DB
         public IList<XYZ> Tessellate() { return Curve.Tessellate(); }
     }
 
-    public partial class EdgeArray : IEnumerable
+    /// <summary>The list behind the API's arrays and sets (stand-in only): items in the order appended.</summary>
+    public abstract partial class ItemArray<T> : IEnumerable
     {
-        public List<Edge> Items { get; } = new();
+        public List<T> Items { get; } = new();
         public int Size => Items.Count;
-        public void Append(Edge edge) { Items.Add(edge); }
+        public void Append(T item) { Items.Add(item); }
         public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
     }
 
-    public partial class EdgeArrayArray : IEnumerable
+    public partial class EdgeArray : ItemArray<Edge>
     {
-        public List<EdgeArray> Items { get; } = new();
-        public int Size => Items.Count;
-        public void Append(EdgeArray loop) { Items.Add(loop); }
-        public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
+    }
+
+    public partial class EdgeArrayArray : ItemArray<EdgeArray>
+    {
     }
 
     /// <summary>
-    /// A face holds its edge loops, area, normal and the mesh a test gives it; Triangulate returns that mesh.
+    /// A face holds the edge loops, area and origin a test gives it.
     /// </summary>
     public partial class Face : GeometryObject
     {
@@ -93,13 +70,9 @@ namespace Autodesk.Revit.DB
     {
     }
 
-    public partial class FaceArray : IEnumerable
+    public partial class FaceArray : ItemArray<Face>
     {
-        public List<Face> Items { get; } = new();
-        public int Size => Items.Count;
-        public void Append(Face face) { Items.Add(face); }
         public Face get_Item(int index) { return Items[index]; }
-        public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
     }
 
     /// <summary>Faces and edges a test gives the solid (the core keeps its extrusion profile).</summary>
@@ -139,14 +112,10 @@ namespace Autodesk.Revit.DB
         public GeometryElement GetInstanceGeometry() { return SymbolGeometry.GetTransformed(Transform); }
     }
 
-    public partial class ModelCurveArray : IEnumerable
+    public partial class ModelCurveArray : ItemArray<ModelCurve>
     {
-        public List<ModelCurve> Items { get; } = new();
-        public int Size => Items.Count;
-        public void Append(ModelCurve curve) { Items.Add(curve); }
         public void Insert(ModelCurve curve, int index) { Items.Insert(index, curve); }
         public ModelCurve this[int index] => Items[index];
-        public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
     }
 
     public partial class Plane
@@ -175,18 +144,22 @@ namespace Autodesk.Revit.DB
         /// <summary>Counter-clockwise seen from the tip of the normal: the signed area about it is positive.</summary>
         public bool IsCounterclockwise(XYZ normal)
         {
-            var points = this.Select(c => c.GetEndPoint(0)).ToList();
-            var sum = XYZ.Zero;
-            for (int i = 0; i < points.Count; i++) sum = sum + points[i].CrossProduct(points[(i + 1) % points.Count]);
-            return sum.DotProduct(normal) > 0;
+            return AreaVector().DotProduct(normal) > 0;
         }
 
         private XYZ Normal()
         {
+            var sum = AreaVector();
+            return sum.IsZeroLength() ? null : sum.Normalize();
+        }
+
+        /// <summary>Twice the loop's vector area (sum of the cross products of its start points).</summary>
+        private XYZ AreaVector()
+        {
             var points = this.Select(c => c.GetEndPoint(0)).ToList();
             var sum = XYZ.Zero;
             for (int i = 0; i < points.Count; i++) sum = sum + points[i].CrossProduct(points[(i + 1) % points.Count]);
-            return sum.IsZeroLength() ? null : sum.Normalize();
+            return sum;
         }
     }
 }

@@ -17,14 +17,6 @@ namespace Autodesk.Revit.DB
         public ThermalProperties ThermalProperties { get; set; }
     }
 
-    /// <summary>The core WallType is a plain ElementType: it carries the same layer members here.</summary>
-    public partial class WallType
-    {
-        public CompoundStructure CompoundStructure { get; set; }
-        public CompoundStructure GetCompoundStructure() { return CompoundStructure; }
-        public ThermalProperties ThermalProperties { get; set; }
-    }
-
     public partial class Wall
     {
         public bool IsStackedWall => WallType?.Kind == WallKind.Stacked;
@@ -78,12 +70,8 @@ namespace Autodesk.Revit.DB
         public ModelCurveArrArray Profiles { get; set; } = new ModelCurveArrArray();
         public ModelCurveArrArray GetProfiles() { return Profiles; }
     }
-    public partial class ModelCurveArrArray : System.Collections.IEnumerable
+    public partial class ModelCurveArrArray : ItemArray<ModelCurveArray>
     {
-        public List<ModelCurveArray> Items { get; } = new();
-        public int Size => Items.Count;
-        public void Append(ModelCurveArray loop) { Items.Add(loop); }
-        public System.Collections.IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
     }
     public partial class RoofType : HostObjAttributes
     {

@@ -77,9 +77,7 @@ namespace Autodesk.Revit.DB.Mechanical
         public SpaceSet Spaces { get; set; } = new SpaceSet();
     }
 
-    public partial class SpaceSet : System.Collections.IEnumerable
+    public partial class SpaceSet : ItemArray<Space>
     {
-        public List<Space> Items { get; } = new();
-        public System.Collections.IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
     }
 }

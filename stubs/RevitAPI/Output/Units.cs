@@ -73,15 +73,7 @@ namespace Autodesk.Revit.DB
     public static partial class LabelUtils
     {
         /// <summary>The label is the part of the id between ':' and '-' (e.g. "m" for the metre symbol).</summary>
-        public static string GetLabelForSymbol(ForgeTypeId symbolTypeId) { return Label(symbolTypeId); }
-        private static string Label(ForgeTypeId id)
-        {
-            string s = id.TypeId;
-            int colon = s.IndexOf(':');
-            if (colon >= 0) s = s.Substring(colon + 1);
-            int dash = s.IndexOf('-');
-            return dash >= 0 ? s.Substring(0, dash) : s;
-        }
+        public static string GetLabelForSymbol(ForgeTypeId symbolTypeId) { return LastPart(symbolTypeId); }
     }
 
     public partial class Document
