@@ -19,61 +19,21 @@ using Belnedex.Revit.Infrastructure.Revit.Services.Location;
 using Belnedex.Revit.Infrastructure.Revit.Services.Parameter;
 using Belnedex.Revit.Infrastructure.Revit.Services.UnitOfWork;
 using Belnedex.Revit.Infrastructure.Revit.UseCases;
+using Belnedex.Revit.TestModel;
 using Microsoft.Extensions.Logging.Abstractions;
 using Xunit;
-using Space = Autodesk.Revit.DB.Mechanical.Space;
 
 namespace Belnedex.Revit.Infrastructure.Tests;
 
 /// <summary>
-/// A project on the Revit stand-in (a level, a 20 ft square space, the shared parameter 機器番号), a RUG folder with
-/// one family file "AC_Src" (type "Base", built-in type parameter Model, shared instance parameter 機器番号),
-/// a key file naming it for catalog/group AC/category 1, and the services wired as 003's factories wire them.
+/// The stand-in project with its key file in a local folder, and the services wired as 003's factories wire them.
 /// </summary>
-public sealed class Site : IDisposable
+public sealed class Site : StandInProject
 {
-    public static readonly Guid NumberGuid = Guid.Parse("6f1d9a52-0d55-4d4c-9b8a-1c2e3f405162");
-    public static readonly Guid Catalog = Guid.Parse("0b6f5f4e-4a7e-4f47-9f0e-2a3b4c5d6e7f");
-    public readonly string Dir = Path.Combine(Path.GetTempPath(), "hd-infra-" + Guid.NewGuid().ToString("N"));
-    public readonly Autodesk.Revit.ApplicationServices.Application App = new();
-    public readonly Document Doc;
-    public readonly Level Level;
-    public readonly Space Space;
-
-    public Site()
+    public Site() : base("hd-infra-")
     {
-        Directory.CreateDirectory(Path.Combine(Dir, "rug"));
         Directory.CreateDirectory(Path.Combine(Dir, "keys"));
-        App.SharedParametersFilename = Path.Combine(Dir, "shared.txt");
-        File.WriteAllText(App.SharedParametersFilename, string.Join("\r\n",
-            "*META\tVERSION\tMINVERSION", "META\t2\t1", "*GROUP\tID\tNAME", "GROUP\t1\tEquipment",
-            "*PARAM\tGUID\tNAME\tDATATYPE\tDATACATEGORY\tGROUP\tVISIBLE\tDESCRIPTION\tUSERMODIFIABLE\tHIDEWHENNOVALUE",
-            $"PARAM\t{NumberGuid}\t機器番号\tTEXT\t\t1\t1\t\t1\t0", ""));
-        Doc = new Document(App);
-        using (var t = new Transaction(Doc, "setup"))
-        {
-            t.Start();
-            Level = new Level(Doc, "1F", 0);
-            Space = new Space(Doc, Level, "101", "Office", new XYZ(10, 10, 0))
-            { BoundingBox = new BoundingBoxXYZ { Min = new XYZ(0, 0, 0), Max = new XYZ(20, 20, 10) }, UnboundedHeight = 9 };
-            var definition = App.OpenSharedParameterFile().Groups.get_Item("Equipment").Definitions.get_Item("機器番号");
-            SharedParameterElement.Create(Doc, (ExternalDefinition)definition);
-            t.Commit();
-        }
-
-        // The family file: the stand-in reads no .rfa, so its content is a family document registered under the
-        // paths the import reads it from (the RUG file, and the alias copy the load makes in the temp folder).
-        var scratch = new Document(App);
-        var family = new Family(scratch, "AC_Src", BuiltInCategory.OST_MechanicalEquipment);
-        family.AddFamilyParameter("Model", SpecTypeId.String.Text, false, builtInParameter: BuiltInParameter.ALL_MODEL_MODEL);
-        family.AddFamilyParameter("機器番号", SpecTypeId.String.Text, true, NumberGuid);
-        new FamilySymbol(scratch, family, "Base");
-        var familyDocument = scratch.EditFamily(family);
-        var rfa = Path.Combine(Dir, "rug", "AC_Src.rfa");
-        File.WriteAllText(rfa, "family");
-        App.RegisterDocument(rfa, familyDocument);
-        App.RegisterDocument(Path.Combine(Path.GetTempPath(), "AC.rfa"), familyDocument);
-        File.WriteAllText(Path.Combine(Dir, "keys", Catalog + ".json"), "[{\"GroupKey\":\"AC\",\"CategoryCode\":1,\"FamilyFile\":\"AC_Src\"}]");
+        File.WriteAllText(Path.Combine(Dir, "keys", Catalog + ".json"), KeyFile);
     }
 
     public string Blpr(string specParameterKey = "ALL_MODEL_MODEL", string catalog = null)
@@ -89,7 +49,7 @@ public sealed class Site : IDisposable
 
     private FamilyFileFactory FileFactory(ParameterFactory parameterFactory)
     {
-        var option = new OptionEntity(InstallationOffsetCollection.CreateDefault()) { RugFamilyDirectoryPath = Path.Combine(Dir, "rug") };
+        var option = new OptionEntity(InstallationOffsetCollection.CreateDefault()) { RugFamilyDirectoryPath = Rug };
         return new FamilyFileFactory(parameterFactory, new FamilyFileKeyRepository(new NoDownloader(), new DirectoryInfo(Path.Combine(Dir, "keys"))),
             new AggregatedFamilyFileRepository(new IFamilyFileRepository[] { new RugGenericFamilyFileRepository(option) }),
             new AddFamilyParameterFinder(), new SaveProcessedFamilyUseCase(Doc));
@@ -110,13 +70,6 @@ public sealed class Site : IDisposable
             new SpaceFinder(Doc), new FloorFinder(Doc), new HostOffsetCalculator(new Options()), new PointsOutOfSpaceGetter(Doc),
             new PlotEquipmentUseCase(Doc), new WriteInstanceParametersUseCase(Doc));
     }
-
-    /// <summary>As SyraNex's LoadServiceFactory.</summary>
-    public Family FamilyNamed(string name) => new FilteredElementCollector(Doc).OfClass(typeof(Family)).Cast<Family>().FirstOrDefault(f => f.Name == name);
-
-    public FamilyInstance[] Instances => new FilteredElementCollector(Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToArray();
-
-    public void Dispose() => Directory.Delete(Dir, true);
 
     private sealed class NoDownloader : IFileDownloader
     {

@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Space = Autodesk.Revit.DB.Mechanical.Space;
+
+namespace Belnedex.Revit.TestModel
+{
+    /// <summary>
+    /// The project both import suites build on the Revit stand-in: a level, a 20 ft square space, the shared parameter
+    /// 機器番号, and in the RUG folder the family file "AC_Src" (type "Base", built-in type parameter Model, shared
+    /// instance parameter 機器番号) that a key file names for catalog/group AC/category 1.
+    /// </summary>
+    public abstract class StandInProject : IDisposable
+    {
+        public static readonly Guid NumberGuid = Guid.Parse("6f1d9a52-0d55-4d4c-9b8a-1c2e3f405162");
+        public static readonly Guid Catalog = Guid.Parse("0b6f5f4e-4a7e-4f47-9f0e-2a3b4c5d6e7f");
+        public const string KeyFile = "[{\"GroupKey\":\"AC\",\"CategoryCode\":1,\"FamilyFile\":\"AC_Src\"}]";
+        public readonly string Dir;
+        public readonly Autodesk.Revit.ApplicationServices.Application App = new Autodesk.Revit.ApplicationServices.Application();
+        public readonly Document Doc;
+        public readonly Level Level;
+        public readonly Space Space;
+
+        public string Rug => Path.Combine(Dir, "rug");
+
+        protected StandInProject(string folderPrefix)
+        {
+            Dir = Path.Combine(Path.GetTempPath(), folderPrefix + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Rug);
+            App.SharedParametersFilename = Path.Combine(Dir, "shared.txt");
+            File.WriteAllText(App.SharedParametersFilename, string.Join("\r\n",
+                "*META\tVERSION\tMINVERSION", "META\t2\t1", "*GROUP\tID\tNAME", "GROUP\t1\tEquipment",
+                "*PARAM\tGUID\tNAME\tDATATYPE\tDATACATEGORY\tGROUP\tVISIBLE\tDESCRIPTION\tUSERMODIFIABLE\tHIDEWHENNOVALUE",
+                $"PARAM\t{NumberGuid}\t機器番号\tTEXT\t\t1\t1\t\t1\t0", ""));
+            Doc = new Document(App);
+            using (var t = new Transaction(Doc, "setup"))
+            {
+                t.Start();
+                Level = new Level(Doc, "1F", 0);
+                Space = new Space(Doc, Level, "101", "Office", new XYZ(10, 10, 0))
+                { BoundingBox = new BoundingBoxXYZ { Min = new XYZ(0, 0, 0), Max = new XYZ(20, 20, 10) }, UnboundedHeight = 9 };
+                var definition = App.OpenSharedParameterFile().Groups.get_Item("Equipment").Definitions.get_Item("機器番号");
+                SharedParameterElement.Create(Doc, (ExternalDefinition)definition);
+                t.Commit();
+            }
+
+            // The stand-in reads no .rfa: the family file's content is a family document registered under the paths the
+            // import reads it from (the RUG file, and the copy under the family's name the load makes in the temp folder).
+            var scratch = new Document(App);
+            var family = new Family(scratch, "AC_Src", BuiltInCategory.OST_MechanicalEquipment);
+            family.AddFamilyParameter("Model", SpecTypeId.String.Text, false, builtInParameter: BuiltInParameter.ALL_MODEL_MODEL);
+            family.AddFamilyParameter("機器番号", SpecTypeId.String.Text, true, NumberGuid);
+            new FamilySymbol(scratch, family, "Base");
+            var familyDocument = scratch.EditFamily(family);
+            var rfa = Path.Combine(Rug, "AC_Src.rfa");
+            File.WriteAllText(rfa, "family");
+            App.RegisterDocument(rfa, familyDocument);
+            App.RegisterDocument(Path.Combine(Path.GetTempPath(), "AC.rfa"), familyDocument);
+        }
+
+        public Family FamilyNamed(string name) => new FilteredElementCollector(Doc).OfClass(typeof(Family)).Cast<Family>().FirstOrDefault(f => f.Name == name);
+
+        public FamilyInstance[] Instances => new FilteredElementCollector(Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToArray();
+
+        public virtual void Dispose() => Directory.Delete(Dir, true);
+    }
+}
