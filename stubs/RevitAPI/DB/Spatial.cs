@@ -108,7 +108,13 @@ namespace Autodesk.Revit.DB
 
     public partial class HostObject : Element
     {
-        public HostObject(Document document, BuiltInCategory category) : base(document, category) { }
+        /// <summary>A host element of the type, on the level, named after its type.</summary>
+        public HostObject(Document document, BuiltInCategory category, ElementType type, Level level) : base(document, category)
+        {
+            TypeId = type?.Id;
+            LevelId = level?.Id ?? ElementId.InvalidElementId;
+            Name = type?.Name ?? string.Empty;
+        }
     }
 
     public partial class WallType : HostObjAttributes
@@ -127,13 +133,10 @@ namespace Autodesk.Revit.DB
     public partial class Wall : HostObject
     {
         /// <summary>Test helper: a wall of the type along the curve, on the level.</summary>
-        public Wall(Document document, WallType wallType, Curve curve, Level level) : base(document, BuiltInCategory.OST_Walls)
+        public Wall(Document document, WallType wallType, Curve curve, Level level) : base(document, BuiltInCategory.OST_Walls, wallType, level)
         {
             WallType = wallType;
-            TypeId = wallType?.Id;
             Location = new LocationCurve(curve);
-            LevelId = level?.Id ?? ElementId.InvalidElementId;
-            Name = wallType?.Name ?? string.Empty;
             AddParameter(BuiltInParameter.WALL_ATTR_ROOM_BOUNDING, StorageType.Integer, 1, SpecTypeId.Boolean.YesNo);
         }
 

@@ -5,21 +5,21 @@ using System;
 
 namespace Autodesk.Revit.DB
 {
-    public partial class Transaction : IDisposable
+    /// <summary>What a transaction and a transaction group share: the name, the status, and the document's
+    /// undo mark taken at Start, to which RollBack returns.</summary>
+    public abstract class UndoScope : IDisposable
     {
-        private readonly Document _document;
-        private TransactionStatus _status = TransactionStatus.Uninitialized;
+        private protected readonly Document _document;
         private int _mark;
 
-        public Transaction(Document document) : this(document, string.Empty) { }
-
-        public Transaction(Document document, string name)
+        private protected UndoScope(Document document, string name)
         {
             _document = document ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("document");
             Name = name ?? string.Empty;
         }
 
         public string Name { get; private set; }
+        private protected TransactionStatus Status { get; private set; } = TransactionStatus.Uninitialized;
 
         public TransactionStatus Start(string name)
         {
@@ -27,121 +27,98 @@ namespace Autodesk.Revit.DB
             return Start();
         }
 
-        /// <summary>Opens the transaction; only one may be open on a document at a time.</summary>
-        public TransactionStatus Start()
+        public abstract TransactionStatus Start();
+
+        private protected TransactionStatus Open()
         {
-            if (_status == TransactionStatus.Started)
+            _mark = _document.UndoMark;
+            return Status = TransactionStatus.Started;
+        }
+
+        /// <summary>Ends the scope after its open count was lowered; RolledBack undoes back to the mark.</summary>
+        private protected TransactionStatus Close(TransactionStatus status)
+        {
+            if (status == TransactionStatus.RolledBack) _document.UndoTo(_mark);
+            Status = status;
+            _document.ForgetUndoIfIdle();
+            return status;
+        }
+
+        public abstract void Dispose();
+    }
+
+    public partial class Transaction : UndoScope
+    {
+        public Transaction(Document document) : this(document, string.Empty) { }
+
+        public Transaction(Document document, string name) : base(document, name) { }
+
+        /// <summary>Opens the transaction; only one may be open on a document at a time.</summary>
+        public override TransactionStatus Start()
+        {
+            if (Status == TransactionStatus.Started)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has already been started.");
             if (_document.OpenTransactions > 0)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("Another transaction is already open on the document.");
             if (!_document.IsValidObject)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The document is closed.");
             _document.OpenTransactions++;
-            _mark = _document.UndoMark;
-            _status = TransactionStatus.Started;
-            return _status;
+            return Open();
         }
 
-        public TransactionStatus Commit()
-        {
-            EnsureStarted();
-            _document.OpenTransactions--;
-            _status = TransactionStatus.Committed;
-            _document.ForgetUndoIfIdle();
-            return _status;
-        }
+        public TransactionStatus Commit() => End(TransactionStatus.Committed);
+        public TransactionStatus RollBack() => End(TransactionStatus.RolledBack);
 
-        public TransactionStatus RollBack()
+        private TransactionStatus End(TransactionStatus status)
         {
-            EnsureStarted();
-            _document.OpenTransactions--;
-            _document.UndoTo(_mark);
-            _status = TransactionStatus.RolledBack;
-            _document.ForgetUndoIfIdle();
-            return _status;
-        }
-
-        private void EnsureStarted()
-        {
-            if (_status != TransactionStatus.Started)
+            if (Status != TransactionStatus.Started)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has not been started.");
+            _document.OpenTransactions--;
+            return Close(status);
         }
 
         /// <summary>A transaction still open when disposed is rolled back.</summary>
-        public void Dispose()
+        public override void Dispose()
         {
-            if (_status == TransactionStatus.Started) RollBack();
+            if (Status == TransactionStatus.Started) RollBack();
         }
     }
 
     /// <summary>Groups transactions: Commit and Assimilate keep what they did, RollBack undoes all of it.</summary>
-    public partial class TransactionGroup : IDisposable
+    public partial class TransactionGroup : UndoScope
     {
-        private readonly Document _document;
-        private TransactionStatus _status = TransactionStatus.Uninitialized;
-        private int _mark;
-
         public TransactionGroup(Document document) : this(document, string.Empty) { }
 
-        public TransactionGroup(Document document, string name)
-        {
-            _document = document ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("document");
-            Name = name ?? string.Empty;
-        }
+        public TransactionGroup(Document document, string name) : base(document, name) { }
 
-        public string Name { get; private set; }
-
-        public TransactionStatus Start(string name)
+        public override TransactionStatus Start()
         {
-            Name = name ?? Name;
-            return Start();
-        }
-
-        public TransactionStatus Start()
-        {
-            if (_status == TransactionStatus.Started)
+            if (Status == TransactionStatus.Started)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction group has already been started.");
             if (_document.OpenTransactions > 0)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("A transaction group cannot start inside an open transaction.");
             _document.OpenGroups++;
-            _mark = _document.UndoMark;
-            return _status = TransactionStatus.Started;
+            return Open();
         }
 
         public TransactionStatus Commit() => End(TransactionStatus.Committed);
         public TransactionStatus Assimilate() => End(TransactionStatus.Committed);
-
-        public TransactionStatus RollBack()
-        {
-            EnsureCanEnd();
-            _document.OpenGroups--;
-            _document.UndoTo(_mark);
-            _status = TransactionStatus.RolledBack;
-            _document.ForgetUndoIfIdle();
-            return _status;
-        }
+        public TransactionStatus RollBack() => End(TransactionStatus.RolledBack);
 
         private TransactionStatus End(TransactionStatus status)
         {
-            EnsureCanEnd();
-            _document.OpenGroups--;
-            _status = status;
-            _document.ForgetUndoIfIdle();
-            return _status;
-        }
-
-        private void EnsureCanEnd()
-        {
-            if (_status != TransactionStatus.Started)
+            if (Status != TransactionStatus.Started)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction group has not been started.");
             if (_document.OpenTransactions > 0)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("A transaction is still open inside the group.");
+            _document.OpenGroups--;
+            return Close(status);
         }
 
         /// <summary>A group still open when disposed is rolled back.</summary>
-        public void Dispose()
+        public override void Dispose()
         {
-            if (_status == TransactionStatus.Started && _document.OpenTransactions == 0) RollBack();
+            if (Status == TransactionStatus.Started && _document.OpenTransactions == 0) RollBack();
         }
     }
 }

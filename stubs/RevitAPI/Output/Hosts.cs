@@ -26,12 +26,9 @@ namespace Autodesk.Revit.DB
 
     public partial class Floor : HostObject
     {
-        public Floor(Document document, FloorType floorType, Level level) : base(document, BuiltInCategory.OST_Floors)
+        public Floor(Document document, FloorType floorType, Level level) : base(document, BuiltInCategory.OST_Floors, floorType, level)
         {
             FloorType = floorType;
-            TypeId = floorType?.Id;
-            LevelId = level?.Id ?? ElementId.InvalidElementId;
-            Name = floorType?.Name ?? string.Empty;
         }
         public FloorType FloorType { get; set; }
     }
@@ -41,12 +38,7 @@ namespace Autodesk.Revit.DB
     }
     public partial class Ceiling : HostObject
     {
-        public Ceiling(Document document, CeilingType type, Level level) : base(document, BuiltInCategory.OST_Ceilings)
-        {
-            TypeId = type?.Id;
-            LevelId = level?.Id ?? ElementId.InvalidElementId;
-            Name = type?.Name ?? string.Empty;
-        }
+        public Ceiling(Document document, CeilingType type, Level level) : base(document, BuiltInCategory.OST_Ceilings, type, level) { }
     }
     public partial class CeilingType : HostObjAttributes
     {
@@ -54,12 +46,9 @@ namespace Autodesk.Revit.DB
     }
     public partial class RoofBase : HostObject
     {
-        public RoofBase(Document document, RoofType type, Level level) : base(document, BuiltInCategory.OST_Roofs)
+        public RoofBase(Document document, RoofType type, Level level) : base(document, BuiltInCategory.OST_Roofs, type, level)
         {
             RoofType = type;
-            TypeId = type?.Id;
-            LevelId = level?.Id ?? ElementId.InvalidElementId;
-            Name = type?.Name ?? string.Empty;
         }
         public RoofType RoofType { get; set; }
     }
