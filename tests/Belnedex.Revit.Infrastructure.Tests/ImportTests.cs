@@ -92,16 +92,9 @@ public class ImportTests
 
         site.Import().Import(site.Blpr());
 
-        var family = site.FamilyNamed("AC");
-        Assert.NotNull(family);
-        var symbol = family.GetFamilySymbolIds().Select(id => (FamilySymbol)site.Doc.GetElement(id)).Single(s => s.Name == "AC-10kW");
-        Assert.Equal("X-100", symbol.get_Parameter(BuiltInParameter.ALL_MODEL_MODEL).AsString());
-        var instance = Assert.Single(site.Instances);
-        Assert.Same(symbol, instance.Symbol);
-        Assert.Equal(site.Level.Id, instance.LevelId);
+        var instance = site.AssertAC1Placed();
         var point = ((LocationPoint)instance.Location).Point;
         Assert.Equal((10.0, 10.0, 0.0), (Math.Round(point.X, 6), Math.Round(point.Y, 6), Math.Round(point.Z, 6)));
-        Assert.Equal("AC-1", instance.get_Parameter(Site.NumberGuid).AsString());
     }
 
     [Fact]

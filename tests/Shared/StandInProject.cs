@@ -63,6 +63,21 @@ namespace Belnedex.Revit.TestModel
 
         public FamilyInstance[] Instances => new FilteredElementCollector(Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToArray();
 
+        /// <summary>What an import of <c>Blpr</c> leaves: family AC loaded, its type AC-10kW duplicated with the model
+        /// written, and AC-1 alone placed on that type on the level. Returns the instance.</summary>
+        public FamilyInstance AssertAC1Placed()
+        {
+            var family = FamilyNamed("AC");
+            Xunit.Assert.NotNull(family);
+            var symbol = family.GetFamilySymbolIds().Select(id => (FamilySymbol)Doc.GetElement(id)).Single(s => s.Name == "AC-10kW");
+            Xunit.Assert.Equal("X-100", symbol.get_Parameter(BuiltInParameter.ALL_MODEL_MODEL).AsString());
+            var instance = Xunit.Assert.Single(Instances);
+            Xunit.Assert.Same(symbol, instance.Symbol);
+            Xunit.Assert.Equal(Level.Id, instance.LevelId);
+            Xunit.Assert.Equal("AC-1", instance.get_Parameter(NumberGuid).AsString());
+            return instance;
+        }
+
         public virtual void Dispose() => Directory.Delete(Dir, true);
     }
 }

@@ -45,15 +45,8 @@ namespace SyraNex.Import.Tests
             }
 
             Assert.Equal("会議室", site.Space.get_Parameter(BuiltInParameter.ROOM_NAME).AsString());
-            var family = site.FamilyNamed("AC");
-            Assert.NotNull(family);
-            var symbol = family.GetFamilySymbolIds().Select(id => (FamilySymbol)site.Doc.GetElement(id)).Single(s => s.Name == "AC-10kW");
-            Assert.Equal("X-100", symbol.get_Parameter(BuiltInParameter.ALL_MODEL_MODEL).AsString());
             // AC-2's space and level are not in the document: only AC-1 is placed.
-            var instance = Assert.Single(site.Instances);
-            Assert.Same(symbol, instance.Symbol);
-            Assert.Equal(site.Level.Id, instance.LevelId);
-            Assert.Equal("AC-1", instance.get_Parameter(Site.NumberGuid).AsString());
+            site.AssertAC1Placed();
             // The family's key file came from the resource source into the resource directory.
             Assert.True(File.Exists(Path.Combine(Application.ResourceDirectory.Output.FullName, Site.Catalog + ".json")));
         }
