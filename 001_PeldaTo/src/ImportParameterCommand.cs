@@ -72,6 +72,9 @@ namespace PeldaTo.Applications
         /// <param name="ownerWindowHandle">ダイアログの親ウィンドウ</param>
         public void ImportParameterExecute(IntPtr ownerWindowHandle)
         {
+            // With no document there is nothing to import into, so no file is asked for.
+            if (_RevitDocument is null) { return; }
+
             // 読み込みファイル名
             string inputFileName = "";
             using (var dialog = new CommonOpenFileDialog())

@@ -136,7 +136,7 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
          sumOfMembers += list.Count;
 
          FilteredElementCollector elevationCollector = new(d);
-         foreach (Autodesk.Revit.DB.Level level in elevationCollector.OfClass(typeof(Level)).ToElements())
+         foreach (Autodesk.Revit.DB.Level level in elevationCollector.OfClass(typeof(Autodesk.Revit.DB.Level)).ToElements())
          {
             // プロジェクト基準点取得
             BasePoint basePoint
