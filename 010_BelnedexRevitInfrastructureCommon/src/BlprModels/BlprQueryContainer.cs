@@ -96,8 +96,9 @@ namespace Belnedex.Revit.Infrastructure.Common.BlprModels
         public IReadOnlyCollection<EqInstanceDto> GetAll()
         {
             return _root.Equipments
-                .Select(e => new EqInstanceDto(e.GUID, e.MachineNumber, e.InstallationType, e.SpaceGUID, e.LevelGUID,
-                    e.Name, FindSpec(e)?.SymbolName ?? string.Empty, FindSpec(e)?.FamilyName ?? string.Empty))
+                .Select(e => (e, spec: FindSpec(e)))
+                .Select(x => new EqInstanceDto(x.e.GUID, x.e.MachineNumber, x.e.InstallationType, x.e.SpaceGUID, x.e.LevelGUID,
+                    x.e.Name, x.spec?.SymbolName ?? string.Empty, x.spec?.FamilyName ?? string.Empty))
                 .ToList();
         }
 

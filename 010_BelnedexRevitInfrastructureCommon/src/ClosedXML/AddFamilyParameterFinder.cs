@@ -14,11 +14,8 @@ namespace Belnedex.Revit.Infrastructure.Common.ClosedXML
     /// </summary>
     public class AddFamilyParameterFinder : IAddFamilyParameterFinder
     {
-        /// <summary>
-        /// CodeBase（元の場所）を使うので、シャドウコピーされても配布フォルダのファイルを読みます。
-        /// </summary>
         public static readonly string FilePath = Path.Combine(
-            Path.GetDirectoryName(new Uri(typeof(AddFamilyParameterFinder).Assembly.CodeBase).LocalPath), "Resources", "AddFamilyParameters.xlsx");
+            Path.GetDirectoryName(typeof(AddFamilyParameterFinder).Assembly.Location), "Resources", "AddFamilyParameters.xlsx");
 
         public IEnumerable<ParameterDto> FindByCategoryCode(int categoryCode)
         {

@@ -24,8 +24,9 @@ namespace Belnedex.Revit.Infrastructure.Revit.Services.Parameter
         {
             if (!Enum.TryParse(dto.BIPKey, out BuiltInParameter bip) || bip == BuiltInParameter.INVALID) return null;
 
-            var rvtDefinition = new FilteredElementCollector(_document).WhereElementIsElementType().ToElements()
-                .Concat(new FilteredElementCollector(_document).WhereElementIsNotElementType().ToElements())
+            // The collectors are walked lazily: the search stops at the first element that has the parameter.
+            var rvtDefinition = new FilteredElementCollector(_document).WhereElementIsElementType()
+                .Concat(new FilteredElementCollector(_document).WhereElementIsNotElementType())
                 .Select(e => e.get_Parameter(bip)?.Definition as InternalDefinition)
                 .FirstOrDefault(d => d != null);
             if (rvtDefinition == null) return null;

@@ -10,6 +10,7 @@ namespace Belnedex.Revit.Infrastructure.Revit.Services.Parameter
     public class ExternalDefinitionRepository
     {
         private readonly Document _document;
+        private DefinitionFile _file;
 
         public ExternalDefinitionRepository(Document document)
         {
@@ -23,7 +24,8 @@ namespace Belnedex.Revit.Infrastructure.Revit.Services.Parameter
         /// </summary>
         public ExternalDefinition Find(Guid guid)
         {
-            var file = _document.Application.OpenSharedParameterFile();
+            // The file is read once per repository, not once per definition looked up.
+            var file = _file ??= _document.Application.OpenSharedParameterFile();
             if (file == null) return null;
 
             return file.Groups

@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using Belnedex.Extensions;
-using Belnedex.Revit.Domain.Services.Exception;
 using Belnedex.Revit.Domain.Services.Family;
 using Belnedex.Revit.Domain.Services.FamilyInstance;
 using Belnedex.Revit.Domain.Services.FamilySymbol;

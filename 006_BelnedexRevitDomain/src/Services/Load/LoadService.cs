@@ -57,7 +57,7 @@ public class LoadService
 
             _transaction.Commit();
         }
-        catch (System.Exception e)
+        catch (Exception e)
         {
             _logger.LogError(e, "Failed to load family .rblp file.");
             _transaction.Rollback();
