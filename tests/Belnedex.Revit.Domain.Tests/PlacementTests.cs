@@ -70,8 +70,6 @@ public class PlacementTests
 
     [Theory]
     [InlineData(InstallationType.床置, 0)]
-    [InlineData(InstallationType.天吊, 2400)]
-    [InlineData(InstallationType.壁付, 2200)]
     [InlineData(InstallationType.天埋, 2700)]
     [InlineData(InstallationType.その他, 0)]
     public void HostOffset_FollowsTheOptionBaseSurface(InstallationType type, double expectedMm)

@@ -36,16 +36,8 @@ public sealed class Site : StandInProject
         File.WriteAllText(Path.Combine(Dir, "keys", Catalog + ".json"), KeyFile);
     }
 
-    public string Blpr(string specParameterKey = "ALL_MODEL_MODEL", string catalog = null)
-    {
-        var path = Path.Combine(Dir, Guid.NewGuid().ToString("N") + ".blpr");
-        var equipment = $"{{\"GUID\":\"{Guid.NewGuid()}\",\"MachineNumber\":\"AC-1\",\"Name\":\"室内機\",\"SpecUID\":\"S1\",\"InstallationType\":2,\"SpaceGUID\":\"{Space.UniqueId}\",\"LevelGUID\":\"{Level.UniqueId}\",\"Parameters\":[{{\"Key\":\"INVALID\",\"GUID\":\"{NumberGuid}\",\"Name\":\"機器番号\",\"Value\":\"AC-1\",\"Type\":\"string\"}}]}}";
-        File.WriteAllText(path, "{\"Spaces\":[],"
-            + $"\"Families\":[{{\"Name\":\"AC\",\"CatalogUid\":\"{catalog ?? Catalog.ToString()}\",\"GroupKey\":\"AC\",\"CategoryCode\":1}}],"
-            + $"\"Specs\":[{{\"UID\":\"S1\",\"FamilyName\":\"AC\",\"SymbolName\":\"AC-10kW\",\"Parameters\":[{{\"Key\":\"{specParameterKey}\",\"Name\":\"Model\",\"Value\":\"X-100\",\"Type\":\"string\"}}]}}],"
-            + $"\"Equipments\":[{equipment}]}}");
-        return path;
-    }
+    public string Blpr(string specParameterKey = "ALL_MODEL_MODEL", string catalog = null) =>
+        WriteBlpr("", specParameterKey, catalog ?? Catalog.ToString(), Equipment("AC-1", 2, Space.UniqueId, Level.UniqueId));
 
     private FamilyFileFactory FileFactory(ParameterFactory parameterFactory)
     {
@@ -85,18 +77,6 @@ public sealed class Site : StandInProject
 
 public class ImportTests
 {
-    [Fact]
-    public void Import_loads_the_family_duplicates_the_type_places_the_equipment_and_writes_its_parameters()
-    {
-        using var site = new Site();
-
-        site.Import().Import(site.Blpr());
-
-        var instance = site.AssertAC1Placed();
-        var point = ((LocationPoint)instance.Location).Point;
-        Assert.Equal((10.0, 10.0, 0.0), (Math.Round(point.X, 6), Math.Round(point.Y, 6), Math.Round(point.Z, 6)));
-    }
-
     [Fact]
     public void Import_rolls_everything_back_when_a_step_throws()
     {

@@ -59,13 +59,31 @@ namespace Belnedex.Revit.TestModel
             App.RegisterDocument(Path.Combine(Path.GetTempPath(), "AC.rfa"), familyDocument);
         }
 
+        /// <summary>An equipment entry of a .blpr: type S1, its 機器番号 the machine number.</summary>
+        public static string Equipment(string number, int installationType, string space, string level) =>
+            $"{{\"GUID\":\"{Guid.NewGuid()}\",\"MachineNumber\":\"{number}\",\"Name\":\"室内機\",\"SpecUID\":\"S1\",\"InstallationType\":{installationType}," +
+            $"\"SpaceGUID\":\"{space}\",\"LevelGUID\":\"{level}\",\"Parameters\":[{{\"Key\":\"INVALID\",\"GUID\":\"{NumberGuid}\",\"Name\":\"機器番号\",\"Value\":\"{number}\",\"Type\":\"string\"}}]}}";
+
+        /// <summary>Writes a .blpr: the spaces given, the family AC of the catalog, its type AC-10kW (the spec parameter
+        /// X-100), and the equipment given.</summary>
+        public string WriteBlpr(string spaces, string specParameterKey, string catalog, params string[] equipments)
+        {
+            var path = Path.Combine(Dir, Guid.NewGuid().ToString("N") + ".blpr");
+            File.WriteAllText(path, "{"
+                + $"\"Spaces\":[{spaces}],"
+                + $"\"Families\":[{{\"Name\":\"AC\",\"CatalogUid\":\"{catalog}\",\"GroupKey\":\"AC\",\"CategoryCode\":1}}],"
+                + $"\"Specs\":[{{\"UID\":\"S1\",\"FamilyName\":\"AC\",\"SymbolName\":\"AC-10kW\",\"Parameters\":[{{\"Key\":\"{specParameterKey}\",\"Name\":\"Model\",\"Value\":\"X-100\",\"Type\":\"string\"}}]}}],"
+                + $"\"Equipments\":[{string.Join(",", equipments)}]}}");
+            return path;
+        }
+
         public Family FamilyNamed(string name) => new FilteredElementCollector(Doc).OfClass(typeof(Family)).Cast<Family>().FirstOrDefault(f => f.Name == name);
 
         public FamilyInstance[] Instances => new FilteredElementCollector(Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToArray();
 
         /// <summary>What an import of <c>Blpr</c> leaves: family AC loaded, its type AC-10kW duplicated with the model
-        /// written, and AC-1 alone placed on that type on the level. Returns the instance.</summary>
-        public FamilyInstance AssertAC1Placed()
+        /// written, and AC-1 alone placed on that type on the level, at the space's point.</summary>
+        public void AssertAC1Placed()
         {
             var family = FamilyNamed("AC");
             Xunit.Assert.NotNull(family);
@@ -75,7 +93,8 @@ namespace Belnedex.Revit.TestModel
             Xunit.Assert.Same(symbol, instance.Symbol);
             Xunit.Assert.Equal(Level.Id, instance.LevelId);
             Xunit.Assert.Equal("AC-1", instance.get_Parameter(NumberGuid).AsString());
-            return instance;
+            var point = ((LocationPoint)instance.Location).Point;
+            Xunit.Assert.Equal((10.0, 10.0, 0.0), (Math.Round(point.X, 6), Math.Round(point.Y, 6), Math.Round(point.Z, 6)));
         }
 
         public virtual void Dispose() => Directory.Delete(Dir, true);

@@ -46,19 +46,10 @@ namespace SyraNex.Import.Tests
         /// A .blpr: the space's name, the family AC, its type AC-10kW (Model X-100), the equipment AC-1 (floor-standing)
         /// in the space, and AC-2 (no installation type) in a space and on a level the document does not hold.
         /// </summary>
-        public string Blpr()
-        {
-            var path = Path.Combine(Dir, "plan.blpr");
-            string Equipment(string number, int installationType, string space, string level) =>
-                $"{{\"GUID\":\"{Guid.NewGuid()}\",\"MachineNumber\":\"{number}\",\"Name\":\"室内機\",\"SpecUID\":\"S1\",\"InstallationType\":{installationType}," +
-                $"\"SpaceGUID\":\"{space}\",\"LevelGUID\":\"{level}\",\"Parameters\":[{{\"Key\":\"INVALID\",\"GUID\":\"{NumberGuid}\",\"Name\":\"機器番号\",\"Value\":\"{number}\",\"Type\":\"string\"}}]}}";
-            File.WriteAllText(path, "{"
-                + $"\"Spaces\":[{{\"GUID\":\"{Space.UniqueId}\",\"Parameters\":[{{\"Key\":\"ROOM_NAME\",\"GUID\":\"\",\"Name\":\"室名\",\"Value\":\"会議室\",\"Type\":\"string\",\"Unit\":\"\"}}]}}],"
-                + $"\"Families\":[{{\"Name\":\"AC\",\"CatalogUid\":\"{Catalog}\",\"GroupKey\":\"AC\",\"CategoryCode\":1}}],"
-                + "\"Specs\":[{\"UID\":\"S1\",\"FamilyName\":\"AC\",\"SymbolName\":\"AC-10kW\",\"Parameters\":[{\"Key\":\"ALL_MODEL_MODEL\",\"Name\":\"Model\",\"Value\":\"X-100\",\"Type\":\"string\"}]}],"
-                + $"\"Equipments\":[{Equipment("AC-1", 2, Space.UniqueId, Level.UniqueId)},{Equipment("AC-2", 0, "no-such-space", "no-such-level")}]}}");
-            return path;
-        }
+        public string Blpr() => WriteBlpr(
+            $"{{\"GUID\":\"{Space.UniqueId}\",\"Parameters\":[{{\"Key\":\"ROOM_NAME\",\"GUID\":\"\",\"Name\":\"室名\",\"Value\":\"会議室\",\"Type\":\"string\",\"Unit\":\"\"}}]}}",
+            "ALL_MODEL_MODEL", Catalog.ToString(),
+            Equipment("AC-1", 2, Space.UniqueId, Level.UniqueId), Equipment("AC-2", 0, "no-such-space", "no-such-level"));
 
         /// <summary>
         /// The view models' path setter also asks WPF's CommandManager to requery, which Mono lacks (PresentationCore):
