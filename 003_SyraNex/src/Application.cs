@@ -48,7 +48,7 @@ namespace SyraNex
         /// </summary>
         public static void LoadWebConfig()
         {
-            string path = Path.Combine(Path.GetDirectoryName(Assembly.Location),
+            string path = Path.Combine(SystemData.ExecutePath,
                 Properties.Settings.Default.ConfigDirName, Properties.Settings.Default.EnvConfigFile);
             WebConfig = File.Exists(path) ? new WebConfig(path) : null;
             logger.DebugFormat("WebConfig：{0} ({1})", path, WebConfig != null);

@@ -506,33 +506,34 @@ namespace SyraNex.RevitAnalysis
         /// <summary>
         /// 四角同士の交差判定
         /// </summary>
-        public static bool IsCross( BoundingBoxXYZ box1, BoundingBoxXYZ box2 )
+        public static bool IsCross( BoundingBoxXYZ box1, BoundingBoxXYZ box2, double tolerance = Tolerance )
         {
-            // Boxes count as crossing unless they are apart by more than Tolerance on some axis,
-            // so boxes that only touch, or miss by 0.005, still go on to the solid test.
+            // Boxes count as crossing unless they are apart by more than the tolerance (Tolerance
+            // unless given) on some axis, so boxes that only touch, or miss by 0.005, still go on
+            // to the solid test.
             bool isCross = true;
 
-            if( box1.Max.X + Tolerance < box2.Min.X )
+            if( box1.Max.X + tolerance < box2.Min.X )
             {
                 isCross = false;
             }
-            else if( box1.Max.Y + Tolerance < box2.Min.Y )
+            else if( box1.Max.Y + tolerance < box2.Min.Y )
             {
                 isCross = false;
             }
-            else if( box1.Max.Z + Tolerance < box2.Min.Z )
+            else if( box1.Max.Z + tolerance < box2.Min.Z )
             {
                 isCross = false;
             }
-            else if( box2.Max.X + Tolerance < box1.Min.X )
+            else if( box2.Max.X + tolerance < box1.Min.X )
             {
                 isCross = false;
             }
-            else if( box2.Max.Y + Tolerance < box1.Min.Y )
+            else if( box2.Max.Y + tolerance < box1.Min.Y )
             {
                 isCross = false;
             }
-            else if( box2.Max.Z + Tolerance < box1.Min.Z )
+            else if( box2.Max.Z + tolerance < box1.Min.Z )
             {
                 isCross = false;
             }

@@ -58,10 +58,7 @@ namespace SimpleAna
         /// 四角同士の交差判定（いずれかの軸で許容値より離れていなければ交差）
         /// </summary>
         public static bool IsCross(BoundingBoxXYZ box1, BoundingBoxXYZ box2, double tolerance)
-        {
-            return !(box1.Max.X + tolerance < box2.Min.X || box1.Max.Y + tolerance < box2.Min.Y || box1.Max.Z + tolerance < box2.Min.Z
-                || box2.Max.X + tolerance < box1.Min.X || box2.Max.Y + tolerance < box1.Min.Y || box2.Max.Z + tolerance < box1.Min.Z);
-        }
+            => SyraNex.RevitAnalysis.Analysis.IsCross(box1, box2, tolerance);
 
         /// <summary>
         /// 曲線の中点
