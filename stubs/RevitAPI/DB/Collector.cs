@@ -11,21 +11,8 @@ namespace Autodesk.Revit.DB
     {
         private readonly Document _document;
         private readonly List<Func<Element, bool>> _filters = new List<Func<Element, bool>>();
-        private readonly ICollection<ElementId> _ids;
 
         public FilteredElementCollector(Document document) { _document = document ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("document"); }
-
-        /// <summary>The stand-in keeps no view contents: a view collector sees the elements owned by the view
-        /// or by no view.</summary>
-        public FilteredElementCollector(Document document, ElementId viewId) : this(document)
-        {
-            _filters.Add(e => e.OwnerViewId == ElementId.InvalidElementId || e.OwnerViewId == viewId);
-        }
-
-        public FilteredElementCollector(Document document, ICollection<ElementId> elementIds) : this(document)
-        {
-            _ids = elementIds?.ToList() ?? new List<ElementId>();
-        }
 
         private FilteredElementCollector Where(Func<Element, bool> filter)
         {
@@ -40,10 +27,8 @@ namespace Autodesk.Revit.DB
 
         private IEnumerable<Element> Query()
         {
-            IEnumerable<Element> source = _document.Elements;
-            if (_ids is not null) source = source.Where(e => _ids.Contains(e.Id));
             var filters = _filters.ToList();
-            return source.Where(e => filters.All(f => f(e)));
+            return _document.Elements.Where(e => filters.All(f => f(e)));
         }
 
         public IList<Element> ToElements() => Query().ToList();

@@ -40,18 +40,12 @@ namespace Autodesk.Revit.DB
         public FamilyManager FamilyManager { get; }
         public bool IsFamilyDocument { get; }
         public string PathName { get; set; }
-        private string _title;
-        public string Title
-        {
-            get => _title ?? (string.IsNullOrEmpty(PathName) ? "Project1" : Path.GetFileNameWithoutExtension(PathName));
-            set => _title = value;
-        }
-        public bool IsLinked { get; set; }
+        public string Title => string.IsNullOrEmpty(PathName) ? "Project1" : Path.GetFileNameWithoutExtension(PathName);
         public bool IsValidObject { get; private set; } = true;
         /// <summary>For a family document opened by EditFamily: the family it was opened from.</summary>
         public Family OwnerFamily { get; internal set; }
-        /// <summary>The category of the family a family document defines.</summary>
-        public Category FamilyCategory { get; set; }
+        /// <summary>The category of the family a family document defines (that of the family it was opened from).</summary>
+        public Category FamilyCategory => OwnerFamily?.FamilyCategory;
 
         /// <summary>True while a transaction is open on this document.</summary>
         public bool IsModifiable => OpenTransactions > 0;
@@ -154,13 +148,7 @@ namespace Autodesk.Revit.DB
         {
             if (loadedFamily is null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("loadedFamily");
             EnsureNotModifiable("EditFamily");
-            if (!loadedFamily.IsEditable)
-                throw new Autodesk.Revit.Exceptions.ArgumentException("The family is not editable.");
-            var familyDocument = new Document(Application, loadedFamily.Name + ".rfa", true)
-            {
-                OwnerFamily = loadedFamily,
-                FamilyCategory = loadedFamily.FamilyCategory,
-            };
+            var familyDocument = new Document(Application, loadedFamily.Name + ".rfa", true) { OwnerFamily = loadedFamily };
             foreach (var p in loadedFamily.FamilyParameters)
                 familyDocument.FamilyManager.AddCopy(p);
             foreach (var symbolId in loadedFamily.GetFamilySymbolIds())
@@ -255,19 +243,11 @@ namespace Autodesk.Revit.DB
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The file already exists: " + filepath);
             File.WriteAllText(filepath, "Revit stand-in document: " + Title + Environment.NewLine);
             PathName = filepath;
-            _title = null;
         }
 
-        public void Save()
-        {
-            if (string.IsNullOrEmpty(PathName))
-                throw new Autodesk.Revit.Exceptions.InvalidOperationException("The document has never been saved.");
-            SaveAs(PathName, new SaveAsOptions { OverwriteExistingFile = true });
-        }
-
+        /// <summary>Closes the document; the suite closes without saving (saveModified false).</summary>
         public bool Close(bool saveModified)
         {
-            if (saveModified && !string.IsNullOrEmpty(PathName)) Save();
             IsValidObject = false;
             Application.RemoveDocument(this);
             return true;

@@ -35,11 +35,10 @@ namespace Autodesk.Revit.DB
         public ElementId Id { get; private set; } = ElementId.InvalidElementId;
         public string UniqueId { get; private set; } = string.Empty;
         public bool IsValidObject { get; internal set; } = true;
-        public virtual string Name { get => _name; set => _name = value ?? string.Empty; }
+        public virtual string Name { get => _name; internal set => _name = value ?? string.Empty; }
         public Category Category { get; set; }
         public Location Location { get; set; }
         public virtual ElementId LevelId { get; set; } = ElementId.InvalidElementId;
-        public ElementId OwnerViewId { get; set; } = ElementId.InvalidElementId;
         public virtual ElementId GetTypeId() => TypeId ?? ElementId.InvalidElementId;
         /// <summary>Test helper: the type of an element that is not a family instance.</summary>
         public ElementId TypeId { get; set; }
@@ -60,39 +59,34 @@ namespace Autodesk.Revit.DB
             return ParameterList.FirstOrDefault(p => Definition.Same(p.Definition, definition));
         }
 
-        public Parameter get_Parameter(ForgeTypeId parameterTypeId)
-            => ParameterList.FirstOrDefault(p => (p.Definition as InternalDefinition)?.GetTypeId() == parameterTypeId);
-
-        /// <summary>Test helper: adds a built-in parameter (named after the enum member unless a name is given).
-        /// For doubles give the spec; the display unit then follows Document.GetDisplayUnit unless given.</summary>
+        /// <summary>Test helper: adds a built-in parameter named after the enum member. For doubles give the
+        /// spec; the value reads back in the spec's display unit (Document.DefaultDisplayUnit).</summary>
         public Parameter AddParameter(BuiltInParameter builtInParameter, StorageType storageType, object value = null,
-            ForgeTypeId spec = null, ForgeTypeId unit = null, bool isReadOnly = false, string name = null)
-        {
-            var definition = new InternalDefinition(name ?? builtInParameter.ToString(), spec ?? Definition.DefaultSpec(storageType), builtInParameter);
-            return AddParameter(definition, storageType, value, unit, isReadOnly);
-        }
+            ForgeTypeId spec = null, bool isReadOnly = false)
+            => AddParameter(new InternalDefinition(builtInParameter.ToString(), spec ?? Definition.DefaultSpec(storageType), builtInParameter),
+                storageType, value, isReadOnly);
 
-        /// <summary>Test helper: adds a parameter of the given definition. An ExternalDefinition (from a shared
-        /// parameter file) makes a shared parameter through the document's SharedParameterElement.</summary>
-        public Parameter AddParameter(Definition definition, StorageType storageType, object value = null,
-            ForgeTypeId unit = null, bool isReadOnly = false)
+        /// <summary>Test helper: a plain project parameter (not shared, not built-in).</summary>
+        public Parameter AddParameter(string name, StorageType storageType, object value = null, ForgeTypeId spec = null, bool isReadOnly = false)
+            => AddParameter(new InternalDefinition(name, spec ?? Definition.DefaultSpec(storageType)), storageType, value, isReadOnly);
+
+        private Parameter AddParameter(InternalDefinition definition, StorageType storageType, object value, bool isReadOnly)
         {
-            var internalDefinition = definition as InternalDefinition;
-            if (definition is ExternalDefinition external)
-            {
-                if (Document is null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("A shared parameter needs a document.");
-                internalDefinition = SharedParameterElement.GetOrCreate(Document, external).GetDefinition();
-            }
-            var parameter = new Parameter(this, internalDefinition, storageType, unit, isReadOnly);
+            var parameter = new Parameter(this, definition, storageType, isReadOnly);
             parameter.RawValue = value is int i && storageType == StorageType.Double ? (double)i : value;
             ParameterList.Add(parameter);
             return parameter;
         }
 
-        /// <summary>Test helper: a plain project parameter (not shared, not built-in).</summary>
-        public Parameter AddParameter(string name, StorageType storageType, object value = null, ForgeTypeId spec = null,
-            ForgeTypeId unit = null, bool isReadOnly = false)
-            => AddParameter(new InternalDefinition(name, spec ?? Definition.DefaultSpec(storageType)), storageType, value, unit, isReadOnly);
+        /// <summary>Gives the element a parameter (with no value) of each definition it has none of.</summary>
+        internal void AddMissingParameters(IEnumerable<Definition> definitions)
+        {
+            foreach (InternalDefinition definition in definitions)
+            {
+                if (get_Parameter(definition) is null)
+                    AddParameterRecorded(new Parameter(this, definition, Definition.StorageOf(definition.GetDataType()), false));
+            }
+        }
 
         internal void AddParameterRecorded(Parameter parameter)
         {
@@ -246,24 +240,13 @@ namespace Autodesk.Revit.DB
         /// LEVEL_NAME / LEVEL_ELEV / DATUM_TEXT parameters.</summary>
         public Level(Document document, string name, double elevation) : base(document, BuiltInCategory.OST_Levels)
         {
-            base.Name = name;
+            Name = name;
             Elevation = elevation;
             AddParameter(BuiltInParameter.LEVEL_ELEV, StorageType.Double, elevation, SpecTypeId.Length);
             AddParameter(BuiltInParameter.DATUM_TEXT, StorageType.String, name);
             AddParameter(BuiltInParameter.LEVEL_NAME, StorageType.String, name);
             AddParameter(BuiltInParameter.LEVEL_IS_STRUCTURAL, StorageType.Integer, 0, SpecTypeId.Boolean.YesNo);
             AddParameter(BuiltInParameter.LEVEL_IS_BUILDING_STORY, StorageType.Integer, 1, SpecTypeId.Boolean.YesNo);
-        }
-
-        public override string Name
-        {
-            get => base.Name;
-            set
-            {
-                base.Name = value;
-                get_Parameter(BuiltInParameter.DATUM_TEXT)?.SetRaw(value);
-                get_Parameter(BuiltInParameter.LEVEL_NAME)?.SetRaw(value);
-            }
         }
 
         public double Elevation { get; set; }

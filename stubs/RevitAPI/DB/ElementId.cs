@@ -5,7 +5,7 @@ using System;
 namespace Autodesk.Revit.DB
 {
     /// <summary>Identifies an element inside one document; -1 is the invalid id.</summary>
-    public partial class ElementId : IEquatable<ElementId>, IComparable<ElementId>
+    public partial class ElementId : IEquatable<ElementId>
     {
         private readonly long _value;
 
@@ -17,19 +17,14 @@ namespace Autodesk.Revit.DB
         public static ElementId InvalidElementId => new ElementId(-1);
 
         public long Value => _value;
-        public int IntegerValue => (int)_value;
 
         public bool Equals(ElementId other) => other is not null && other._value == _value;
         public override bool Equals(object obj) => Equals(obj as ElementId);
         public override int GetHashCode() => _value.GetHashCode();
-        public int Compare(ElementId other) => CompareTo(other);
-        public int CompareTo(ElementId other) => other is null ? 1 : _value.CompareTo(other._value);
         public override string ToString() => _value.ToString();
 
         public static bool operator ==(ElementId a, ElementId b) => a is null ? b is null : a.Equals(b);
         public static bool operator !=(ElementId a, ElementId b) => !(a == b);
-        public static bool operator <(ElementId a, ElementId b) => a.CompareTo(b) < 0;
-        public static bool operator >(ElementId a, ElementId b) => a.CompareTo(b) > 0;
     }
 
     /// <summary>A typed string id such as "autodesk.spec.aec:length-2.0.0"; empty means none.</summary>
@@ -43,7 +38,6 @@ namespace Autodesk.Revit.DB
         /// <summary>Here an id counts as valid when it names something (is not empty).</summary>
         public bool IsValidObject => !string.IsNullOrEmpty(TypeId);
         public bool Empty() => string.IsNullOrEmpty(TypeId);
-        public ForgeTypeId Clear() => new ForgeTypeId();
 
         public bool Equals(ForgeTypeId other) => other is not null && other.TypeId == TypeId;
         public override bool Equals(object obj) => Equals(obj as ForgeTypeId);

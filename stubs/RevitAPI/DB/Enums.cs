@@ -1,6 +1,7 @@
 // Part of the plain stand-in for the Revit API (the host program's assemblies), not the real API.
-// Enumerations: only the members the suite's code (and its data files) name. Values are distinct
-// negative numbers chosen for this stand-in; they are not the host program's numbers.
+// Enumerations: only the members the suite's code (and its data files) or the stand-in itself name.
+// BuiltInParameter/BuiltInCategory values are distinct negative numbers chosen for this stand-in; they
+// are not the host program's numbers.
 namespace Autodesk.Revit.DB
 {
     public enum BuiltInParameter
@@ -137,23 +138,7 @@ namespace Autodesk.Revit.DB
         OST_Lines = -2000480,
     }
 
-    public enum StorageType { None = 0, Integer = 1, Double = 2, String = 3, ElementId = 4 }
+    public enum StorageType { Integer = 1, Double = 2, String = 3, ElementId = 4 }
 
-    public enum TransactionStatus { Uninitialized = 0, Started = 1, RolledBack = 2, Committed = 3, Pending = 4, Error = 5, Proceed = 6 }
-
-    /// <summary>The older name of parameter groups (GroupTypeId is the newer one).</summary>
-    public enum BuiltInParameterGroup
-    {
-        INVALID = -1,
-        PG_IDENTITY_DATA = -5000002,
-        PG_CONSTRAINTS = -5000003,
-        PG_GEOMETRY = -5000004,
-        PG_TEXT = -5000005,
-        PG_GENERAL = -5000006,
-        PG_MECHANICAL = -5000007,
-        PG_MECHANICAL_AIRFLOW = -5000127,
-        PG_ENERGY_ANALYSIS = -5000129,
-        PG_ELECTRICAL = -5000008,
-        PG_PLUMBING = -5000009,
-    }
+    public enum TransactionStatus { Uninitialized = 0, Started = 1, RolledBack = 2, Committed = 3 }
 }

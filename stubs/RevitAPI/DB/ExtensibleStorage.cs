@@ -13,16 +13,14 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
     {
         private readonly Guid _guid;
         private readonly Dictionary<string, (Type key, Type value)> _fields = new Dictionary<string, (Type, Type)>();
-        private string _name = string.Empty;
-        private string _vendorId = string.Empty;
-        private AccessLevel _read = AccessLevel.Public, _write = AccessLevel.Public;
 
         public SchemaBuilder(Guid guid) { _guid = guid; }
 
-        public SchemaBuilder SetSchemaName(string name) { _name = name; return this; }
-        public SchemaBuilder SetVendorId(string vendorId) { _vendorId = vendorId; return this; }
-        public SchemaBuilder SetReadAccessLevel(AccessLevel level) { _read = level; return this; }
-        public SchemaBuilder SetWriteAccessLevel(AccessLevel level) { _write = level; return this; }
+        // The stand-in keeps no schema name, vendor or access levels (nothing reads them back).
+        public SchemaBuilder SetSchemaName(string name) => this;
+        public SchemaBuilder SetVendorId(string vendorId) => this;
+        public SchemaBuilder SetReadAccessLevel(AccessLevel level) => this;
+        public SchemaBuilder SetWriteAccessLevel(AccessLevel level) => this;
         public FieldBuilder AddMapField(string fieldName, Type keyType, Type valueType) { _fields[fieldName] = (keyType, valueType); return new FieldBuilder(); }
 
         /// <summary>Registers the schema for the process; a GUID already registered gives that schema.</summary>
@@ -30,7 +28,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         {
             var existing = Schema.Lookup(_guid);
             if (existing is not null) return existing;
-            var schema = new Schema(_guid, _name, _vendorId, _read, _write, _fields.Keys.ToList());
+            var schema = new Schema(_guid, _fields.Keys.ToList());
             Schema.Registry[_guid] = schema;
             return schema;
         }
@@ -44,16 +42,12 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
     {
         internal static readonly Dictionary<Guid, Schema> Registry = new Dictionary<Guid, Schema>();
 
-        internal Schema(Guid guid, string name, string vendorId, AccessLevel read, AccessLevel write, List<string> fields)
+        internal Schema(Guid guid, List<string> fields)
         {
-            GUID = guid; SchemaName = name; VendorId = vendorId; ReadAccessLevel = read; WriteAccessLevel = write; FieldNames = fields;
+            GUID = guid; FieldNames = fields;
         }
 
         public Guid GUID { get; }
-        public string SchemaName { get; }
-        public string VendorId { get; }
-        public AccessLevel ReadAccessLevel { get; }
-        public AccessLevel WriteAccessLevel { get; }
         internal List<string> FieldNames { get; }
 
         public static Schema Lookup(Guid guid) => Registry.TryGetValue(guid, out var s) ? s : null;
@@ -66,7 +60,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         public Entity() { }
         public Entity(Schema schema) { Schema = schema; }
-        public Entity(Guid schemaGuid) { Schema = Schema.Lookup(schemaGuid); }
 
         public Schema Schema { get; }
         public bool IsValid() => Schema is not null;
@@ -82,9 +75,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             Check(fieldName);
             return _values.TryGetValue(fieldName, out var v) ? (T)Copy(v) : default;
         }
-
-        public T Get<T>(string fieldName, ForgeTypeId unitTypeId) => Get<T>(fieldName);
-        public void Set<T>(string fieldName, T value, ForgeTypeId unitTypeId) => Set(fieldName, value);
 
         private void Check(string fieldName)
         {

@@ -1,7 +1,7 @@
 // Part of the plain stand-in for the Revit API (the host program's assemblies), not the real API.
 // Geometry: XYZ arithmetic, transforms, boxes, lines and arcs with their parameters, curve loops and
 // extruded solids that hold the loops they are made from. No solid modelling: intersections of solids
-// are not computed (IntersectWithCurve throws).
+// are not computed (IntersectWithCurve throws, so no SolidCurveIntersection is ever made).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +16,6 @@ namespace Autodesk.Revit.DB
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
-        public double this[int index] => index == 0 ? X : index == 1 ? Y : index == 2 ? Z : throw new Autodesk.Revit.Exceptions.ArgumentOutOfRangeException("index");
 
         public static XYZ Zero => new XYZ(0, 0, 0);
         public static XYZ BasisX => new XYZ(1, 0, 0);
@@ -30,7 +29,6 @@ namespace Autodesk.Revit.DB
         public XYZ Negate() => new XYZ(-X, -Y, -Z);
         public double DotProduct(XYZ source) => X * source.X + Y * source.Y + Z * source.Z;
         public XYZ CrossProduct(XYZ source) => new XYZ(Y * source.Z - Z * source.Y, Z * source.X - X * source.Z, X * source.Y - Y * source.X);
-        public double TripleProduct(XYZ middle, XYZ right) => DotProduct(middle.CrossProduct(right));
         public double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
         public XYZ Normalize() { var l = GetLength(); return l == 0 ? Zero : Divide(l); }
         public double DistanceTo(XYZ source) => Subtract(source).GetLength();
@@ -56,11 +54,6 @@ namespace Autodesk.Revit.DB
     /// <summary>An affine transform: point' = Origin + x BasisX + y BasisY + z BasisZ.</summary>
     public partial class Transform
     {
-        public Transform(Transform source)
-        {
-            Origin = source.Origin; BasisX = source.BasisX; BasisY = source.BasisY; BasisZ = source.BasisZ;
-        }
-
         private Transform(XYZ origin, XYZ x, XYZ y, XYZ z) { Origin = origin; BasisX = x; BasisY = y; BasisZ = z; }
 
         public XYZ Origin { get; set; }
@@ -94,26 +87,6 @@ namespace Autodesk.Revit.DB
             => new Transform(OfPoint(right.Origin), OfVector(right.BasisX), OfVector(right.BasisY), OfVector(right.BasisZ));
 
         public static Transform operator *(Transform left, Transform right) => left.Multiply(right);
-
-        /// <summary>The inverse of the transform (by the adjugate of its 3x3 part).</summary>
-        public Transform Inverse
-        {
-            get
-            {
-                var det = BasisX.TripleProduct(BasisY, BasisZ);
-                if (Math.Abs(det) < 1e-12) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transform cannot be inverted.");
-                // Rows of the inverse are the cross products of the columns, divided by the determinant.
-                var r0 = BasisY.CrossProduct(BasisZ) / det;
-                var r1 = BasisZ.CrossProduct(BasisX) / det;
-                var r2 = BasisX.CrossProduct(BasisY) / det;
-                var bx = new XYZ(r0.X, r1.X, r2.X);
-                var by = new XYZ(r0.Y, r1.Y, r2.Y);
-                var bz = new XYZ(r0.Z, r1.Z, r2.Z);
-                var inv = new Transform(XYZ.Zero, bx, by, bz);
-                inv.Origin = -inv.OfVector(Origin);
-                return inv;
-            }
-        }
     }
 
     public partial class BoundingBoxXYZ
@@ -198,8 +171,6 @@ namespace Autodesk.Revit.DB
             return new IntersectionResult(p, best, p.DistanceTo(point));
         }
 
-        public double Distance(XYZ point) => Project(point).Distance;
-
         public virtual IList<XYZ> Tessellate()
         {
             return new List<XYZ> { GetEndPoint(0), GetEndPoint(1) };
@@ -253,73 +224,21 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    /// <summary>What arcs and ellipses share (stand-in only): a centre, two unit axes and a radius along each;
-    /// the point at angle a is Center + XDirection RadiusX cos a + YDirection RadiusY sin a. Copies,
-    /// transforms, reversals and offsets keep the kind of curve and whether it is bound.</summary>
-    public abstract partial class EllipticalCurve : Curve
+    /// <summary>An arc about a centre in the plane of two unit axes: the point at angle a is
+    /// Center + x Radius cos a + y Radius sin a. Copies, transforms, reversals and offsets keep whether it is bound.</summary>
+    public partial class Arc : Curve
     {
-        private protected EllipticalCurve(XYZ center, double radiusX, double radiusY, XYZ xAxis, XYZ yAxis, double start, double end)
+        private readonly XYZ _xAxis;
+        private readonly XYZ _yAxis;
+
+        private Arc(XYZ center, double radius, XYZ xAxis, XYZ yAxis, double start, double end, bool isBound = true)
         {
-            Center = center; AxisRadiusX = radiusX; AxisRadiusY = radiusY; XDirection = xAxis.Normalize(); YDirection = yAxis.Normalize(); Start = start; End = end;
+            Center = center; Radius = radius; _xAxis = xAxis.Normalize(); _yAxis = yAxis.Normalize(); Start = start; End = end; IsBound = isBound;
         }
 
-        private protected double AxisRadiusX { get; }
-        private protected double AxisRadiusY { get; }
         public XYZ Center { get; }
-        public XYZ XDirection { get; }
-        public XYZ YDirection { get; }
-        public XYZ Normal => XDirection.CrossProduct(YDirection);
-
-        /// <summary>A curve of the same kind (arc or ellipse) made of these values.</summary>
-        private protected abstract EllipticalCurve Make(XYZ center, double radiusX, double radiusY, XYZ xAxis, XYZ yAxis, double start, double end);
-
-        private Curve Like(XYZ center, double radiusX, double radiusY, XYZ xAxis, XYZ yAxis, double start, double end)
-        {
-            var curve = Make(center, radiusX, radiusY, xAxis, yAxis, start, end);
-            curve.IsBound = IsBound;
-            return curve;
-        }
-
-        protected override XYZ PointAt(double parameter)
-            => Center + XDirection * (AxisRadiusX * Math.Cos(parameter)) + YDirection * (AxisRadiusY * Math.Sin(parameter));
-        protected override Curve Copy() => Like(Center, AxisRadiusX, AxisRadiusY, XDirection, YDirection, Start, End);
-
-        public override Curve CreateTransformed(Transform transform)
-            => Like(transform.OfPoint(Center), AxisRadiusX * transform.Scale, AxisRadiusY * transform.Scale,
-                transform.OfVector(XDirection), transform.OfVector(YDirection), Start, End);
-
-        public override Curve CreateReversed()
-            => Like(Center, AxisRadiusX, AxisRadiusY, XDirection, -YDirection, 2 * Math.PI - End, 2 * Math.PI - Start);
-
-        /// <summary>The radii grow by the distance when the reference vector is on the normal's side, else shrink.</summary>
-        public override Curve CreateOffset(double offsetDist, XYZ referenceVector)
-        {
-            var shift = (Normal.DotProduct(referenceVector) >= 0 ? 1 : -1) * offsetDist;
-            if (AxisRadiusX + shift <= 0 || AxisRadiusY + shift <= 0)
-                throw new Autodesk.Revit.Exceptions.InvalidOperationException("The offset collapses the curve.");
-            return Like(Center, AxisRadiusX + shift, AxisRadiusY + shift, XDirection, YDirection, Start, End);
-        }
-
-        public override IList<XYZ> Tessellate()
-        {
-            var count = Math.Max(2, (int)Math.Ceiling((End - Start) / (Math.PI / 18)) + 1);
-            return Enumerable.Range(0, count).Select(i => PointAt(Start + (End - Start) * i / (count - 1))).ToList();
-        }
-    }
-
-    public partial class Arc : EllipticalCurve
-    {
-        private Arc(XYZ center, double radius, XYZ xAxis, XYZ yAxis, double start, double end)
-            : base(center, radius, radius, xAxis, yAxis, start, end) { }
-
-        public double Radius => AxisRadiusX;
-
-        /// <summary>An arc from startAngle to endAngle (radians) about the centre in the plane of the axes.</summary>
-        public static Arc Create(XYZ center, double radius, double startAngle, double endAngle, XYZ xAxis, XYZ yAxis)
-        {
-            if (radius <= 0 || endAngle <= startAngle) throw new Autodesk.Revit.Exceptions.ArgumentException("The radius or the angles are not valid.");
-            return new Arc(center, radius, xAxis, yAxis, startAngle, endAngle);
-        }
+        public double Radius { get; }
+        public XYZ Normal => _xAxis.CrossProduct(_yAxis);
 
         /// <summary>The arc through three points, from end0 to end1 through pointOnArc.</summary>
         public static Arc Create(XYZ end0, XYZ end1, XYZ pointOnArc)
@@ -347,8 +266,30 @@ namespace Autodesk.Revit.DB
 
         public override double Length => Radius * (End - Start);
 
-        private protected override EllipticalCurve Make(XYZ center, double radiusX, double radiusY, XYZ xAxis, XYZ yAxis, double start, double end)
-            => new Arc(center, radiusX, xAxis, yAxis, start, end);
+        protected override XYZ PointAt(double parameter)
+            => Center + _xAxis * (Radius * Math.Cos(parameter)) + _yAxis * (Radius * Math.Sin(parameter));
+        protected override Curve Copy() => new Arc(Center, Radius, _xAxis, _yAxis, Start, End, IsBound);
+
+        public override Curve CreateTransformed(Transform transform)
+            => new Arc(transform.OfPoint(Center), Radius * transform.Scale, transform.OfVector(_xAxis), transform.OfVector(_yAxis), Start, End, IsBound);
+
+        public override Curve CreateReversed()
+            => new Arc(Center, Radius, _xAxis, -_yAxis, 2 * Math.PI - End, 2 * Math.PI - Start, IsBound);
+
+        /// <summary>The radius grows by the distance when the reference vector is on the normal's side, else shrinks.</summary>
+        public override Curve CreateOffset(double offsetDist, XYZ referenceVector)
+        {
+            var shift = (Normal.DotProduct(referenceVector) >= 0 ? 1 : -1) * offsetDist;
+            if (Radius + shift <= 0)
+                throw new Autodesk.Revit.Exceptions.InvalidOperationException("The offset collapses the curve.");
+            return new Arc(Center, Radius + shift, _xAxis, _yAxis, Start, End, IsBound);
+        }
+
+        public override IList<XYZ> Tessellate()
+        {
+            var count = Math.Max(2, (int)Math.Ceiling((End - Start) / (Math.PI / 18)) + 1);
+            return Enumerable.Range(0, count).Select(i => PointAt(Start + (End - Start) * i / (count - 1))).ToList();
+        }
     }
 
     public partial class CurveLoop : IEnumerable<Curve>
@@ -375,7 +316,19 @@ namespace Autodesk.Revit.DB
 
         public CurveLoop CreateTransformed(Transform transform) => Create(_curves.Select(c => c.CreateTransformed(transform)).ToList());
 
-        internal IList<XYZ> Points() => _curves.SelectMany(c => c.Tessellate().Take(c.Tessellate().Count - 1)).ToList();
+        internal IList<XYZ> Points() => Points(_curves);
+
+        /// <summary>The curves' tessellation points in order, each curve's last point left out (the next one starts there).</summary>
+        internal static IList<XYZ> Points(IEnumerable<Curve> curves)
+            => curves.SelectMany(c => { var t = c.Tessellate(); return t.Take(t.Count - 1); }).ToList();
+
+        /// <summary>Twice the vector area of the closed polygon: the sum of the cross products of consecutive points.</summary>
+        internal static XYZ AreaVector(IList<XYZ> points)
+        {
+            var sum = XYZ.Zero;
+            for (int i = 0; i < points.Count; i++) sum = sum + points[i].CrossProduct(points[(i + 1) % points.Count]);
+            return sum;
+        }
 
         public IEnumerator<Curve> GetEnumerator() => _curves.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
@@ -405,13 +358,7 @@ namespace Autodesk.Revit.DB
         public double Volume => Profile.Count == 0 ? 0 : Math.Abs(SignedArea(Profile[0].Points())) * Depth
             - Profile.Skip(1).Sum(l => Math.Abs(SignedArea(l.Points()))) * Depth;
 
-        private double SignedArea(IList<XYZ> points)
-        {
-            var n = Direction.Normalize();
-            var sum = XYZ.Zero;
-            for (int i = 0; i < points.Count; i++) sum = sum + points[i].CrossProduct(points[(i + 1) % points.Count]);
-            return sum.DotProduct(n) / 2;
-        }
+        private double SignedArea(IList<XYZ> points) => CurveLoop.AreaVector(points).DotProduct(Direction.Normalize()) / 2;
 
         public BoundingBoxXYZ GetBoundingBox()
         {
@@ -479,20 +426,17 @@ namespace Autodesk.Revit.DB
         public SolidCurveIntersectionMode ResultType { get; set; } = SolidCurveIntersectionMode.CurveSegmentsInside;
     }
 
-    public partial class SolidCurveIntersection
+    /// <summary>The stand-in makes no intersections (IntersectWithCurve throws): the suite only reads them.</summary>
+    public abstract partial class SolidCurveIntersection
     {
-        private readonly List<CurveExtents> _extents;
-        private readonly Curve _curve;
-        internal SolidCurveIntersection(Curve curve, List<CurveExtents> extents) { _curve = curve; _extents = extents; }
-        public int SegmentCount => _extents.Count;
-        public CurveExtents GetCurveSegmentExtents(int index) => _extents[index];
+        public abstract int SegmentCount { get; }
+        public abstract CurveExtents GetCurveSegmentExtents(int index);
     }
 
-    public partial class CurveExtents
+    public abstract partial class CurveExtents
     {
-        internal CurveExtents(double start, double end) { StartParameter = start; EndParameter = end; }
-        public double StartParameter { get; }
-        public double EndParameter { get; }
+        public abstract double StartParameter { get; }
+        public abstract double EndParameter { get; }
     }
 }
 

@@ -1,7 +1,7 @@
 // Part of the plain stand-in for the Revit API (the host program's assemblies), not the real API.
 // Parameters and their definitions, the document's parameter bindings and shared parameter elements.
 // A parameter holds the value last set on it; doubles are held in internal units and read back in the
-// display unit of its spec (see Document.GetDisplayUnit).
+// display unit of its spec (see Document.DefaultDisplayUnit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,21 +12,19 @@ namespace Autodesk.Revit.DB
     public partial class Parameter
     {
         private readonly InternalDefinition _definition;
-        private readonly ForgeTypeId _unit;
 
-        internal Parameter(Element element, InternalDefinition definition, StorageType storageType, ForgeTypeId unit, bool isReadOnly)
+        internal Parameter(Element element, InternalDefinition definition, StorageType storageType, bool isReadOnly)
         {
             Element = element;
             _definition = definition;
             StorageType = storageType;
-            _unit = unit;
             IsReadOnly = isReadOnly;
         }
 
         internal object RawValue { get; set; }
 
         internal Parameter CopyFor(Element element)
-            => new Parameter(element, _definition, StorageType, _unit, IsReadOnly) { RawValue = RawValue };
+            => new Parameter(element, _definition, StorageType, IsReadOnly) { RawValue = RawValue };
 
         public Definition Definition => _definition;
         public Element Element { get; }
@@ -49,12 +47,10 @@ namespace Autodesk.Revit.DB
 
         public ForgeTypeId GetTypeId() => _definition.GetTypeId();
 
-        /// <summary>The display unit of a double parameter; throws for a parameter with no unit.</summary>
+        /// <summary>The display unit of a double parameter's spec; throws for a parameter with no unit.</summary>
         public ForgeTypeId GetUnitTypeId()
         {
-            var unit = StorageType == StorageType.Double
-                ? _unit ?? Element?.Document?.GetDisplayUnit(_definition.GetDataType()) ?? Document.DefaultDisplayUnit(_definition.GetDataType())
-                : null;
+            var unit = StorageType == StorageType.Double ? Document.DefaultDisplayUnit(_definition.GetDataType()) : null;
             if (unit is null)
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The parameter \"" + _definition.Name + "\" has no unit.");
             return unit;
@@ -100,9 +96,6 @@ namespace Autodesk.Revit.DB
             Element?.Document?.Record(() => RawValue = old);
             return true;
         }
-
-        /// <summary>Writes without the transaction check (used by the stand-in to keep names in step).</summary>
-        internal void SetRaw(object value) => RawValue = value;
 
         public override string ToString() => _definition.Name + " = " + (AsValueString() ?? "<none>");
     }
@@ -227,28 +220,10 @@ namespace Autodesk.Revit.DB
         internal override Guid? SharedKey => GUID;
     }
 
-    public partial class ExternalDefinitionCreationOptions
-    {
-        public ExternalDefinitionCreationOptions(string name, ForgeTypeId dataType)
-        {
-            Name = name;
-            Type = dataType;
-        }
-
-        public string Name { get; set; }
-        public ForgeTypeId Type { get; set; }
-        public Guid GUID { get; set; } = Guid.Empty;
-        public string Description { get; set; } = string.Empty;
-        public bool Visible { get; set; } = true;
-        public bool UserModifiable { get; set; } = true;
-        public bool HideWhenNoValue { get; set; }
-    }
-
     public abstract partial class Binding { }
 
     public abstract partial class ElementBinding : Binding
     {
-        protected ElementBinding() { Categories = new CategorySet(); }
         protected ElementBinding(CategorySet categories) { Categories = categories ?? new CategorySet(); }
         public CategorySet Categories { get; set; }
 
@@ -262,17 +237,9 @@ namespace Autodesk.Revit.DB
             => element is not ElementType && element.Category is not null && Categories.Contains(element.Category);
     }
 
-    public partial class TypeBinding : ElementBinding
-    {
-        public TypeBinding() { }
-        public TypeBinding(CategorySet categories) : base(categories) { }
-        internal override bool Covers(Element element)
-            => element is ElementType && element.Category is not null && Categories.Contains(element.Category);
-    }
-
-    /// <summary>The document's parameter bindings. Binding a definition gives every element of the bound
-    /// categories (instances or types) the parameter; new elements get it when they are added.</summary>
-    public partial class BindingMap : IEnumerable<Binding>
+    /// <summary>The document's parameter bindings. Binding a definition gives every instance of the bound
+    /// categories the parameter; new elements get it when they are added.</summary>
+    public partial class BindingMap
     {
         private sealed class Entry
         {
@@ -290,13 +257,10 @@ namespace Autodesk.Revit.DB
 
         public Binding this[Definition key] => key is null ? null : Find(key)?.Binding;
 
-        public bool Contains(Definition key) => key is not null && Find(key) is not null;
-        public int Size => _entries.Count;
-
         public bool Insert(Definition key, Binding item, ForgeTypeId groupTypeId)
         {
             _document.EnsureModifiable();
-            if (key is null || item is not ElementBinding binding) throw new Autodesk.Revit.Exceptions.ArgumentException("A definition and an instance or type binding are needed.");
+            if (key is null || item is not ElementBinding binding) throw new Autodesk.Revit.Exceptions.ArgumentException("A definition and an instance binding are needed.");
             if (Find(key) is not null) return false;
             var entry = new Entry { Definition = Resolve(key), Binding = Snapshot(binding), Group = groupTypeId ?? GroupTypeId.Data };
             entry.Definition.Group = entry.Group;
@@ -306,15 +270,12 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
-        public bool Insert(Definition key, Binding item) => Insert(key, item, GroupTypeId.Data);
-        public bool Insert(Definition key, Binding item, BuiltInParameterGroup parameterGroup) => Insert(key, item, GroupOf(parameterGroup));
-
         public bool ReInsert(Definition key, Binding item, ForgeTypeId groupTypeId)
         {
             _document.EnsureModifiable();
             var entry = Find(key);
             if (entry is null) return Insert(key, item, groupTypeId);
-            if (item is not ElementBinding binding) throw new Autodesk.Revit.Exceptions.ArgumentException("An instance or type binding is needed.");
+            if (item is not ElementBinding binding) throw new Autodesk.Revit.Exceptions.ArgumentException("An instance binding is needed.");
             var oldBinding = entry.Binding;
             var oldGroup = entry.Group;
             entry.Binding = Snapshot(binding);
@@ -326,94 +287,40 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
-        public bool ReInsert(Definition key, Binding item) => ReInsert(key, item, Find(key)?.Group ?? GroupTypeId.Data);
-        public bool ReInsert(Definition key, Binding item, BuiltInParameterGroup parameterGroup) => ReInsert(key, item, GroupOf(parameterGroup));
-
-        public bool Remove(Definition key)
-        {
-            _document.EnsureModifiable();
-            var entry = Find(key);
-            if (entry is null) return false;
-            RemoveEntry(entry);
-            return true;
-        }
-
-        public void Clear()
-        {
-            _document.EnsureModifiable();
-            foreach (var entry in _entries.ToList()) RemoveEntry(entry);
-        }
-
+        /// <summary>Drops the definition's bindings and its parameters from every element.</summary>
         internal void RemoveDefinition(Definition definition)
         {
-            foreach (var entry in _entries.Where(e => Definition.Same(e.Definition, definition)).ToList()) RemoveEntry(entry);
+            foreach (var entry in _entries.Where(e => Definition.Same(e.Definition, definition)).ToList())
+            {
+                var index = _entries.IndexOf(entry);
+                _entries.RemoveAt(index);
+                _document.Record(() => _entries.Insert(Math.Min(index, _entries.Count), entry));
+            }
             foreach (var element in _document.Elements)
                 element.RemoveParametersRecorded(p => Definition.Same(p.Definition, definition));
         }
 
-        private void RemoveEntry(Entry entry)
-        {
-            var index = _entries.IndexOf(entry);
-            _entries.RemoveAt(index);
-            _document.Record(() => _entries.Insert(Math.Min(index, _entries.Count), entry));
-            foreach (var element in _document.Elements)
-                element.RemoveParametersRecorded(p => Definition.Same(p.Definition, entry.Definition));
-        }
-
-        public IEnumerator<Binding> GetEnumerator() => _entries.Select(e => (Binding)e.Binding).ToList().GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
-
         /// <summary>Gives a newly added element the parameters bound to its category.</summary>
         internal void ApplyTo(Element element)
-        {
-            foreach (var entry in _entries)
-            {
-                if (entry.Binding.Covers(element) && element.get_Parameter(entry.Definition) is null)
-                    element.ParameterList.Add(NewParameter(element, entry.Definition));
-            }
-        }
+            => element.AddMissingParameters(_entries.Where(e => e.Binding.Covers(element)).Select(e => e.Definition));
 
         private void Apply(Entry entry)
         {
-            foreach (var element in _document.Elements)
-            {
-                if (entry.Binding.Covers(element) && element.get_Parameter(entry.Definition) is null)
-                    element.AddParameterRecorded(NewParameter(element, entry.Definition));
-            }
+            foreach (var element in _document.Elements.Where(entry.Binding.Covers))
+                element.AddMissingParameters(new[] { entry.Definition });
         }
-
-        private static Parameter NewParameter(Element element, InternalDefinition definition)
-            => new Parameter(element, definition, Definition.StorageOf(definition.GetDataType()), null, false);
 
         private static ElementBinding Snapshot(ElementBinding binding)
         {
             var categories = new CategorySet();
             foreach (var c in binding.Categories) categories.Insert(c);
-            return binding is TypeBinding ? new TypeBinding(categories) : new InstanceBinding(categories);
+            return new InstanceBinding(categories);
         }
 
         private InternalDefinition Resolve(Definition key)
         {
             if (key is InternalDefinition internalDefinition) return internalDefinition;
             return SharedParameterElement.GetOrCreate(_document, (ExternalDefinition)key).GetDefinition();
-        }
-
-        internal static ForgeTypeId GroupOf(BuiltInParameterGroup group)
-        {
-            switch (group)
-            {
-                case BuiltInParameterGroup.PG_IDENTITY_DATA: return GroupTypeId.IdentityData;
-                case BuiltInParameterGroup.PG_CONSTRAINTS: return GroupTypeId.Constraints;
-                case BuiltInParameterGroup.PG_GEOMETRY: return GroupTypeId.Geometry;
-                case BuiltInParameterGroup.PG_TEXT: return GroupTypeId.Text;
-                case BuiltInParameterGroup.PG_GENERAL: return GroupTypeId.General;
-                case BuiltInParameterGroup.PG_MECHANICAL: return GroupTypeId.Mechanical;
-                case BuiltInParameterGroup.PG_MECHANICAL_AIRFLOW: return GroupTypeId.MechanicalAirflow;
-                case BuiltInParameterGroup.PG_ENERGY_ANALYSIS: return GroupTypeId.EnergyAnalysis;
-                case BuiltInParameterGroup.PG_ELECTRICAL: return GroupTypeId.Electrical;
-                case BuiltInParameterGroup.PG_PLUMBING: return GroupTypeId.Plumbing;
-                default: return GroupTypeId.Data;
-            }
         }
     }
 
@@ -451,13 +358,7 @@ namespace Autodesk.Revit.DB
 
     public partial class Document
     {
-        /// <summary>Test helper: the display unit per spec (a metric project by default); set an entry to
-        /// change it.</summary>
-        public Dictionary<ForgeTypeId, ForgeTypeId> DisplayUnits { get; } = new Dictionary<ForgeTypeId, ForgeTypeId>();
-
-        public ForgeTypeId GetDisplayUnit(ForgeTypeId spec)
-            => spec is not null && DisplayUnits.TryGetValue(spec, out var unit) ? unit : DefaultDisplayUnit(spec);
-
+        /// <summary>The display unit of a spec (the stand-in's projects are metric); null for none.</summary>
         internal static ForgeTypeId DefaultDisplayUnit(ForgeTypeId spec)
         {
             if (spec is null || spec.Empty()) return null;

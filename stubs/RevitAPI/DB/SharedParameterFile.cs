@@ -202,29 +202,6 @@ namespace Autodesk.Revit.DB
         public int Size => Items.Count;
         public bool Contains(Definition definition) => Items.Contains(definition);
 
-        /// <summary>Adds a definition to the group and writes the file; a name used in the group or a GUID
-        /// used in the file is refused.</summary>
-        public Definition Create(ExternalDefinitionCreationOptions options)
-        {
-            if (options is null || string.IsNullOrEmpty(options.Name))
-                throw new Autodesk.Revit.Exceptions.ArgumentException("A name is needed.");
-            if (get_Item(options.Name) is not null)
-                throw new Autodesk.Revit.Exceptions.ArgumentException("The name \"" + options.Name + "\" is already in the group.");
-            var guid = options.GUID == Guid.Empty ? Guid.NewGuid() : options.GUID;
-            if (_group.File is not null && _group.File.Groups.SelectMany(g => g.Definitions.Items).OfType<ExternalDefinition>().Any(d => d.GUID == guid))
-                throw new Autodesk.Revit.Exceptions.ArgumentException("The GUID " + guid + " is already in the file.");
-            var definition = new ExternalDefinition(options.Name, options.Type, guid, _group)
-            {
-                Description = options.Description ?? string.Empty,
-                Visible = options.Visible,
-                UserModifiable = options.UserModifiable,
-                HideWhenNoValue = options.HideWhenNoValue,
-            };
-            Items.Add(definition);
-            _group.File?.Write();
-            return definition;
-        }
-
         public IEnumerator<Definition> GetEnumerator() => Items.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }

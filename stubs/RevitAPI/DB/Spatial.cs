@@ -22,26 +22,13 @@ namespace Autodesk.Revit.DB
             AddParameter(BuiltInParameter.ROOM_AREA, StorageType.Double, 0.0, SpecTypeId.Area, isReadOnly: true);
         }
 
-        public override string Name
-        {
-            get => get_Parameter(BuiltInParameter.ROOM_NAME)?.AsString() ?? string.Empty;
-            set => get_Parameter(BuiltInParameter.ROOM_NAME)?.SetRaw(value);
-        }
-
-        public string Number
-        {
-            get => get_Parameter(BuiltInParameter.ROOM_NUMBER)?.AsString() ?? string.Empty;
-            set => get_Parameter(BuiltInParameter.ROOM_NUMBER)?.SetRaw(value);
-        }
+        public override string Name => get_Parameter(BuiltInParameter.ROOM_NAME)?.AsString() ?? string.Empty;
+        public string Number => get_Parameter(BuiltInParameter.ROOM_NUMBER)?.AsString() ?? string.Empty;
 
         public Level Level => Document?.GetElement(LevelId) as Level;
 
         /// <summary>The area (internal units): the ROOM_AREA value.</summary>
-        public double Area
-        {
-            get => get_Parameter(BuiltInParameter.ROOM_AREA)?.AsDouble() ?? 0;
-            set => get_Parameter(BuiltInParameter.ROOM_AREA)?.SetRaw(value);
-        }
+        public double Area => get_Parameter(BuiltInParameter.ROOM_AREA)?.AsDouble() ?? 0;
 
         /// <summary>Test helper: the boundary loops GetBoundarySegments returns.</summary>
         public List<IList<BoundarySegment>> BoundaryLoops { get; } = new List<IList<BoundarySegment>>();
@@ -155,7 +142,6 @@ namespace Autodesk.Revit.DB
         {
             _linkedDocument = linkedDocument;
             PathName = linkedDocument?.PathName ?? string.Empty;
-            if (linkedDocument is not null) linkedDocument.IsLinked = true;
         }
 
         public string PathName { get; }
@@ -173,14 +159,12 @@ namespace Autodesk.Revit.DB
         {
             if (_linkedDocument is null) return;
             Document.Application.RegisterDocument(PathName, _linkedDocument);
-            _linkedDocument.IsLinked = false;
             _linkedDocument = null;
         }
 
         public LinkLoadResult Reload()
         {
             _linkedDocument = Document.Application.FindRegisteredDocument(PathName);
-            if (_linkedDocument is not null) _linkedDocument.IsLinked = true;
             return new LinkLoadResult(_linkedDocument is not null ? LinkLoadResultType.LinkLoaded : LinkLoadResultType.LinkNotFound);
         }
     }
@@ -236,7 +220,8 @@ namespace Autodesk.Revit.DB.Mechanical
 
         public double UnboundedHeight { get; set; }
         public double Volume { get; set; }
-        public Autodesk.Revit.DB.Architecture.Room Room { get; set; }
+        /// <summary>The stand-in puts no space in a room.</summary>
+        public Autodesk.Revit.DB.Architecture.Room Room => null;
     }
 }
 

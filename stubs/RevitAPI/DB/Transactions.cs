@@ -84,11 +84,9 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    /// <summary>Groups transactions: Commit and Assimilate keep what they did, RollBack undoes all of it.</summary>
+    /// <summary>Groups transactions: Assimilate keeps what they did, RollBack undoes all of it.</summary>
     public partial class TransactionGroup : UndoScope
     {
-        public TransactionGroup(Document document) : this(document, string.Empty) { }
-
         public TransactionGroup(Document document, string name) : base(document, name) { }
 
         public override TransactionStatus Start()
@@ -101,7 +99,6 @@ namespace Autodesk.Revit.DB
             return Open();
         }
 
-        public TransactionStatus Commit() => End(TransactionStatus.Committed);
         public TransactionStatus Assimilate() => End(TransactionStatus.Committed);
         public TransactionStatus RollBack() => End(TransactionStatus.RolledBack);
 

@@ -45,16 +45,8 @@ namespace Autodesk.Revit.DB
     public static partial class GroupTypeId
     {
         public static ForgeTypeId Data => new ForgeTypeId("autodesk.parameter.group:data-1.0.0");
-        public static ForgeTypeId IdentityData => new ForgeTypeId("autodesk.parameter.group:identityData-1.0.0");
-        public static ForgeTypeId Constraints => new ForgeTypeId("autodesk.parameter.group:constraints-1.0.0");
-        public static ForgeTypeId Geometry => new ForgeTypeId("autodesk.parameter.group:geometry-1.0.0");
-        public static ForgeTypeId Text => new ForgeTypeId("autodesk.parameter.group:text-1.0.0");
-        public static ForgeTypeId General => new ForgeTypeId("autodesk.parameter.group:general-1.0.0");
-        public static ForgeTypeId Mechanical => new ForgeTypeId("autodesk.parameter.group:mechanical-1.0.0");
         public static ForgeTypeId MechanicalAirflow => new ForgeTypeId("autodesk.parameter.group:mechanicalAirflow-1.0.0");
         public static ForgeTypeId EnergyAnalysis => new ForgeTypeId("autodesk.parameter.group:energyAnalysis-1.0.0");
-        public static ForgeTypeId Electrical => new ForgeTypeId("autodesk.parameter.group:electrical-1.0.0");
-        public static ForgeTypeId Plumbing => new ForgeTypeId("autodesk.parameter.group:plumbing-1.0.0");
     }
 
     public static partial class UnitTypeId

@@ -36,7 +36,7 @@ namespace Autodesk.Revit.DB
             }
             bool InLoop(IList<BoundarySegment> loop)
             {
-                var pts = loop.SelectMany(s => { var t = s.GetCurve().Tessellate(); return t.Take(t.Count - 1); }).ToList();
+                var pts = CurveLoop.Points(loop.Select(s => s.GetCurve()));
                 bool inside = false;
                 for (int i = 0, j = pts.Count - 1; i < pts.Count; j = i++)
                 {

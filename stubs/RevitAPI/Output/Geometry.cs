@@ -1,42 +1,23 @@
 // Part of the plain stand-in for the Revit API (Autodesk.Revit.DB): additions to the core geometry
-// (DB/Geometry.cs) that the SyraNex export (003 Features/Output) reads: ellipses, curve arrays, edges,
-// faces and meshes, faces of solids, geometry instances, model curve arrays and planes.
-// Faces hold what a test gives them. Solid booleans are refused with InvalidOperationException,
-// which the callers catch.
-using System;
+// (DB/Geometry.cs) that the SyraNex export (003 Features/Output) reads: curve arrays, faces of solids,
+// model curve arrays and the planes of curve loops. Ellipses, edges and geometry instances are never
+// made (the export only tests for them). Faces hold what a test gives them. Solid booleans are refused
+// with InvalidOperationException, which the callers catch.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public partial class Ellipse : EllipticalCurve
+    /// <summary>The stand-in makes no ellipses and no edges: the suite only tests for them and reads them.</summary>
+    public abstract partial class Ellipse : Curve
     {
-        private Ellipse(XYZ center, double radiusX, double radiusY, XYZ xAxis, XYZ yAxis, double start, double end)
-            : base(center, radiusX, radiusY, xAxis, yAxis, start, end) { }
-        public double RadiusX => AxisRadiusX;
-        public double RadiusY => AxisRadiusY;
-        private protected override EllipticalCurve Make(XYZ center, double radiusX, double radiusY, XYZ xAxis, XYZ yAxis, double start, double end)
-        {
-            return new Ellipse(center, radiusX, radiusY, xAxis, yAxis, start, end);
-        }
-        public override double Length
-        {
-            get
-            {
-                double l = 0;
-                var p = Tessellate();
-                for (int i = 1; i < p.Count; i++) l += p[i].DistanceTo(p[i - 1]);
-                return l;
-            }
-        }
+        public abstract XYZ Normal { get; }
     }
 
-    public partial class Edge : GeometryObject
+    public abstract partial class Edge : GeometryObject
     {
-        public Curve Curve { get; set; }
-        public Curve AsCurve() { return Curve; }
-        public IList<XYZ> Tessellate() { return Curve.Tessellate(); }
+        public abstract Curve AsCurve();
     }
 
     /// <summary>The list behind the API's arrays and sets (stand-in only): items in the order appended.</summary>
@@ -72,14 +53,11 @@ namespace Autodesk.Revit.DB
 
     public partial class FaceArray : ItemArray<Face>
     {
-        public Face get_Item(int index) { return Items[index]; }
     }
 
     /// <summary>Faces and edges a test gives the solid (the core keeps its extrusion profile).</summary>
     public partial class Solid
     {
-        /// <summary>Test helper: an empty solid, to be given faces and edges.</summary>
-        public Solid() : this(new List<CurveLoop>(), XYZ.BasisZ, 0) { }
         public FaceArray Faces { get; } = new FaceArray();
     }
 
@@ -105,11 +83,10 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public partial class GeometryInstance : GeometryObject
+    /// <summary>The stand-in makes no geometry instances: the suite only tests for one and reads its geometry.</summary>
+    public abstract partial class GeometryInstance : GeometryObject
     {
-        public GeometryElement SymbolGeometry { get; set; } = new GeometryElement(new GeometryObject[0]);
-        public Transform Transform { get; set; } = Transform.Identity;
-        public GeometryElement GetInstanceGeometry() { return SymbolGeometry.GetTransformed(Transform); }
+        public abstract GeometryElement GetInstanceGeometry();
     }
 
     public partial class ModelCurveArray : ItemArray<ModelCurve>
@@ -120,25 +97,18 @@ namespace Autodesk.Revit.DB
 
     public partial class Plane
     {
-        public XYZ Origin { get; set; } = XYZ.Zero;
-        public XYZ Normal { get; set; } = XYZ.BasisZ;
-        public XYZ XVec { get; set; } = XYZ.BasisX;
-        public XYZ YVec { get; set; } = XYZ.BasisY;
+        internal Plane(XYZ normal) { Normal = normal; }
+        public XYZ Normal { get; }
     }
 
     public partial class CurveLoop
     {
-        public Curve this[int index] => this.ElementAt(index);
-
         /// <summary>A loop of at least three non-collinear points lies in a plane (flatness is not checked).</summary>
         public bool HasPlane() { return Normal() != null; }
 
         public Plane GetPlane()
         {
-            var n = Normal() ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("The loop has no plane.");
-            var origin = this.First().GetEndPoint(0);
-            var x = (this.First().GetEndPoint(1) - origin).Normalize();
-            return new Plane { Origin = origin, Normal = n, XVec = x, YVec = n.CrossProduct(x) };
+            return new Plane(Normal() ?? throw new Autodesk.Revit.Exceptions.InvalidOperationException("The loop has no plane."));
         }
 
         /// <summary>Counter-clockwise seen from the tip of the normal: the signed area about it is positive.</summary>
@@ -154,12 +124,6 @@ namespace Autodesk.Revit.DB
         }
 
         /// <summary>Twice the loop's vector area (sum of the cross products of its start points).</summary>
-        private XYZ AreaVector()
-        {
-            var points = this.Select(c => c.GetEndPoint(0)).ToList();
-            var sum = XYZ.Zero;
-            for (int i = 0; i < points.Count; i++) sum = sum + points[i].CrossProduct(points[(i + 1) % points.Count]);
-            return sum;
-        }
+        private XYZ AreaVector() => AreaVector(this.Select(c => c.GetEndPoint(0)).ToList());
     }
 }

@@ -1,7 +1,7 @@
 // Part of the plain stand-in for the Revit API (Autodesk.Revit.DB): additions to the core stand-in for
 // floors, ceilings, roofs, openings and their types, compound structures (layers), materials and
 // thermal properties, as the SyraNex export (003 Features/Output) reads them. Each member returns
-// what a test or the example put in. Test helpers: `new Floor(doc, floorType, level)`,
+// what a test or the example put in; thermal properties and roof footprints the stand-in has none of. Test helpers: `new Floor(doc, floorType, level)`,
 // `type.CompoundStructure = new CompoundStructure()` with `.Layers.Add(...)`.
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +14,8 @@ namespace Autodesk.Revit.DB
         public HostObjAttributes(Document document, string name, BuiltInCategory category) : base(document, name, category) { }
         public CompoundStructure CompoundStructure { get; set; }
         public CompoundStructure GetCompoundStructure() { return CompoundStructure; }
-        public ThermalProperties ThermalProperties { get; set; }
+        /// <summary>The stand-in's types have no thermal properties.</summary>
+        public ThermalProperties ThermalProperties => null;
     }
 
     public partial class Wall
@@ -55,9 +56,8 @@ namespace Autodesk.Revit.DB
     public partial class FootPrintRoof : RoofBase
     {
         public FootPrintRoof(Document document, RoofType type, Level level) : base(document, type, level) { }
-        /// <summary>The footprint's model curve loops, as a test gives them.</summary>
-        public ModelCurveArrArray Profiles { get; set; } = new ModelCurveArrArray();
-        public ModelCurveArrArray GetProfiles() { return Profiles; }
+        /// <summary>The stand-in's roofs have no footprint loops.</summary>
+        public ModelCurveArrArray GetProfiles() { return new ModelCurveArrArray(); }
     }
     public partial class ModelCurveArrArray : ItemArray<ModelCurveArray>
     {
@@ -106,20 +106,20 @@ namespace Autodesk.Revit.DB
 
     public partial class ThermalProperties
     {
-        public double Absorptance { get; set; }
-        public double HeatTransferCoefficient { get; set; }
-        public double ThermalMass { get; set; }
-        public double ThermalResistance { get; set; }
-        public int Roughness { get; set; }
+        public double Absorptance { get; }
+        public double HeatTransferCoefficient { get; }
+        public double ThermalMass { get; }
+        public double ThermalResistance { get; }
+        public int Roughness { get; }
     }
 
     public partial class FamilyThermalProperties
     {
-        public double HeatTransferCoefficient { get; set; }
-        public double SolarHeatGainCoefficient { get; set; }
-        public double ThermalResistance { get; set; }
-        public double VisualLightTransmittance { get; set; }
-        public string AnalyticConstructionName { get; set; }
-        public string AnalyticConstructionTypeId { get; set; }
+        public double HeatTransferCoefficient { get; }
+        public double SolarHeatGainCoefficient { get; }
+        public double ThermalResistance { get; }
+        public double VisualLightTransmittance { get; }
+        public string AnalyticConstructionName { get; }
+        public string AnalyticConstructionTypeId { get; }
     }
 }

@@ -1,34 +1,30 @@
 // Part of the plain stand-in for the Revit API (Autodesk.Revit.DB): additions to the core stand-in for
 // members of instances, types and elements that the SyraNex export (003 Features/Output) reads. Each
-// member returns what a test or the example put in.
-using System.Collections.Generic;
+// member returns what a test or the example put in, or what the stand-in's plain model has (no rotation,
+// no rooms of an instance, no thermal properties, every element new in every phase).
 
 namespace Autodesk.Revit.DB
 {
     public partial class FamilyInstance
     {
-        public Transform TotalTransform { get; set; } = Transform.Identity;
-        public Transform GetTotalTransform() { return TotalTransform; }
-        public Architecture.Room FromRoom { get; set; }
-        public Architecture.Room ToRoom { get; set; }
+        /// <summary>The stand-in places instances without rotation and between no rooms.</summary>
+        public Transform GetTotalTransform() { return Transform.Identity; }
+        public Architecture.Room FromRoom => null;
+        public Architecture.Room ToRoom => null;
     }
 
     public partial class FamilySymbol
     {
-        public FamilyThermalProperties ThermalProperties { get; set; }
-        public FamilyThermalProperties GetThermalProperties() { return ThermalProperties; }
+        /// <summary>The stand-in's types have no thermal properties.</summary>
+        public FamilyThermalProperties GetThermalProperties() { return null; }
     }
 
     public partial class Element
     {
         /// <summary>The design option the element belongs to (null: the main model).</summary>
         public DesignOption DesignOption { get; set; }
-        /// <summary>Status per phase id as a test sets it; a phase not set gives New.</summary>
-        public Dictionary<ElementId, ElementOnPhaseStatus> PhaseStatuses { get; } = new();
-        public ElementOnPhaseStatus GetPhaseStatus(ElementId phaseId)
-        {
-            return PhaseStatuses.TryGetValue(phaseId, out var status) ? status : ElementOnPhaseStatus.New;
-        }
+        /// <summary>Every element of the stand-in is new in every phase.</summary>
+        public ElementOnPhaseStatus GetPhaseStatus(ElementId phaseId) { return ElementOnPhaseStatus.New; }
     }
 
     /// <summary>A curtain panel and its type.</summary>
@@ -42,12 +38,11 @@ namespace Autodesk.Revit.DB
         public PanelType(Document document, Family family, string name) : base(document, family, name) { }
     }
 
-    /// <summary>The project's position on the site: its transform is what a test gives it.</summary>
+    /// <summary>The project's position on the site: the stand-in's projects sit at the origin.</summary>
     public partial class ProjectLocation : Element
     {
         public ProjectLocation(Document document, string name) : base(document) { Name = name; }
-        public Transform TotalTransform { get; set; } = Transform.Identity;
-        public Transform GetTotalTransform() { return TotalTransform; }
+        public Transform GetTotalTransform() { return Transform.Identity; }
     }
 
     public partial class Document
@@ -64,10 +59,5 @@ namespace Autodesk.Revit.DB
     public abstract partial class GeometryObject : System.IDisposable
     {
         public void Dispose() { }
-    }
-
-    public partial class CurveExtents
-    {
-        public double GetEndParameter(int index) { return index == 0 ? StartParameter : EndParameter; }
     }
 }

@@ -1,8 +1,7 @@
 // Part of the plain stand-in for the Revit API (Autodesk.Revit.DB): additions to the core spatial
 // stand-in (DB/Spatial.cs) for grids, zones, phases, design options, base points, project information
 // and boundary settings that the SyraNex export (003 Features/Output) reads. Each member returns what
-// a test or the example put in.
-using System.Collections.Generic;
+// a test or the example put in; zones hold no spaces and boundaries are at the finish face.
 using System.Linq;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Mechanical;
@@ -44,15 +43,15 @@ namespace Autodesk.Revit.DB
     public partial class AreaVolumeSettings : Element
     {
         private AreaVolumeSettings(Document document) : base(document) { }
-        public Dictionary<SpatialElementType, SpatialElementBoundaryLocation> BoundaryLocations { get; } = new();
         /// <summary>The document's settings, made on first use.</summary>
         public static AreaVolumeSettings GetAreaVolumeSettings(Document document)
         {
             return document.Elements.OfType<AreaVolumeSettings>().FirstOrDefault() ?? new AreaVolumeSettings(document);
         }
+        /// <summary>The stand-in measures every kind of spatial element at the finish face.</summary>
         public SpatialElementBoundaryLocation GetSpatialElementBoundaryLocation(SpatialElementType type)
         {
-            return BoundaryLocations.TryGetValue(type, out var location) ? location : SpatialElementBoundaryLocation.Finish;
+            return SpatialElementBoundaryLocation.Finish;
         }
     }
 }
@@ -74,7 +73,8 @@ namespace Autodesk.Revit.DB.Mechanical
     public partial class Zone : Element
     {
         public Zone(Document document, string name) : base(document, BuiltInCategory.OST_HVAC_Zones) { Name = name; }
-        public SpaceSet Spaces { get; set; } = new SpaceSet();
+        /// <summary>The stand-in puts no space in a zone.</summary>
+        public SpaceSet Spaces => new SpaceSet();
     }
 
     public partial class SpaceSet : ItemArray<Space>

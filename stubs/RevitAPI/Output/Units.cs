@@ -19,11 +19,9 @@ namespace Autodesk.Revit.DB
         public bool UseDefault { get; set; } = true;
         public bool UseDigitGrouping { get; set; }
         public bool UsePlusPrefix { get; set; }
-        public ForgeTypeId UnitTypeId { get; set; } = new ForgeTypeId();
         private ForgeTypeId symbolTypeId = new ForgeTypeId();
         public ForgeTypeId GetSymbolTypeId() { return symbolTypeId; }
         public void SetSymbolTypeId(ForgeTypeId id) { symbolTypeId = id ?? new ForgeTypeId(); }
-        public ForgeTypeId GetUnitTypeId() { return UnitTypeId; }
         public FormatOptions Clone() { return (FormatOptions)MemberwiseClone(); }
     }
 

@@ -135,14 +135,12 @@ namespace Autodesk.Revit.UI
         protected RibbonItemData(string name) { Name = name; }
         public string Name { get; }
         public string Text { get; set; }
-        public string ToolTip { get; set; }
         internal abstract RibbonItem CreateItem();
 
         internal void CopyTo(RibbonItem item)
         {
             item.Name = Name;
             item.ItemText = Text ?? Name;
-            item.ToolTip = ToolTip;
         }
     }
 
@@ -159,7 +157,6 @@ namespace Autodesk.Revit.UI
         }
 
         public string ClassName { get; set; }
-        public string AvailabilityClassName { get; set; }
 
         internal override RibbonItem CreateItem()
         {
@@ -172,7 +169,6 @@ namespace Autodesk.Revit.UI
         {
             CopyTo(button);
             button.ClassName = ClassName;
-            button.AvailabilityClassName = AvailabilityClassName;
         }
     }
 
@@ -243,8 +239,8 @@ namespace Autodesk.Revit.UI
         public string Name { get; internal set; }
         public string ItemText { get; set; }
         public string ToolTip { get; set; }
-        internal ContextualHelp Help;
-        public void SetContextualHelp(ContextualHelp contextualHelp) => Help = contextualHelp;
+        /// <summary>The stand-in shows no help: the help given is not kept.</summary>
+        public void SetContextualHelp(ContextualHelp contextualHelp) { }
         public abstract RibbonItemType ItemType { get; }
 
         /// <summary>Stand-in read-back: whether the item is in the slide-out.</summary>
@@ -253,8 +249,9 @@ namespace Autodesk.Revit.UI
 
     public abstract partial class RibbonButton : RibbonItem
     {
-        internal object LargeImageValue;
-        public System.Windows.Media.ImageSource LargeImage { get => (System.Windows.Media.ImageSource)LargeImageValue; set => LargeImageValue = value; }
+        // Held as object: a field of a WPF type would keep the class from loading under Mono (no PresentationCore).
+        private object _largeImage;
+        public System.Windows.Media.ImageSource LargeImage { get => (System.Windows.Media.ImageSource)_largeImage; set => _largeImage = value; }
     }
 
     public partial class PushButton : RibbonButton

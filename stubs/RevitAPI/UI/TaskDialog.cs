@@ -1,13 +1,14 @@
 // Part of the plain stand-in for the Revit API (the host program's assemblies), not the real API.
-// TaskDialog shows nothing: it answers with the first of its common buttons, or Close.
+// TaskDialog shows nothing: Show answers Close (the suite's dialogs have only the Close button and
+// read no answer).
 using System;
 
 namespace Autodesk.Revit.UI
 {
     [Flags]
-    public enum TaskDialogCommonButtons { None = 0, Ok = 1, Yes = 2, No = 4, Cancel = 8, Retry = 16, Close = 32 }
+    public enum TaskDialogCommonButtons { None = 0, Close = 32 }
 
-    public enum TaskDialogResult { None = 0, Ok = 1, Cancel = 2, Retry = 4, Yes = 6, No = 7, Close = 8 }
+    public enum TaskDialogResult { None = 0, Close = 8 }
 
     public partial class TaskDialog
     {
@@ -20,15 +21,6 @@ namespace Autodesk.Revit.UI
         public bool TitleAutoPrefix { get; set; } = true;
         public TaskDialogCommonButtons CommonButtons { get; set; } = TaskDialogCommonButtons.Close;
 
-        public TaskDialogResult Show()
-        {
-            var b = CommonButtons;
-            if (b.HasFlag(TaskDialogCommonButtons.Ok)) return TaskDialogResult.Ok;
-            if (b.HasFlag(TaskDialogCommonButtons.Yes)) return TaskDialogResult.Yes;
-            if (b.HasFlag(TaskDialogCommonButtons.No)) return TaskDialogResult.No;
-            if (b.HasFlag(TaskDialogCommonButtons.Cancel)) return TaskDialogResult.Cancel;
-            if (b.HasFlag(TaskDialogCommonButtons.Retry)) return TaskDialogResult.Retry;
-            return TaskDialogResult.Close;
-        }
+        public TaskDialogResult Show() => TaskDialogResult.Close;
     }
 }

@@ -2,7 +2,7 @@
 // The UI side of the host: external command/application interfaces, UIApplication, UIDocument,
 // selection and the command data a command gets. Test helpers: `new UIApplication(app)`,
 // `uiApp.ActiveUIDocument = new UIDocument(doc)`, `new ExternalCommandData(uiApp)`,
-// `new UIControlledApplication(app)`.
+// `new UIControlledApplication()`.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,14 +56,12 @@ namespace Autodesk.Revit.UI
     {
         private readonly Autodesk.Revit.ApplicationServices.Application _application;
 
-        /// <summary>Test helper (the example host uses it too).</summary>
-        public UIControlledApplication(Autodesk.Revit.ApplicationServices.Application application)
+        /// <summary>Test helper (the example host uses it too): on a fresh stand-in application.</summary>
+        public UIControlledApplication()
         {
-            _application = application ?? new Autodesk.Revit.ApplicationServices.Application();
+            _application = new Autodesk.Revit.ApplicationServices.Application();
             ControlledApplication = new Autodesk.Revit.ApplicationServices.ControlledApplication(_application);
         }
-
-        public UIControlledApplication() : this(new Autodesk.Revit.ApplicationServices.Application()) { }
 
         public Autodesk.Revit.ApplicationServices.ControlledApplication ControlledApplication { get; }
         public IntPtr MainWindowHandle { get; set; } = IntPtr.Zero;
