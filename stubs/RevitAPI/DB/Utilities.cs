@@ -58,10 +58,3 @@ namespace Autodesk.Revit.DB.Mechanical
         public bool IsPointInSpace(XYZ point) => Contains(point, UnboundedHeight);
     }
 }
-
-namespace Autodesk.Revit.DB.Architecture
-{
-    public partial class Room
-    {
-    }
-}
