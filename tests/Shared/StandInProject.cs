@@ -45,18 +45,13 @@ namespace Belnedex.Revit.TestModel
                 t.Commit();
             }
 
-            // The stand-in reads no .rfa: the family file's content is a family document registered under the paths the
-            // import reads it from (the RUG file, and the copy under the family's name the load makes in the temp folder).
+            // The family file in the RUG folder, saved from a family document as Revit saves one.
             var scratch = new Document(App);
             var family = new Family(scratch, "AC_Src", BuiltInCategory.OST_MechanicalEquipment);
             family.AddFamilyParameter("Model", SpecTypeId.String.Text, false, builtInParameter: BuiltInParameter.ALL_MODEL_MODEL);
             family.AddFamilyParameter("機器番号", SpecTypeId.String.Text, true, NumberGuid);
             new FamilySymbol(scratch, family, "Base");
-            var familyDocument = scratch.EditFamily(family);
-            var rfa = Path.Combine(Rug, "AC_Src.rfa");
-            File.WriteAllText(rfa, "family");
-            App.RegisterDocument(rfa, familyDocument);
-            App.RegisterDocument(Path.Combine(Path.GetTempPath(), "AC.rfa"), familyDocument);
+            scratch.EditFamily(family).SaveAs(Path.Combine(Rug, "AC_Src.rfa"), new SaveAsOptions());
         }
 
         /// <summary>An equipment entry of a .blpr: type S1, its 機器番号 the machine number.</summary>
@@ -81,12 +76,15 @@ namespace Belnedex.Revit.TestModel
 
         public FamilyInstance[] Instances => new FilteredElementCollector(Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToArray();
 
-        /// <summary>What an import of <c>Blpr</c> leaves: family AC loaded, its type AC-10kW duplicated with the model
-        /// written, and AC-1 alone placed on that type on the level, at the space's point.</summary>
+        public string[] FamilyNames => new FilteredElementCollector(Doc).OfClass(typeof(Family)).Select(f => f.Name).ToArray();
+
+        /// <summary>What an import of <c>Blpr</c> leaves: family AC alone loaded (not the library family it was made from),
+        /// its type AC-10kW duplicated with the model written, and AC-1 alone placed on that type on the level, at the
+        /// space's point.</summary>
         public void AssertAC1Placed()
         {
+            Xunit.Assert.Equal(new[] { "AC" }, FamilyNames);
             var family = FamilyNamed("AC");
-            Xunit.Assert.NotNull(family);
             var symbol = family.GetFamilySymbolIds().Select(id => (FamilySymbol)Doc.GetElement(id)).Single(s => s.Name == "AC-10kW");
             Xunit.Assert.Equal("X-100", symbol.get_Parameter(BuiltInParameter.ALL_MODEL_MODEL).AsString());
             var instance = Xunit.Assert.Single(Instances);

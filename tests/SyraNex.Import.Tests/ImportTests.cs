@@ -10,6 +10,7 @@ using Belnedex.Revit.Infrastructure.Revit.Services.Location;
 using Belnedex.Revit.Presentation.ViewModels;
 using Microsoft.Extensions.Logging.Abstractions;
 using SyraNex.Features.BlprImport;
+using SyraNex.Features.FamilyImport;
 using SyraNex.Features.FamilyLoad;
 using SyraNex.Features.Option;
 using SyraNex.Features.ResourceDownload;
@@ -58,11 +59,31 @@ namespace SyraNex.Import.Tests
 
             LoadServiceFactory.Create(NullLoggerFactory.Instance, site.App, site.Doc).LoadFamily(site.Blpr());
 
+            Assert.Equal(new[] { "AC" }, site.FamilyNames);
             var family = site.FamilyNamed("AC");
-            Assert.NotNull(family);
             Assert.Contains(family.GetFamilySymbolIds(), id => site.Doc.GetElement(id).Name == "Base");
             Assert.Empty(site.Instances);
             Assert.Equal("Office", site.Space.get_Parameter(BuiltInParameter.ROOM_NAME).AsString());
+        }
+
+        [Fact]
+        public void FamilyFiles_fetch_a_dummy_family_from_the_resource_source_into_the_version_folder()
+        {
+            using var site = new Site();
+            var served = Path.Combine(site.Source, site.App.VersionNumber, "DummyAC.rfa");
+            Directory.CreateDirectory(Path.GetDirectoryName(served));
+            File.WriteAllText(served, "dummy");
+            var repository = FamilyFileRepositoryProvider.GetRepository();
+
+            var file = repository.Find("DummyAC");
+
+            var fetched = Path.Combine(Application.ResourceDirectory.Output.FullName, site.App.VersionNumber, "DummyAC.rfa");
+            Assert.Equal(fetched, file.FileInfo.FullName);
+            Assert.Equal("dummy", File.ReadAllText(fetched));
+            Assert.Equal(site.Rug, repository.Find("AC_Src").FileInfo.DirectoryName);
+            // Neither here nor at the source: none, and nothing left in the folder.
+            Assert.Null(repository.Find("NoSuchFamily"));
+            Assert.Equal(new[] { fetched }, Directory.GetFiles(Path.GetDirectoryName(fetched)));
         }
 
         [Theory]

@@ -32,6 +32,7 @@ namespace SyraNex.Import.Tests
                 "<configuration><appSettings><add key='ResourceSource' value='" + (blankSource ? "" : Source) + "' />" +
                 "<add key='ParameterListFileName' value='ParameterList.txt' /></appSettings></configuration>");
             new SystemData(IntPtr.Zero);
+            Application.SetRevitVersionNumber(App.VersionNumber);
             Application.LoadWebConfig();
             Application.CreateResourceDirectory();
             new SysemDataOptionRepository().Save(new OptionEntity(InstallationOffsetCollection.CreateDefault())

@@ -44,15 +44,15 @@ namespace Autodesk.Revit.ApplicationServices
             return DefinitionFile.Read(SharedParametersFilename);
         }
 
-        /// <summary>Opens a document: the one registered under the path (RegisterDocument), else an empty
-        /// document for an existing file (a family document for .rfa). A missing file throws.</summary>
+        /// <summary>Opens a document: the one registered under the path (RegisterDocument), else the document
+        /// an existing file holds (a family document for .rfa: Document.ReadFile). A missing file throws.</summary>
         public Document OpenDocumentFile(string fileName)
         {
             var document = FindRegisteredDocument(fileName);
             if (document is null)
             {
                 if (!File.Exists(fileName)) throw new Autodesk.Revit.Exceptions.FileNotFoundException("The file does not exist: " + fileName);
-                document = new Document(this, fileName, string.Equals(Path.GetExtension(fileName), ".rfa", StringComparison.OrdinalIgnoreCase));
+                document = Document.ReadFile(this, fileName, string.Equals(Path.GetExtension(fileName), ".rfa", StringComparison.OrdinalIgnoreCase));
                 _files[fileName] = document;
             }
             document.Reopen();

@@ -1,6 +1,8 @@
 // Part of the plain stand-in for the Revit API (the host program's assemblies), not the real API.
 // A Document keeps its elements (id counter, lookup by id and unique id, delete), its categories,
-// parameter bindings and an undo log that transactions and transaction groups roll back.
+// parameter bindings and an undo log that transactions and transaction groups roll back. A family
+// document saved with SaveAs keeps its category, parameters and types in the file (a text format of
+// the stand-in's own), and loading or opening that file gives them back.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,8 +46,10 @@ namespace Autodesk.Revit.DB
         public bool IsValidObject { get; private set; } = true;
         /// <summary>For a family document opened by EditFamily: the family it was opened from.</summary>
         public Family OwnerFamily { get; internal set; }
-        /// <summary>The category of the family a family document defines (that of the family it was opened from).</summary>
-        public Category FamilyCategory => OwnerFamily?.FamilyCategory;
+        /// <summary>The category of the family a family document defines (that of the family it was opened from,
+        /// or the one its file names).</summary>
+        public Category FamilyCategory => OwnerFamily?.FamilyCategory ?? _savedCategory;
+        private Category _savedCategory;
 
         /// <summary>True while a transaction is open on this document.</summary>
         public bool IsModifiable => OpenTransactions > 0;
@@ -209,9 +213,9 @@ namespace Autodesk.Revit.DB
             return family;
         }
 
-        /// <summary>Loads a family file. The stand-in reads no .rfa: a family document registered on the
-        /// application under this path (Application.RegisterDocument) is loaded; otherwise an existing file
-        /// gives a family named after the file with one type of the same name. Needs an open transaction.</summary>
+        /// <summary>Loads a family file: a family document registered on the application under this path
+        /// (Application.RegisterDocument), else what the file holds (ReadFile); a family is named after the file,
+        /// and one saved with no type gets one type of the same name. Needs an open transaction.</summary>
         public bool LoadFamily(string filename, IFamilyLoadOptions familyLoadOptions, out Family family)
         {
             family = null;
@@ -226,23 +230,60 @@ namespace Autodesk.Revit.DB
                 if (familyLoadOptions is null || !familyLoadOptions.OnFamilyFound(false, out overwrite))
                     return false;
             }
-            if (source is null)
-            {
-                source = new Document(Application, filename, true);
-            }
-            family = AcceptFamily(source, name, existing);
+            family = AcceptFamily(source ?? ReadFile(Application, filename, true), name, existing);
             return true;
         }
 
         // ----- files -----
 
-        /// <summary>Writes a small text file naming the document (the stand-in keeps no model format).</summary>
+        private const string FileHeader = "Revit stand-in document: ";
+
+        /// <summary>Writes the document to the file: a line naming it and, for a family document, its category
+        /// (CATEGORY), parameters (PARAM: name, data type, instance, shared GUID, built-in parameter, group) and
+        /// types (TYPE), tab-separated.</summary>
         public void SaveAs(string filepath, SaveAsOptions options)
         {
             if (File.Exists(filepath) && !(options?.OverwriteExistingFile ?? false))
                 throw new Autodesk.Revit.Exceptions.InvalidOperationException("The file already exists: " + filepath);
-            File.WriteAllText(filepath, "Revit stand-in document: " + Title + Environment.NewLine);
+            var lines = new List<string> { FileHeader + Title };
+            if (IsFamilyDocument)
+            {
+                lines.Add("CATEGORY\t" + (FamilyCategory?.BuiltInCategory ?? BuiltInCategory.INVALID));
+                foreach (var p in FamilyManager.Parameters)
+                {
+                    var d = (InternalDefinition)p.Definition;
+                    lines.Add(string.Join("\t", "PARAM", d.Name, d.GetDataType().TypeId, p.IsInstance,
+                        d.SharedGuid?.ToString() ?? "", d.BuiltInParameter, d.Group.TypeId));
+                }
+                lines.AddRange(FamilyManager.TypeNames.Select(t => "TYPE\t" + t));
+            }
+            File.WriteAllLines(filepath, lines);
             PathName = filepath;
+        }
+
+        /// <summary>A document of the file: for a family document, what SaveAs wrote to it (a file the stand-in
+        /// did not write gives an empty family).</summary>
+        internal static Document ReadFile(Autodesk.Revit.ApplicationServices.Application application, string path, bool isFamilyDocument)
+        {
+            var document = new Document(application, path, isFamilyDocument);
+            if (!isFamilyDocument) return document;
+            foreach (var cells in File.ReadAllLines(path).Select(l => l.Split('\t')))
+            {
+                if (cells[0] == "CATEGORY")
+                    document._savedCategory = document.Settings.Categories.get_Item((BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), cells[1]));
+                else if (cells[0] == "TYPE")
+                    document.FamilyManager.AddTypeName(cells[1]);
+                else if (cells[0] == "PARAM")
+                {
+                    var spec = new ForgeTypeId(cells[2]);
+                    var definition = cells[4].Length > 0
+                        ? new InternalDefinition(cells[1], spec, Guid.Parse(cells[4]), ElementId.InvalidElementId)
+                        : new InternalDefinition(cells[1], spec, (BuiltInParameter)Enum.Parse(typeof(BuiltInParameter), cells[5]));
+                    definition.Group = new ForgeTypeId(cells[6]);
+                    document.FamilyManager.AddCopy(new FamilyParameter(definition, bool.Parse(cells[3])));
+                }
+            }
+            return document;
         }
 
         /// <summary>Closes the document; the suite closes without saving (saveModified false).</summary>
