@@ -1,4 +1,6 @@
 using SyraNex.Features.Common;
+using ElreTor;
+using System.Windows.Input;
 
 namespace SyraNex.Features.Output
 {
@@ -11,6 +13,9 @@ namespace SyraNex.Features.Output
         public static vwmSetBoundary Object { get; set; }
 
         private frmOutput ParentWindow;
+        public ICommand PrevCommand { get; protected set; }
+        public ICommand NextCommand { get; protected set; }
+        public ICommand CancelCommand { get; protected set; }
 
         private bool _BoundaryCore = false;
         public bool BoundaryCore
@@ -48,6 +53,36 @@ namespace SyraNex.Features.Output
         {
             ParentWindow = parentWindow;
             Object = this;
+            PrevCommand = new RelayCommand<string>(PrevExecute);
+            NextCommand = new RelayCommand<string>(NextExecute);
+            CancelCommand = new RelayCommand<string>(CancelExecute);
+        }
+
+        /// <summary>
+        /// Back to the step vwmSetFloor's Next came from: the equipment-floor step when that authority
+        /// is granted, otherwise the floor step.
+        /// </summary>
+        private void PrevExecute(string args)
+        {
+            if (CustomAuthority.Authority_EquipmentFloor)
+            {
+                ((vwmOutput)ParentWindow.DataContext).ActiveTab = ParentWindow.EquipmentFloor;
+            }
+            else
+            {
+                ((vwmOutput)ParentWindow.DataContext).ActiveTab = ParentWindow.Floor;
+            }
+        }
+
+        private void NextExecute(string args)
+        {
+            ((vwmOutput)ParentWindow.DataContext).ActiveTab = ParentWindow.FileName;
+        }
+
+        private void CancelExecute(string args)
+        {
+            ParentWindow.DialogResult = false;
+            ParentWindow.Close();
         }
     }
 }
