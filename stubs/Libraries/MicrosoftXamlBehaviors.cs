@@ -1,11 +1,17 @@
 // Stand-in for Microsoft.Xaml.Behaviors (the XAML behaviours library, Microsoft.Xaml.Behaviors.Wpf):
-// Behavior, Behavior<T> and TriggerAction<T>, with only the members the suite uses: the hooks the
-// behaviours and actions override, and the attaching that XAML does through Interaction.Behaviors
-// (the collection is made on the first read for an element; each behaviour added to it is attached to
-// that element, its AssociatedObject set and OnAttached called, and OnDetaching is called on removal).
+// Behavior, Behavior<T>, TriggerAction<T>, EventTrigger and InvokeCommandAction, with only the members the
+// suite uses: the hooks the behaviours and actions override, and the attaching that XAML does through
+// Interaction.Behaviors and Interaction.Triggers (each collection is made on the first read for an element;
+// a behaviour added to it is attached to that element, its AssociatedObject set and OnAttached called, and
+// OnDetaching is called on removal; a trigger added to it runs its actions when the element's event is raised).
+using System;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Reflection;
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Markup;
+using System.Windows.Media.Animation;
 
 [assembly: XmlnsDefinition("http://schemas.microsoft.com/xaml/behaviors", "Microsoft.Xaml.Behaviors")]
 
@@ -13,6 +19,20 @@ namespace Microsoft.Xaml.Behaviors
 {
     public static class Interaction
     {
+        private static readonly DependencyProperty TriggerCollectionProperty =
+            DependencyProperty.RegisterAttached("TriggerCollection", typeof(TriggerCollection), typeof(Interaction));
+
+        public static TriggerCollection GetTriggers(DependencyObject obj)
+        {
+            var triggers = (TriggerCollection)obj.GetValue(TriggerCollectionProperty);
+            if (triggers == null)
+            {
+                triggers = new TriggerCollection(obj);
+                obj.SetValue(TriggerCollectionProperty, triggers);
+            }
+            return triggers;
+        }
+
         // Registered under another name than "Behaviors", so that XAML reads the collection through
         // GetBehaviors (which makes it) rather than straight from the still empty property.
         private static readonly DependencyProperty BehaviorCollectionProperty =
@@ -97,12 +117,102 @@ namespace Microsoft.Xaml.Behaviors
         protected new T AssociatedObject => (T)base.AssociatedObject;
     }
 
-    public abstract class TriggerAction : DependencyObject
+    /// <summary>
+    /// Runs its actions when the named event of its element is raised; the event's arguments are the
+    /// actions' parameter. A Freezable, as its actions, so that their bindings see the element's DataContext.
+    /// </summary>
+    [ContentProperty("Actions")]
+    public class EventTrigger : Animatable
     {
+        private static readonly DependencyProperty ActionsProperty =
+            DependencyProperty.Register("Actions", typeof(FreezableCollection<TriggerAction>), typeof(EventTrigger));
+
+        public EventTrigger()
+        {
+            SetValue(ActionsProperty, new FreezableCollection<TriggerAction>());
+        }
+
+        public string EventName { get; set; }
+
+        public FreezableCollection<TriggerAction> Actions => (FreezableCollection<TriggerAction>)GetValue(ActionsProperty);
+
+        internal void Attach(DependencyObject dependencyObject)
+        {
+            var eventInfo = dependencyObject.GetType().GetEvent(EventName);
+            var handler = typeof(EventTrigger).GetMethod(nameof(OnEvent), BindingFlags.Instance | BindingFlags.NonPublic);
+            eventInfo.AddEventHandler(dependencyObject, Delegate.CreateDelegate(eventInfo.EventHandlerType, this, handler));
+        }
+
+        private void OnEvent(object sender, EventArgs eventArgs)
+        {
+            foreach (var action in Actions)
+            {
+                action.CallInvoke(eventArgs);
+            }
+        }
+
+        protected override Freezable CreateInstanceCore() => new EventTrigger();
+    }
+
+    /// <summary>
+    /// The triggers of one element: adding one attaches it to the element's event.
+    /// </summary>
+    public sealed class TriggerCollection : FreezableCollection<EventTrigger>
+    {
+        internal TriggerCollection(DependencyObject associatedObject)
+        {
+            ((INotifyCollectionChanged)this).CollectionChanged += (sender, e) =>
+            {
+                foreach (EventTrigger trigger in e.NewItems ?? new EventTrigger[0])
+                {
+                    trigger.Attach(associatedObject);
+                }
+            };
+        }
+    }
+
+    public abstract class TriggerAction : Animatable
+    {
+        internal void CallInvoke(object parameter) => Invoke(parameter);
+
         protected abstract void Invoke(object parameter);
+
+        protected override Freezable CreateInstanceCore() => (Freezable)Activator.CreateInstance(GetType());
     }
 
     public abstract class TriggerAction<T> : TriggerAction where T : DependencyObject
     {
+    }
+
+    /// <summary>
+    /// Executes its command with its command parameter, when the command can execute.
+    /// </summary>
+    public sealed class InvokeCommandAction : TriggerAction<DependencyObject>
+    {
+        public static readonly DependencyProperty CommandProperty =
+            DependencyProperty.Register(nameof(Command), typeof(ICommand), typeof(InvokeCommandAction));
+
+        public static readonly DependencyProperty CommandParameterProperty =
+            DependencyProperty.Register(nameof(CommandParameter), typeof(object), typeof(InvokeCommandAction));
+
+        public ICommand Command
+        {
+            get => (ICommand)GetValue(CommandProperty);
+            set => SetValue(CommandProperty, value);
+        }
+
+        public object CommandParameter
+        {
+            get => GetValue(CommandParameterProperty);
+            set => SetValue(CommandParameterProperty, value);
+        }
+
+        protected override void Invoke(object parameter)
+        {
+            if (Command != null && Command.CanExecute(CommandParameter))
+            {
+                Command.Execute(CommandParameter);
+            }
+        }
     }
 }
