@@ -261,7 +261,12 @@ namespace Autodesk.Revit.DB
 
     public partial class Phase : Element
     {
-        public Phase(Document document, string name) : base(document, BuiltInCategory.OST_Phases) { Name = name; }
+        /// <summary>Test helper: a phase after the document's other phases (PHASE_SEQUENCE_NUMBER counts them from 1).</summary>
+        public Phase(Document document, string name) : base(document, BuiltInCategory.OST_Phases)
+        {
+            Name = name;
+            AddParameter(BuiltInParameter.PHASE_SEQUENCE_NUMBER, StorageType.Integer, document.Elements.OfType<Phase>().Count(), isReadOnly: true);
+        }
     }
 
     public partial class ProjectInfo : Element

@@ -127,6 +127,7 @@ namespace Autodesk.Revit.DB
         OST_StructuralFraming = -2000160,
         OST_CurtainWallPanels = -2000170,
         OST_ProjectBasePoint = -2000180,
+        OST_SharedBasePoint = -2000190,
         OST_ProjectInformation = -2000200,
         OST_Phases = -2000210,
         OST_MechanicalEquipment = -2000220,

@@ -204,8 +204,12 @@ namespace Autodesk.Revit.DB
         protected override XYZ PointAt(double parameter) => Origin + Direction * parameter;
         protected override Curve Copy() => new Line(Origin, Direction, Start, End) { IsBound = IsBound };
 
+        /// <summary>Both ends go through the transform: the parameter range grows with the transform's scale.</summary>
         public override Curve CreateTransformed(Transform transform)
-            => new Line(transform.OfPoint(Origin), transform.OfVector(Direction).Normalize(), Start, End) { IsBound = IsBound };
+        {
+            var direction = transform.OfVector(Direction);
+            return new Line(transform.OfPoint(Origin), direction.Normalize(), Start * direction.GetLength(), End * direction.GetLength()) { IsBound = IsBound };
+        }
 
         public override Curve CreateReversed() => CreateBound(GetEndPoint(1), GetEndPoint(0));
 

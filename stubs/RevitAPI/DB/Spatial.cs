@@ -203,8 +203,12 @@ namespace Autodesk.Revit.DB.Architecture
 {
     public partial class Room : SpatialElement
     {
+        /// <summary>Test helper: placed in the document's last phase (the ROOM_PHASE_ID parameter).</summary>
         public Room(Document document, Level level, string number, string name, XYZ point = null)
-            : base(document, BuiltInCategory.OST_Rooms, level, number, name, point) { }
+            : base(document, BuiltInCategory.OST_Rooms, level, number, name, point)
+        {
+            AddParameter(BuiltInParameter.ROOM_PHASE_ID, StorageType.ElementId, document.Elements.OfType<Phase>().LastOrDefault()?.Id ?? ElementId.InvalidElementId, isReadOnly: true);
+        }
 
         public double UnboundedHeight { get; set; }
         public double Volume { get; set; }
@@ -215,8 +219,12 @@ namespace Autodesk.Revit.DB.Mechanical
 {
     public partial class Space : SpatialElement
     {
+        /// <summary>Test helper: placed in the document's last phase (the ROOM_PHASE_ID parameter).</summary>
         public Space(Document document, Level level, string number, string name, XYZ point = null)
-            : base(document, BuiltInCategory.OST_MEPSpaces, level, number, name, point) { }
+            : base(document, BuiltInCategory.OST_MEPSpaces, level, number, name, point)
+        {
+            AddParameter(BuiltInParameter.ROOM_PHASE_ID, StorageType.ElementId, document.Elements.OfType<Phase>().LastOrDefault()?.Id ?? ElementId.InvalidElementId, isReadOnly: true);
+        }
 
         public double UnboundedHeight { get; set; }
         public double Volume { get; set; }

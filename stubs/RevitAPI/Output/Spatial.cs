@@ -26,7 +26,7 @@ namespace Autodesk.Revit.DB
 
     public partial class BasePoint : Element
     {
-        public BasePoint(Document document, bool isShared) : base(document) { IsShared = isShared; }
+        public BasePoint(Document document, bool isShared) : base(document, isShared ? BuiltInCategory.OST_SharedBasePoint : BuiltInCategory.OST_ProjectBasePoint) { IsShared = isShared; }
         public XYZ Position { get; set; } = XYZ.Zero;
         public bool IsShared { get; set; }
         public static BasePoint GetProjectBasePoint(Document document)
