@@ -23,7 +23,7 @@ namespace SyraNex.Features.Output
 			{
 				var assemblyPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 				_unitData = new XmlDocument();
-				_unitData.Load(SystemData.ConfigParam("UnitFileName"));
+				_unitData.Load(Path.Combine(assemblyPath, SystemData.ConfigParam("UnitFileName")));
 			}
 			// Id is the shared counter as a decimal string, then the counter advances.
 			Id = RootProcess.Object.UnitId.ToString("D");
