@@ -29,9 +29,14 @@ public class ExportTests
         // only the statements that touch one. Touching one here keeps the rest of each method running.
         try { System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Out).Assembly.GetType("SyraNex.Features.Output.vwmSelectSpatial").TypeHandle); }
         catch (Exception) { }
+        // The add-in's settings, loaded as OnStartup loads them (the user's data folder is the test's own), and the
+        // host's working folder, which is not the add-in's.
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "syranex-output-tests"));
+        new SyraNex.SystemData(IntPtr.Zero);
+        Environment.CurrentDirectory = Path.GetTempPath();
     }
 
-    /// <summary>Two levels, two walls (one of a type with no layers) with solids, a floor, two spaces
+    /// <summary>Two levels, two walls (one of a type with no layers) with solids, a floor, a column, two spaces
     /// (one bounded by the walls, one without boundary) and a link placed 100 ft east holding one wall.</summary>
     class Model
     {
@@ -39,6 +44,7 @@ public class ExportTests
         public Document Link;
         public Autodesk.Revit.DB.Wall WallA, WallB, LinkWall;
         public Autodesk.Revit.DB.Floor Floor;
+        public FamilyInstance Column;
         public Autodesk.Revit.DB.Mechanical.Space Bounded, Unbounded;
         public Autodesk.Revit.DB.Material Concrete;
 
@@ -59,6 +65,10 @@ public class ExportTests
             Floor = new Autodesk.Revit.DB.Floor(Host, floorType, l1);
             Floor.Geometry.Add(Box(XYZ.Zero, new XYZ(20, 10, 0), 1));
             Floor.AddParameter(BuiltInParameter.ALL_MODEL_MARK, StorageType.String, "F");
+            Column = new FamilyInstance(Host, new FamilySymbol(Host, new Family(Host, "Column", BuiltInCategory.OST_Columns), "600"), new XYZ(20, 10, 0), l1);
+            Column.Geometry.Add(Box(new XYZ(19, 9, 0), new XYZ(21, 11, 0), 10));
+            Column.BoundingBox = new BoundingBoxXYZ { Min = new XYZ(19, 9, 0), Max = new XYZ(21, 11, 10) };
+            Column.AddParameter(BuiltInParameter.WALL_ATTR_ROOM_BOUNDING, StorageType.Integer, 1); // its family's Room Bounding
             Bounded = new Autodesk.Revit.DB.Mechanical.Space(Host, l1, "101", "Office", new XYZ(5, 5, 0));
             Bounded.BoundaryLoops.Add(new List<BoundarySegment>
             {
@@ -104,6 +114,7 @@ public class ExportTests
         "*ProjectInformation", "*Level", "*Space",
         "*Wall", "Mark,," + (int)BuiltInParameter.ALL_MODEL_MARK, "*WallType",
         "*Floor", "Mark,," + (int)BuiltInParameter.ALL_MODEL_MARK, "*FloorType",
+        "*Column", "Elevation,," + (int)BuiltInParameter.INSTANCE_ELEVATION_PARAM,
     };
 
     static object Get(object o, string name) => o.GetType().GetProperty(name, Any).GetValue(o);
@@ -144,7 +155,7 @@ public class ExportTests
 
     static void DocumentSetting(RootProcess root, Document document, RevitTransform transform)
     {
-        typeof(RootProcess).GetProperty("BasePoint").SetValue(root, ((BasePoint)new FilteredElementCollector(document).OfClass(typeof(BasePoint)).FirstElement()).Position);
+        typeof(RootProcess).GetProperty("BasePoint").SetValue(root, ((BasePoint)new FilteredElementCollector(document).OfCategory(BuiltInCategory.OST_ProjectBasePoint).OfClass(typeof(BasePoint)).FirstElement()).Position);
         typeof(RootProcess).GetProperty("Document").SetValue(root, document);
         root.Transform = transform ?? RevitTransform.Identity;
         root.DesignOptions = new Dictionary<ElementId, bool>();
@@ -153,8 +164,8 @@ public class ExportTests
         ParameterProcess.Units = new Units(UnitSystem.Metric);
     }
 
-    /// <summary>Runs the export of project information, walls and floors (or, for cmdOutputTypes, of
-    /// their types) as Execute and RootProcess do and returns the JSON Execute writes.</summary>
+    /// <summary>Runs the export of project information, walls, floors and columns (or, for cmdOutputTypes, of
+    /// wall and floor types) as Execute and RootProcess do and returns the JSON Execute writes.</summary>
     static JsonElement Export(Model model, bool types = false)
     {
         var output = NewOutput(model.Host);
@@ -192,10 +203,14 @@ public class ExportTests
                 root.Floors.Add(new FloorProcess(floor));
             Out.FileOut(root, "Floor");
             Out.ClearList(root.Floors);
+            foreach (FamilyInstance column in data.Value[typeof(Column)].Where(ElementBaseProcess.IsOutput)) root.Columns.Add(new ColumnProcess(column));
+            Out.FileOut(root, "Column");
+            Out.ClearList(root.Columns);
             root.DocumentId++;
         }
         var merged = Out.MargeFile();
         merged.Materials = root.Materials;
+        merged.Units = root.Units;
         var file = Path.GetTempFileName();
         File.WriteAllText(file, JsonSerializer.Serialize(merged, typeof(Root), new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.Create(System.Text.Unicode.UnicodeRanges.All) }));
         foreach (var part in Out.OutputFiles) File.Delete(part.Key);
@@ -205,7 +220,7 @@ public class ExportTests
     }
 
     [Fact]
-    public void Export_writes_the_host_and_the_linked_documents_walls_floors_parameters_and_materials()
+    public void Export_writes_the_host_and_the_linked_documents_walls_floors_columns_parameters_units_and_materials()
     {
         var model = new Model();
         var json = Export(model);
@@ -224,6 +239,10 @@ public class ExportTests
         var floor = Assert.Single(json.GetProperty("Floors").EnumerateArray());
         Assert.Equal("F", floor.GetProperty("Parameters")[0].GetProperty("Value").GetString());
         Assert.Single(json.GetProperty("ProjectInformations").EnumerateArray());
+
+        Assert.Equal(model.Column.UniqueId, Assert.Single(json.GetProperty("Columns").EnumerateArray()).GetProperty("GUID").GetString());
+        // The column's elevation (a length) names its unit: the symbol comes from Units.sys beside the add-in.
+        Assert.Equal("mm", Assert.Single(json.GetProperty("Units").EnumerateArray()).GetProperty("Value").GetString());
     }
 
     [Fact]
@@ -259,6 +278,17 @@ public class ExportTests
         Assert.Equal(3, segments.Count);
         Assert.Equal(new[] { model.WallA.UniqueId, model.WallB.UniqueId }, segments.Take(2).Select(s => s.ElementID));
         Assert.Empty(Boundaries(model.Unbounded));
+    }
+
+    /// <summary>ReadParameterList does not run under Mono (its warnings name WPF's message box enums): this reads
+    /// the file where it reads it, as it reads it, and parses the lines as it does.</summary>
+    [Fact]
+    public void The_shipped_parameter_list_beside_the_add_in_parses()
+    {
+        var file = Path.Combine(SyraNex.SystemData.ExecutePath, SyraNex.SystemData.SystemParam("ParameterListFile"));
+        var output = Construct(new Document(new Autodesk.Revit.ApplicationServices.Application(), "/tmp/p.rvt"));
+        Assert.Equal(0, output.EvaluteParameterList(File.ReadAllLines(file, System.Text.Encoding.UTF8)));
+        Assert.True(Out.ContainsClass("Column") && Out.ContainsClass("WindowType"));
     }
 
     [Theory]
