@@ -68,7 +68,6 @@ public class ExportTests
             Column = new FamilyInstance(Host, new FamilySymbol(Host, new Family(Host, "Column", BuiltInCategory.OST_Columns), "600"), new XYZ(20, 10, 0), l1);
             Column.Geometry.Add(Box(new XYZ(19, 9, 0), new XYZ(21, 11, 0), 10));
             Column.BoundingBox = new BoundingBoxXYZ { Min = new XYZ(19, 9, 0), Max = new XYZ(21, 11, 10) };
-            Column.AddParameter(BuiltInParameter.WALL_ATTR_ROOM_BOUNDING, StorageType.Integer, 1); // its family's Room Bounding
             Bounded = new Autodesk.Revit.DB.Mechanical.Space(Host, l1, "101", "Office", new XYZ(5, 5, 0));
             Bounded.BoundaryLoops.Add(new List<BoundarySegment>
             {
