@@ -19,34 +19,29 @@ namespace Microsoft.Xaml.Behaviors
 {
     public static class Interaction
     {
+        // Registered under other names than "Triggers" and "Behaviors", so that XAML reads each collection
+        // through its getter (which makes it) rather than straight from the still empty property.
         private static readonly DependencyProperty TriggerCollectionProperty =
             DependencyProperty.RegisterAttached("TriggerCollection", typeof(TriggerCollection), typeof(Interaction));
 
-        public static TriggerCollection GetTriggers(DependencyObject obj)
-        {
-            var triggers = (TriggerCollection)obj.GetValue(TriggerCollectionProperty);
-            if (triggers == null)
-            {
-                triggers = new TriggerCollection(obj);
-                obj.SetValue(TriggerCollectionProperty, triggers);
-            }
-            return triggers;
-        }
-
-        // Registered under another name than "Behaviors", so that XAML reads the collection through
-        // GetBehaviors (which makes it) rather than straight from the still empty property.
         private static readonly DependencyProperty BehaviorCollectionProperty =
             DependencyProperty.RegisterAttached("BehaviorCollection", typeof(BehaviorCollection), typeof(Interaction));
 
+        public static TriggerCollection GetTriggers(DependencyObject obj)
+            => GetOrCreate(obj, TriggerCollectionProperty, () => new TriggerCollection(obj));
+
         public static BehaviorCollection GetBehaviors(DependencyObject obj)
+            => GetOrCreate(obj, BehaviorCollectionProperty, () => new BehaviorCollection(obj));
+
+        private static T GetOrCreate<T>(DependencyObject obj, DependencyProperty property, Func<T> create) where T : class
         {
-            var behaviors = (BehaviorCollection)obj.GetValue(BehaviorCollectionProperty);
-            if (behaviors == null)
+            var collection = (T)obj.GetValue(property);
+            if (collection == null)
             {
-                behaviors = new BehaviorCollection(obj);
-                obj.SetValue(BehaviorCollectionProperty, behaviors);
+                collection = create();
+                obj.SetValue(property, collection);
             }
-            return behaviors;
+            return collection;
         }
     }
 

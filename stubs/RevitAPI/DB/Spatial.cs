@@ -36,6 +36,13 @@ namespace Autodesk.Revit.DB
         public IList<IList<BoundarySegment>> GetBoundarySegments(SpatialElementBoundaryOptions options) => BoundaryLoops.ToList();
     }
 
+    public partial class SpatialElement
+    {
+        /// <summary>Rooms and spaces are in the document's last phase (the ROOM_PHASE_ID parameter); areas have none.</summary>
+        private protected void PlaceInLastPhase()
+            => AddParameter(BuiltInParameter.ROOM_PHASE_ID, StorageType.ElementId, Document.Elements.OfType<Phase>().LastOrDefault()?.Id ?? ElementId.InvalidElementId, isReadOnly: true);
+    }
+
     public partial class Area : SpatialElement
     {
         public Area(Document document, Level level, string number, string name, XYZ point = null)
@@ -207,7 +214,7 @@ namespace Autodesk.Revit.DB.Architecture
         public Room(Document document, Level level, string number, string name, XYZ point = null)
             : base(document, BuiltInCategory.OST_Rooms, level, number, name, point)
         {
-            AddParameter(BuiltInParameter.ROOM_PHASE_ID, StorageType.ElementId, document.Elements.OfType<Phase>().LastOrDefault()?.Id ?? ElementId.InvalidElementId, isReadOnly: true);
+            PlaceInLastPhase();
         }
 
         public double UnboundedHeight { get; set; }
@@ -223,7 +230,7 @@ namespace Autodesk.Revit.DB.Mechanical
         public Space(Document document, Level level, string number, string name, XYZ point = null)
             : base(document, BuiltInCategory.OST_MEPSpaces, level, number, name, point)
         {
-            AddParameter(BuiltInParameter.ROOM_PHASE_ID, StorageType.ElementId, document.Elements.OfType<Phase>().LastOrDefault()?.Id ?? ElementId.InvalidElementId, isReadOnly: true);
+            PlaceInLastPhase();
         }
 
         public double UnboundedHeight { get; set; }
