@@ -34,8 +34,9 @@ namespace PeldaTo
             string _csvPath = Path.Combine(Path.GetDirectoryName(assembly.Location), fileName);
             if (File.Exists(_csvPath))
             {
-                // The file is read as UTF-8. The reader is not disposed here.
-                StreamReader sr = new StreamReader(_csvPath, Encoding.UTF8);
+                // The file is read as UTF-8. The reader is disposed when reading ends.
+                using (StreamReader sr = new StreamReader(_csvPath, Encoding.UTF8))
+                {
                 csvList = new List<IDictionary<int, string>>();
 
                 // i < 0 means the "Indexes" marker line has not been seen yet, so every earlier
@@ -76,6 +77,7 @@ namespace PeldaTo
                         dic.Add(j, values[j]);
                     }
                     csvList.Add(dic);
+                }
                 }
             }
             return csvList;
