@@ -154,9 +154,11 @@ namespace PeldaTo.Applications
                     return "読み込む対象が存在しないため、インポートできません。";
                 }
 
-                // Both lists are static and shared with WriteParameterFunc, so they must be
+                // These collections are static and shared with WriteParameterFunc, so they must be
                 // cleared before the new run fills them.
                 _Messages.Clear();
+                _MessageSpaceGUIDs.Clear();
+                _ImportedSpaceGUIDs.Clear();
                 // _SpaceUIds starts as every space in the host and loaded links;
                 // WriteParameterFunc removes each one it matches, so what is left at the end is
                 // the set of spaces that were not updated.
@@ -284,7 +286,7 @@ namespace PeldaTo.Applications
                     // The call recurses into links nested inside the opened link. Each opened file
                     // runs in its own transaction and is then closed.
                     this.WriteParameters(data, doc);
-                    doc.Close(false);
+                    doc.Close(true);
                 }
             }
 
@@ -317,6 +319,13 @@ namespace PeldaTo.Applications
                     {
                         // 更新対象外に入っていたら消す
                         _SpaceUIds.Remove(space.GUID);
+                        _ImportedSpaceGUIDs.Add(space.GUID);
+                        int messageIndex = _MessageSpaceGUIDs.IndexOf(space.GUID);
+                        if (0 <= messageIndex)
+                        {
+                            _MessageSpaceGUIDs.RemoveAt(messageIndex);
+                            _Messages.RemoveAt(messageIndex);
+                        }
 
                         // A parameter is looked up in this order: by built-in parameter name
                         // first, then by shared parameter GUID, then by parameter name.
@@ -360,6 +369,7 @@ namespace PeldaTo.Applications
                     else
                     {
                         // 更新対象外の表示分に追加
+                        if (!_ImportedSpaceGUIDs.Contains(space.GUID) && !_MessageSpaceGUIDs.Contains(space.GUID))
                         {
                             Belnedex.Revit.FromBloop.Model.ParameterValue levelname = space.Parameters.FirstOrDefault(x => x.Key == "LEVEL_NAME");
                             string levelroomname = "";
@@ -373,6 +383,7 @@ namespace PeldaTo.Applications
                             levelroomname += "　" + space.Parameters.FirstOrDefault(x => x.Key == "ROOM_NUMBER").Value;
                             levelroomname += "　" + space.Parameters.FirstOrDefault(x => x.Key == "ROOM_NAME").Value;
                             _Messages.Add(levelroomname);
+                            _MessageSpaceGUIDs.Add(space.GUID);
                         }
                     }
                 }
@@ -399,6 +410,16 @@ namespace PeldaTo.Applications
         /// 更新対象外スペースID
         /// </summary>
         private static List<string> _SpaceUIds = new List<string>();
+
+        /// <summary>
+        /// 表示メッセージに対応するスペースGUID
+        /// </summary>
+        private static List<string> _MessageSpaceGUIDs = new List<string>();
+
+        /// <summary>
+        /// 更新済みスペースGUID
+        /// </summary>
+        private static HashSet<string> _ImportedSpaceGUIDs = new HashSet<string>();
 
         /// <summary>
         /// ユニット名が名テーブル
