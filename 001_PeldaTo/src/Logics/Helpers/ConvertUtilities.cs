@@ -54,14 +54,18 @@ public static class ConvertUtilities
     /// <returns></returns>
     public static bool? ToNullableBool(object value)
     {
-        // Only "1", "true" and "t", in any case, become true; anything else, including "false",
-        // gives null.
+        // Only "1", "true" and "t", in any case, become true; "0", "false" and "f" become false;
+        // anything else gives null.
         string s = ConvertToString(value);
         if (!string.IsNullOrWhiteSpace(s))
         {
             if (s == "1" || s.ToLower() == "true" || s.ToLower() == "t")
             {
                 return true;
+            }
+            if (s == "0" || s.ToLower() == "false" || s.ToLower() == "f")
+            {
+                return false;
             }
         }
 
