@@ -217,7 +217,7 @@ namespace PeldaTo.Services
             { UnitTypeKeys.Watts_Per_Square_Meter, UnitTypeId.WattsPerSquareMeter},
             { UnitTypeKeys.Horsepower, UnitTypeId.Horsepower},
             { UnitTypeKeys.Square_Meter_Kelvin_Per_Watt, UnitTypeId.SquareMeterKelvinsPerWatt},
-            { UnitTypeKeys.Watts_Per_Meter_Kelvin, UnitTypeId.WattsPerSquareMeterKelvin},
+            { UnitTypeKeys.Watts_Per_Meter_Kelvin, UnitTypeId.WattsPerMeterKelvin},
         };
         /// <summary>
         /// Public and mutable. Adding a key here is needed before IsEqualsSpecType can match that
