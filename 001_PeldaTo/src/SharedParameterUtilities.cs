@@ -28,7 +28,7 @@ namespace PeldaTo {
                 // 共通パラメータが存在しなかったとき（何かの障害で存在しなくなったとき）、
                 // ファイルを作成してから使うという技が使えるかもしれない。
                 try {
-                    System.IO.File.Create( sharedParameterFilePath ).Close();
+                    if( !System.IO.File.Exists( sharedParameterFilePath ) ) System.IO.File.Create( sharedParameterFilePath ).Close();
 
                     definitionFile = revitDocument.Application.OpenSharedParameterFile();
 
