@@ -51,8 +51,9 @@ namespace SyraNex
         {
             Output.ClearList(Boundaries);
             Boundaries = null;
-	        // Point is null for an area without a location point, so this call would throw.
-	        Point.Dispose();
+	        // Point is null for an area without a location point.
+	        if (Point != null)
+		        Point.Dispose();
 	        Point = null;
             base.Dispose();
         }
