@@ -49,15 +49,14 @@ namespace SyraNex
                     Type = "Arc";
                     if (reverse)
                     {
-                        // Arc endpoints are taken from the untransformed input curve, while the
-                        // center and points use the transformed arc.
-                        StartPoint = PointProcess.XYZ(curve.GetEndPoint(1), false);
-                        EndPoint = PointProcess.XYZ(curve.GetEndPoint(0), false);
+                        // Arc endpoints, center and points all use the transformed arc.
+                        StartPoint = PointProcess.XYZ(arc.GetEndPoint(1), false);
+                        EndPoint = PointProcess.XYZ(arc.GetEndPoint(0), false);
                     }
                     else
                     {
-                        StartPoint = PointProcess.XYZ(curve.GetEndPoint(0), false);
-                        EndPoint = PointProcess.XYZ(curve.GetEndPoint(1), false);
+                        StartPoint = PointProcess.XYZ(arc.GetEndPoint(0), false);
+                        EndPoint = PointProcess.XYZ(arc.GetEndPoint(1), false);
                     }
 
                     Center = PointProcess.XYZ(arc.Center, false);
@@ -71,21 +70,21 @@ namespace SyraNex
                     Type = "Unknown";
                     if (reverse)
                     {
-                        StartPoint = PointProcess.XYZ(curve.GetEndPoint(1), false);
-                        EndPoint = PointProcess.XYZ(curve.GetEndPoint(0), false);
+                        StartPoint = PointProcess.XYZ(transedCurve.GetEndPoint(1), false);
+                        EndPoint = PointProcess.XYZ(transedCurve.GetEndPoint(0), false);
                     }
                     else
                     {
-                        StartPoint = PointProcess.XYZ(curve.GetEndPoint(0), false);
-                        EndPoint = PointProcess.XYZ(curve.GetEndPoint(1), false);
+                        StartPoint = PointProcess.XYZ(transedCurve.GetEndPoint(0), false);
+                        EndPoint = PointProcess.XYZ(transedCurve.GetEndPoint(1), false);
                     }
 
                     Center = "";
                     Radius = "-1.0";
                     Clockwise = false;
-                    // The fallback splits the untransformed curve, so its points carry no global
+                    // The fallback splits the transformed curve, so its points carry the global
                     // transform.
-                    tessellated = Tessellate.OtherTessellate(curve);
+                    tessellated = Tessellate.OtherTessellate(transedCurve);
                     break;
             }
 
