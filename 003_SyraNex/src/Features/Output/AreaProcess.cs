@@ -33,7 +33,7 @@ namespace SyraNex.Features.Output
                 id++;
             }
 
-            // Areas without a point location leave Point unset, so Dispose would then fail on
+            // Areas without a point location leave Point unset, so Dispose then skips
             // Point.
             var locPoint = area.Location as Autodesk.Revit.DB.LocationPoint;
             if (locPoint != null)
@@ -57,7 +57,7 @@ namespace SyraNex.Features.Output
         {
             Output.ClearList(Boundaries);
             Boundaries = null;
-            Point.Dispose();
+            Point?.Dispose();
             Point = null;
             base.Dispose();
         }
