@@ -39,15 +39,22 @@ namespace SyraNex.Features.Output
             if (null != geometryElement)
             {
                 var id = 0;
-                foreach (var geometryObject in geometryElement)
+                foreach (var topObject in geometryElement)
                 {
-                    var solid = geometryObject as Autodesk.Revit.DB.Solid;
-                    if (null != solid)
+                    var instance = topObject as Autodesk.Revit.DB.GeometryInstance;
+                    var geometryObjects = null != instance
+                        ? (System.Collections.Generic.IEnumerable<Autodesk.Revit.DB.GeometryObject>)instance.GetInstanceGeometry()
+                        : new[] { topObject };
+                    foreach (var geometryObject in geometryObjects)
                     {
-                        foreach (Autodesk.Revit.DB.Face face in solid.Faces)
+                        var solid = geometryObject as Autodesk.Revit.DB.Solid;
+                        if (null != solid)
                         {
-                            Geometry.Add(new FaceProcess(face, id));
-                            id++;
+                            foreach (Autodesk.Revit.DB.Face face in solid.Faces)
+                            {
+                                Geometry.Add(new FaceProcess(face, id));
+                                id++;
+                            }
                         }
                     }
                 }
