@@ -45,15 +45,15 @@ namespace SyraNex.Features.Output
 					Type = "Arc";
 					if (reverse == true)
 					{
-						// Arc endpoints come from the untransformed curve, while the tessellated
-						// points come from the transformed one.
-						StartPoint = PointProcess.XYZ(curve.GetEndPoint(1));
-						EndPoint = PointProcess.XYZ(curve.GetEndPoint(0));
+						// Arc endpoints and tessellated points both come from the transformed
+						// curve.
+						StartPoint = PointProcess.XYZ(arc.GetEndPoint(1));
+						EndPoint = PointProcess.XYZ(arc.GetEndPoint(0));
 					}
 					else
 					{
-						StartPoint = PointProcess.XYZ(curve.GetEndPoint(0));
-						EndPoint = PointProcess.XYZ(curve.GetEndPoint(1));
+						StartPoint = PointProcess.XYZ(arc.GetEndPoint(0));
+						EndPoint = PointProcess.XYZ(arc.GetEndPoint(1));
 					}
 					Center = PointProcess.XYZ(arc.Center);
 					Radius = PointProcess.FormatLength(arc.Radius);
@@ -67,18 +67,18 @@ namespace SyraNex.Features.Output
 					Type = "Unknown";
 					if (reverse == true)
 					{
-						StartPoint = PointProcess.XYZ(curve.GetEndPoint(1));
-						EndPoint = PointProcess.XYZ(curve.GetEndPoint(0));
+						StartPoint = PointProcess.XYZ(temp.GetEndPoint(1));
+						EndPoint = PointProcess.XYZ(temp.GetEndPoint(0));
 					}
 					else
 					{
-						StartPoint = PointProcess.XYZ(curve.GetEndPoint(0));
-						EndPoint = PointProcess.XYZ(curve.GetEndPoint(1));
+						StartPoint = PointProcess.XYZ(temp.GetEndPoint(0));
+						EndPoint = PointProcess.XYZ(temp.GetEndPoint(1));
 					}
 					Center = "";
 					Radius = "-1.0";
 					Clockwise = false;
-					points = Tessellate.OtherTessellate(curve);
+					points = Tessellate.OtherTessellate(temp);
 					break;
 			}
 			if (reverse == true)
