@@ -53,15 +53,20 @@ namespace SyraNex.Features.Output
                 int fNum = 0;
                 foreach (GeometryObject gObj in gElem)
                 {
-                    // Only solids contribute faces; curves, instances and other geometry objects
-                    // are skipped.
-                    Solid gSld = gObj as Solid;
-                    if (null != gSld)
+                    // Only solids contribute faces, including solids held inside an instance;
+                    // curves and other geometry objects are skipped.
+                    GeometryInstance gInst = gObj as GeometryInstance;
+                    GeometryElement subElem = null != gInst ? gInst.GetInstanceGeometry() : null;
+                    foreach (GeometryObject sObj in (System.Collections.Generic.IEnumerable<GeometryObject>)subElem ?? new[] { gObj })
                     {
-                        foreach (Autodesk.Revit.DB.Face face in gSld.Faces)
+                        Solid gSld = sObj as Solid;
+                        if (null != gSld)
                         {
-                            Geometry.Add(new FaceProcess(face, fNum));
-                            fNum++;
+                            foreach (Autodesk.Revit.DB.Face face in gSld.Faces)
+                            {
+                                Geometry.Add(new FaceProcess(face, fNum));
+                                fNum++;
+                            }
                         }
                     }
                 }
