@@ -533,7 +533,7 @@ namespace SyraNex.Features.Output
                     {
                         Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(data.Key);
                         transaction.Start("B-LOOP for Revit Output");
-                        foreach (var column in DocumentDatas[data.Key][typeof(Column)])
+                        foreach (var column in DocumentDatas[data.Key].TryGetValue(typeof(Column), out ICollection<Element> columns) ? columns : new List<Element>())
                         {
                             var p = (column as FamilyInstance).get_Parameter(BuiltInParameter.STRUCTURAL_BEHAVIOR);
                             if(null != p)
@@ -838,9 +838,14 @@ namespace SyraNex.Features.Output
             }
             if (isLocal)
             {
-                System.IO.StreamReader wStream = new System.IO.StreamReader(readFile, Encoding.UTF8);
-                string now = wStream.ReadLine();
-                wStream.Close();
+                System.IO.StreamReader wStream = null;
+                string now = "";
+                if (System.IO.File.Exists(readFile))
+                {
+                    wStream = new System.IO.StreamReader(readFile, Encoding.UTF8);
+                    now = wStream.ReadLine();
+                    wStream.Close();
+                }
 
                 string original = "";
                 if (System.IO.File.Exists(backupFile))
@@ -884,23 +889,14 @@ namespace SyraNex.Features.Output
                     dates[originalDateTime].Add("original");
                 }
                 List<string> lastUse = new List<string>();
+                isLocal = false;
                 if (0 < dates.Count)
                 {
                     lastUse = dates.OrderByDescending(x => x.Key).ToList()[0].Value;
-                    isLocal = false;
                     if (lastUse.Contains("online"))
                     {
-                        // A newer online list is saved over the local file. It is parsed from
-                        // memory either way. A parse error falls through to the local path below.
-                        if (!lastUse.Contains("now"))
-                        {
-                            System.IO.StreamWriter wStreamWriter = new System.IO.StreamWriter(readFile, false, System.Text.Encoding.UTF8);
-                            foreach (string l in onlineData)
-                            {
-                                wStreamWriter.WriteLine(l);
-                            }
-                            wStreamWriter.Close();
-                        }
+                        // A newer online list is parsed from memory and is saved over the local
+                        // file only when it parses. A parse error falls through to the local path below.
                         int errorLine = this.EvaluteParameterList(onlineData);
                         if (0 < errorLine)
                         {
@@ -908,6 +904,15 @@ namespace SyraNex.Features.Output
                         }
                         else
                         {
+                            if (!lastUse.Contains("now"))
+                            {
+                                System.IO.StreamWriter wStreamWriter = new System.IO.StreamWriter(readFile, false, System.Text.Encoding.UTF8);
+                                foreach (string l in onlineData)
+                                {
+                                    wStreamWriter.WriteLine(l);
+                                }
+                                wStreamWriter.Close();
+                            }
                             isLocal = true;
                         }
                     }
@@ -939,6 +944,7 @@ namespace SyraNex.Features.Output
                     }
                     if (isLocal)
                     {
+                        this._ParameterList.Clear();
                         int errorLine = this.EvaluteParameterList(lines.ToArray());
                         if (0 < errorLine)
                         {
