@@ -50,7 +50,8 @@ namespace SyraNex.Features.Output
 				try
 				{
 					//ダメもと
-					Key = Enum.GetName(typeof(OriginalBuiltInParameter), (int)internalDefinition.BuiltInParameter);
+					Key = Enum.GetName(typeof(OriginalBuiltInParameter), (int)internalDefinition.BuiltInParameter)
+						?? Enum.GetName(typeof(BuiltInParameter), internalDefinition.BuiltInParameter);
 				}
 				catch
 				{
