@@ -162,9 +162,9 @@ public class PositionAnalysis
                 transform = Autodesk.Revit.DB.Transform.Identity;
             }
             XYZ point = transform.OfPoint(locationPoint.Point);
-            // Vertical probe through the placement point. Its z range covers the 0–2 prism height,
-            // so only the plan position decides the result.
-            Line ln = Line.CreateBound(new XYZ(point.X, point.Y, -1), new XYZ(point.X, point.Y, 3));
+            // Vertical probe through the placement point. Its z range covers the 0–2 prism height
+            // as moved by the transform, so only the plan position decides the result.
+            Line ln = Line.CreateBound(new XYZ(point.X, point.Y, transform.Origin.Z - 1), new XYZ(point.X, point.Y, transform.Origin.Z + 3));
 
             List<KeyValuePair<SpatialElement, Solid>> list = spatialElementDictionary.ToList();
             for (int i = 0; i < list.Count; i++)
