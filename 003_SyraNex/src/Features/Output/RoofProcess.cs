@@ -247,6 +247,7 @@ namespace SyraNex.Features.Output
                             }
                             // Layers alternate between outer and inner.
                             outer = !outer;
+                            order++;
                         }
                     }
                     else
