@@ -51,7 +51,7 @@ namespace SyraNex.Features.Output
 
 		public override void Dispose()
 		{
-			Point.Dispose();
+			Point?.Dispose();
 			Point = null;
 			Output.ClearList(Boundaries);
 			Boundaries = null;
