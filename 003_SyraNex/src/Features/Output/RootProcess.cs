@@ -140,10 +140,11 @@ namespace SyraNex.Features.Output
             // Parameter 単位設定
             Document doc = documentData.Key;
             Autodesk.Revit.DB.UnitSystem unitSystem = Autodesk.Revit.DB.UnitSystem.Imperial;
-            // The display unit system's enum name is parsed as a UnitSystem name, so this only
-            // works while both enums share member names; if parsing fails, TryParse leaves the
-            // default value in unitSystem rather than the Imperial set above.
-            Enum.TryParse<Autodesk.Revit.DB.UnitSystem>(Enum.GetName(typeof(Autodesk.Revit.DB.DisplayUnit), doc.DisplayUnitSystem), out unitSystem);
+            // The display unit system's enum name is parsed as a UnitSystem name, ignoring case
+            // (METRIC is Metric), so this only works while both enums share member names; if
+            // parsing fails, TryParse leaves the default value in unitSystem rather than the
+            // Imperial set above.
+            Enum.TryParse<Autodesk.Revit.DB.UnitSystem>(Enum.GetName(typeof(Autodesk.Revit.DB.DisplayUnit), doc.DisplayUnitSystem), true, out unitSystem);
             ParameterProcess.Units = new Autodesk.Revit.DB.Units(unitSystem);
 
             // GetUnits returns the document's settings; only the copy in ParameterProcess.Units is
@@ -1049,6 +1050,7 @@ namespace SyraNex.Features.Output
 
                 Output.ClearList<Wall>(Walls);
                 Output.ClearList<WallType>(WallTypes);
+                Output.ClearList<ProjectInformation>(ProjectInformations);
                 wallTypeElements?.Clear();
 
                 // Floor
@@ -1189,9 +1191,9 @@ namespace SyraNex.Features.Output
                     doorTypeElements = documentData.Value[typeof(DoorType)];
                     foreach (FamilySymbol doorType in doorTypeElements)
                     {
-                        // Door types without a bounding box are skipped, matching the bounding-box
-                        // rule used for door instances.
-                        if (doorType.get_BoundingBox(null) != null)
+                        // Element types have no placed geometry, so only a missing door type is
+                        // skipped.
+                        if (doorType != null)
                         {
                             if (!DoorTypes.Exists(x => x.GUID == doorType.UniqueId))
                             {
@@ -1220,8 +1222,8 @@ namespace SyraNex.Features.Output
                     windowTypeElements = documentData.Value[typeof(WindowType)];
                     foreach (FamilySymbol windowType in windowTypeElements)
                     {
-                        // Window types follow the same bounding-box rule as door types.
-                        if (windowType.get_BoundingBox(null) != null)
+                        // Window types follow the same rule as door types.
+                        if (windowType != null)
                         {
                             if (!WindowTypes.Exists(x => x.GUID == windowType.UniqueId))
                             {
