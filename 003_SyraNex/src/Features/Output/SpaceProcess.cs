@@ -54,8 +54,7 @@ namespace SyraNex.Features.Output
                 id++;
             }
 
-            // Spaces without a point location leave Point unset, so Dispose would then fail on
-            // Point.
+            // Spaces without a point location leave Point unset.
             var locPoint = space.Location as Autodesk.Revit.DB.LocationPoint;
             if (locPoint != null)
             {
@@ -76,7 +75,7 @@ namespace SyraNex.Features.Output
         {
             Output.ClearList(Boundaries);
             Boundaries = null;
-            Point.Dispose();
+            Point?.Dispose();
             Point = null;
             base.Dispose();
         }
