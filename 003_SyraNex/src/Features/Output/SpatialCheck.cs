@@ -172,7 +172,7 @@ namespace SyraNex.Features.Output
 
         /// <summary>
         /// Builds a flat solid from the element's boundary loops, using wall center or core center
-        /// as set on the boundary tab, with each loop unioned into the first non-null loop.
+        /// as set on the boundary tab, with each later loop subtracted as a hole from the first non-null loop.
         /// </summary>
         private static Solid GetPlanSolid(SpatialElement spatialElement)
         {
@@ -205,7 +205,7 @@ namespace SyraNex.Features.Output
                 }
                 else if (currSolid != null)
                 {
-                    BooleanOperationsUtils.ExecuteBooleanOperationModifyingOriginalSolid(retSolid, currSolid, BooleanOperationsType.Union);
+                    BooleanOperationsUtils.ExecuteBooleanOperationModifyingOriginalSolid(retSolid, currSolid, BooleanOperationsType.Difference);
                     currSolid.Dispose();
                 }
             }
