@@ -870,8 +870,9 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
          vwmSetFileName.Object.OutputFileName
             = Path.Combine(filepath, Path.GetFileNameWithoutExtension(doc.PathName) + outputFileExtension);
       }
-      // 拡張子が違えば矯正
-      if (Path.GetExtension(vwmSetFileName.Object.OutputFileName) != outputFileExtension)
+      // 拡張子が違えば矯正 (an empty name stays empty: the file name page asks for one)
+      if (!string.IsNullOrEmpty(vwmSetFileName.Object.OutputFileName)
+         && Path.GetExtension(vwmSetFileName.Object.OutputFileName) != outputFileExtension)
       {
          vwmSetFileName.Object.OutputFileName
             = Path.Combine(Path.GetDirectoryName(vwmSetFileName.Object.OutputFileName), Path.GetFileNameWithoutExtension(vwmSetFileName.Object.OutputFileName) + outputFileExtension);
