@@ -235,15 +235,15 @@ namespace SyraNex.Features.Output
                     }
                     break;
                 case "SpacesParameter":
-                    if (me.OutputSpacesNoParameter)
-                    {
-                        me.OutputSpacesParameter = false;
-                    }
-                    break;
-                case "SpacesNoParameter":
                     if (me.OutputSpacesParameter)
                     {
                         me.OutputSpacesNoParameter = false;
+                    }
+                    break;
+                case "SpacesNoParameter":
+                    if (me.OutputSpacesNoParameter)
+                    {
+                        me.OutputSpacesParameter = false;
                     }
                     break;
             }
@@ -353,6 +353,7 @@ namespace SyraNex.Features.Output
                         // Falls back to rooms when the saved scheme is no longer in the list. This
                         // recursion is only one level deep, because the "Rooms" case never
                         // recurses.
+                        OutputAreas = false;
                         SetSelectedAreaScheme("", "Rooms", init);
                     }
 
