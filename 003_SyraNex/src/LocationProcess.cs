@@ -66,10 +66,9 @@ namespace SyraNex
                     break;
                 default:
                     Type = "Unknown";
-                    // Unlike the other cases, endpoints here are read from the untransformed curve
-                    // while the points come from the transformed one.
-                    StartPoint = PointProcess.XYZ(curve.GetEndPoint(0), false);
-                    EndPoint = PointProcess.XYZ(curve.GetEndPoint(1), false);
+                    // As in the other cases, endpoints and points are both read from the transformed curve.
+                    StartPoint = PointProcess.XYZ(transedCurve.GetEndPoint(0), false);
+                    EndPoint = PointProcess.XYZ(transedCurve.GetEndPoint(1), false);
                     Center = "";
                     Radius = "-1.0";
                     Clockwise = false;
@@ -103,7 +102,7 @@ namespace SyraNex
 		        var rotation = Transform.CreateRotation(XYZ.BasisZ, point.Rotation);
 				// The rotation is recomputed as an angle from the rotated X axis, rather than
 				// copying point.Rotation directly.
-				rotate = rotation.OfVector(XYZ.BasisX).AngleOnPlaneTo(XYZ.BasisX,XYZ.BasisZ);
+				rotate = XYZ.BasisX.AngleOnPlaneTo(RootProcess.Object.Transform.OfVector(rotation.OfVector(XYZ.BasisX)), XYZ.BasisZ);
 	        }
 	        else
 	        {
