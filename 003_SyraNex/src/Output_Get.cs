@@ -139,7 +139,7 @@ namespace SyraNex
                     // Matches on element [2] of each level-GUID entry. FirstOrDefault returns null
                     // if no floor item holds this level.
                     FloorListItem listItem = vwmSetFloor.Object.FloorList.FirstOrDefault(x => x._LevelGuids.Exists(y => y[2] == level.GUID));
-                    levels.Add(level, listItem.SelectedName.Key == level.GUID);
+                    levels.Add(level, null != listItem && listItem.SelectedName.Key == level.GUID);
                 }
                 List<Level> levelList = levels.Where(x => x.Value).Select(x => x.Key).OrderBy(x => x.GUID).ToList();
                 levelList.AddRange(levels.Where(x => !x.Value).Select(x => x.Key).OrderBy(x => x.GUID).ToList());
