@@ -214,25 +214,25 @@ namespace SyraNex
                     if (useFile.Contains("online"))
                     {
                         // The working file is overwritten only when the online list is newer than
-                        // it. Online data that fails to parse is still written to disk before the
-                        // fallback.
-                        if (!useFile.Contains("now"))
-                        {
-                            // Onlineが最新で設定ファイルと一致しない場合は入れ替える
-                            StreamWriter sw = new StreamWriter(fileName, false, System.Text.Encoding.UTF8);
-                            foreach (string outLine in onlineData)
-                            {
-                                sw.WriteLine(outLine);
-                            }
-                            sw.Close();
-                        }
+                        // it and the online data parses without error.
                         int rtn = EvaluteParameterList(onlineData);
                         if (0 < rtn)
                         {
+                            _ParameterList.Clear();
                             MessageBox.Show(mainWindowHandle, "オンラインパラメータリストの" + rtn.ToString("D") + "行目読み込み中にエラーが発生しました。\nローカル設定で出力します。", SystemData.AppName, MessageBoxButton.OK, MessageBoxImage.Error);
                         }
                         else
                         {
+                            if (!useFile.Contains("now"))
+                            {
+                                // Onlineが最新で設定ファイルと一致しない場合は入れ替える
+                                StreamWriter sw = new StreamWriter(fileName, false, System.Text.Encoding.UTF8);
+                                foreach (string outLine in onlineData)
+                                {
+                                    sw.WriteLine(outLine);
+                                }
+                                sw.Close();
+                            }
                             ret = true;
                         }
                     }
@@ -253,9 +253,8 @@ namespace SyraNex
                     List<string> dataLines = new List<string>();
                     try
                     {
-                        // If online evaluation partly failed, rows already loaded stay in
-                        // _ParameterList. A local class with the same name then throws, and that
-                        // line is reported as an error.
+                        // If online evaluation failed, _ParameterList was cleared before the
+                        // local file is read.
                         sr = new StreamReader(fileName, System.Text.Encoding.UTF8);
                         while (!sr.EndOfStream)
                         {
