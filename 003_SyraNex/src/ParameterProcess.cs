@@ -52,8 +52,9 @@ namespace SyraNex
                 try
                 {
                     // Built-in parameters are named from the tool's own enum first; when that
-                    // throws, the Revit enum name is used instead.
-                    Key =  Enum.GetName(typeof(OriginalBuiltInParameter), (int)definition.BuiltInParameter);
+                    // has no name or throws, the Revit enum name is used instead.
+                    Key =  Enum.GetName(typeof(OriginalBuiltInParameter), (int)definition.BuiltInParameter)
+                           ?? Enum.GetName(typeof(BuiltInParameter), definition.BuiltInParameter);
                 }
                 catch(Exception)
                 {
