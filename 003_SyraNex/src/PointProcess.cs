@@ -19,16 +19,16 @@ namespace SyraNex
             var coordinate = "";
             if (point != null)
             {
-                // The normalized form formats each component to model length first, then divides
-                // by the formatted length; a zero-length vector divides by zero.
+                // The normalized form divides each component by the vector's length; a zero-length
+                // vector divides by zero.
                 if (normalize)
                 {
-                    var len = double.Parse(FormatLength(point.GetLength()));
-                    coordinate = (double.Parse(FormatLength(point.X)) / len).ToString();
+                    var len = point.GetLength();
+                    coordinate = (point.X / len).ToString();
                     coordinate += ",";
-                    coordinate += (double.Parse(FormatLength(point.Y)) / len).ToString();
+                    coordinate += (point.Y / len).ToString();
                     coordinate += ",";
-                    coordinate += (double.Parse(FormatLength(point.Z)) / len).ToString();
+                    coordinate += (point.Z / len).ToString();
                 }
                 else
                 {
