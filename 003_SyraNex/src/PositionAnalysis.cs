@@ -127,9 +127,9 @@ namespace SyraNex
                 // are in different frames.
                 if (transform == null) { transform = Transform.Identity; }
                 XYZ locationPointXYZ = transform.OfPoint(locationPoint.Point);
-                // A vertical line from Z = -1 to Z = 3 always crosses the 0 to 2 band every volume
-                // occupies.
-                Line downLine = Line.CreateBound(new XYZ(locationPointXYZ.X, locationPointXYZ.Y, -1.0), new XYZ(locationPointXYZ.X, locationPointXYZ.Y, 3.0));
+                // A vertical line from Z = -1 to Z = 3, moved by the same transform, always crosses
+                // the 0 to 2 band every volume occupies.
+                Line downLine = (Line)Line.CreateBound(new XYZ(locationPoint.Point.X, locationPoint.Point.Y, -1.0), new XYZ(locationPoint.Point.X, locationPoint.Point.Y, 3.0)).CreateTransformed(transform);
                 List<KeyValuePair<SpatialElement, Solid>> spatialElementList = spatialElementDictionary.ToList();
 
                 for (int i = 0; i < spatialElementList.Count; i++)
