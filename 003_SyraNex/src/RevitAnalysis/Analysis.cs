@@ -383,7 +383,8 @@ namespace SyraNex.RevitAnalysis
             {
                 // Columns skip the direction test, because a column meets a boundary line across
                 // it rather than along it.
-                if( IsCross( GetBoundingBox( segment.Curve ), column.BoundingBox ) )
+                BoundingBoxXYZ envelopBox = GetBoundingBox( segment.Curve );
+                if( ( null != envelopBox ) && IsCross( envelopBox, column.BoundingBox ) )
                 {
                     SolidCurveIntersectionOptions solidCurveIntersectionOptions = new SolidCurveIntersectionOptions();
                     solidCurveIntersectionOptions.ResultType = SolidCurveIntersectionMode.CurveSegmentsInside;
