@@ -32,8 +32,7 @@ namespace SyraNex
                 i++;
             }
 
-            // Unplaced rooms have no location point and leave Point null, and Dispose then calls
-            // Dispose on that null Point.
+            // Unplaced rooms have no location point and leave Point null, which Dispose skips.
             var mep = room.Location as LocationPoint;
             if (mep != null)
             {
@@ -49,7 +48,7 @@ namespace SyraNex
 
         public override void Dispose()
         {
-            Point.Dispose();
+            Point?.Dispose();
             Point = null;
             Output.ClearList(Boundaries);
             Boundaries = null;
