@@ -148,7 +148,7 @@ namespace SyraNex
             UnitSystem unit = 0;
             // The display unit system is mapped to UnitSystem by its enum name. If the name does
             // not parse, unit keeps its starting value of 0.
-            Enum.TryParse<UnitSystem>(Enum.GetName(typeof(DisplayUnit), doc.DisplayUnitSystem), out unit);
+            Enum.TryParse<UnitSystem>(Enum.GetName(typeof(DisplayUnit), doc.DisplayUnitSystem), true, out unit);
             ParameterProcess.Units = new Units(unit);
             var unitTypeId = SpecTypeId.Length;
             var formatOptions = doc.GetUnits().GetFormatOptions(unitTypeId);
