@@ -68,7 +68,7 @@ namespace SimpleAna
 
 
                 //前処理済みのArea辺
-                var doneSegment = getDoneAreaLineInfo(segment);
+                var doneSegment = getDoneAreaLineInfo(segment, curve);
                 if (doneSegment != null)
                 {
                     return doneSegment;
@@ -378,8 +378,8 @@ namespace SimpleAna
             var level = area.Level;
 
 
-            // The level elevation is taken as ProjectElevation plus the LEVEL_ELEV value.
-            var levelz = level.ProjectElevation + level.get_Parameter(BuiltInParameter.LEVEL_ELEV).AsDouble();
+            // The level elevation is taken as ProjectElevation.
+            var levelz = level.ProjectElevation;
             // This is 0.1 mm in feet. A wall belongs to the level when its box starts at or below
             // a point just above the level and ends above that point, so a wall that only ends at
             // the level is left out.
@@ -404,7 +404,7 @@ namespace SimpleAna
         /// curve type and length, matching end points in either order, and the same midpoint within
         /// 0.001 ft.
         /// </summary>
-        private static List<SyraNex.RevitAnalysis.Segment> getDoneAreaLineInfo(BoundarySegment segment)
+        private static List<SyraNex.RevitAnalysis.Segment> getDoneAreaLineInfo(BoundarySegment segment, Curve transformedCurve)
         {
             var areaCurve = segment.GetCurve();
             var areaCurveZeroPlane = ImportAreaXUtils.CurveToZeroPlane(areaCurve);
@@ -435,7 +435,7 @@ namespace SimpleAna
 
             var splitedSegment = new List<SyraNex.RevitAnalysis.Segment>();
             //回転方向が一致しているか
-            var rosilai = !ImportAreaXUtils.IsSamePoint(donePointInfoList[0].ThisPoint, areaCurveZeroPlane.GetEndPoint(0), 0.003);
+            var rosilai = !ImportAreaXUtils.IsSamePoint(donePointInfoList[0].ThisPoint, ImportAreaXUtils.CurveToZeroPlane(transformedCurve).GetEndPoint(0), 0.003);
 
             var dens = 0;
             foreach (var point in donePointInfoList)
@@ -448,7 +448,7 @@ namespace SimpleAna
                     var point1 = rosilai ? point.ThisPoint : donePointInfoList[dens + 1].ThisPoint;//point1を+Length方向のLineになる
 
                     //Segment curve
-                    var lineCurve = ImportAreaXUtils.GetCutCurve(areaCurve, point0, point1);
+                    var lineCurve = ImportAreaXUtils.GetCutCurve(transformedCurve, point0, point1);
 
                     //Segment 材料Type
                     var materialID = "";
