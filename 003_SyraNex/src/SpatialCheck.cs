@@ -228,6 +228,11 @@ namespace SyraNex
                 }
 
                 Solid solid = CreateSolid(curves, 0.0, XYZ.BasisZ);
+                if (null == solid)
+                {
+                    if (null != result) { result.Dispose(); }
+                    return null;
+                }
                 if (null == result) { result = solid; }
                 else
                 {
