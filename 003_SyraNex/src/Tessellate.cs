@@ -55,9 +55,9 @@ namespace SyraNex
                 loc += div;
             }
 
-            // The end point is appended only if the last sample lies more than 0.1 ft from it;
-            // floating drift can also produce an extra point.
-            if (arc.GetEndPoint(1).DistanceTo(result[result.Count - 1]) > 0.1)
+            // The end point is appended if only the start point was sampled or the last sample lies
+            // more than 0.1 ft from it; floating drift can also produce an extra point.
+            if (result.Count == 1 || arc.GetEndPoint(1).DistanceTo(result[result.Count - 1]) > 0.1)
                 result.Add(arc.Evaluate(loc, false));
 
             return result;
@@ -78,10 +78,10 @@ namespace SyraNex
 
             var startParam = curve.GetEndParameter(0);
             var endParam = curve.GetEndParameter(1);
-            // Unlike arcs, the count here uses the parameter span, not the curve length, so for
-            // non-arclength parameterisations the real segment length can differ from
+            // As for arcs, the count uses the curve length; the parameter span is then divided evenly,
+            // so for non-arclength parameterisations the real segment length can differ from
             // TessellateMax.
-            var arcDiv = (endParam - startParam) / max;
+            var arcDiv = curve.Length / max;
             if (System.Math.Floor(arcDiv) != arcDiv) arcDiv++;
             arcDiv = System.Math.Floor(arcDiv);
             var div = (endParam - startParam) / arcDiv;
