@@ -156,7 +156,7 @@ namespace ElreTor
         public bool Child(string key, ref JsonData dataJson)
         {
             bool ret = false;
-            if (Data.ContainsKey(key))
+            if (Data.ContainsKey(key) && Data[key] != null)
             {
                 object value = Data[key];
                 var type = value.GetType();
@@ -174,7 +174,7 @@ namespace ElreTor
             bool ret = false;
 
             double tempD = 0.0d;
-            if (Data.ContainsKey(key))
+            if (Data.ContainsKey(key) && Data[key] != null)
             {
                 object value = Data[key];
 
@@ -206,7 +206,7 @@ namespace ElreTor
             bool ret = false;
 
             int tempInt = 0;
-            if (Data.ContainsKey(key))
+            if (Data.ContainsKey(key) && Data[key] != null)
             {
                 object value = Data[key];
                 if (value.GetType() == typeof(string))
@@ -236,7 +236,7 @@ namespace ElreTor
         {
             bool ret = false;
 
-            if (Data.ContainsKey(key))
+            if (Data.ContainsKey(key) && Data[key] != null)
             {
                 object value = Data[key];
                 var type = value.GetType();
@@ -254,7 +254,7 @@ namespace ElreTor
         {
             bool ret = false;
 
-            if (Data.ContainsKey(key))
+            if (Data.ContainsKey(key) && Data[key] != null)
             {
                 object value = Data[key];
                 var type = value.GetType();
@@ -273,7 +273,7 @@ namespace ElreTor
         {
             bool ret = false;
 
-            if (Data.ContainsKey(key))
+            if (Data.ContainsKey(key) && Data[key] != null)
             {
                 object value = Data[key];
                 var type = value.GetType();
