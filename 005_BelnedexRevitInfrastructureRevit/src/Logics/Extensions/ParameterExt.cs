@@ -148,7 +148,7 @@ public static class ParameterExt
                 }
                 else if (rvtParameter.StorageType == StorageType.ElementId)
                 {
-                    return new NumberVO(rvtParameter.Id.ToDElementId().Value);
+                    return new NumberVO(rvtParameter.AsElementId().ToDElementId().Value);
                 }
                 else
                 {
