@@ -45,14 +45,20 @@ public static class RvtFamilyExt
 
         // ファミリドキュメントを開く
         var famDoc = document.EditFamily(rvtFamily);
-
-        // パラメータ情報をすべて取得してドメインモデルに追加
-        var parameters = famDoc.FamilyManager.Parameters.Cast<FamilyParameter>()
-            .Select(fp => FamilyParameterext.CreateParameterKeyTypeInfo(fp));
-        // Every family parameter is added, including family-only ones that carry just a name.
-        foreach (var param in parameters)
+        try
         {
-            familyModel.AddParameterTypeInfo(param);
+            // パラメータ情報をすべて取得してドメインモデルに追加
+            var parameters = famDoc.FamilyManager.Parameters.Cast<FamilyParameter>()
+                .Select(fp => FamilyParameterext.CreateParameterKeyTypeInfo(fp));
+            // Every family parameter is added, including family-only ones that carry just a name.
+            foreach (var param in parameters)
+            {
+                familyModel.AddParameterTypeInfo(param);
+            }
+        }
+        finally
+        {
+            famDoc.Close(false);
         }
 
         return familyModel;
