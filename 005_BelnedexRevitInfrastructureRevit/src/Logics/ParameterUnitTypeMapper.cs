@@ -25,13 +25,13 @@ namespace Belnedex.Revit.Infrastructure.Revit.Logics
           try
           {
             var typeName = rvtParameter.GetUnitTypeId().TypeId;
-            if (typeName.StartsWith("autodesk.unit.unit:watts"))
+            if (typeName.StartsWith("autodesk.unit.unit:watts-"))
             { return (typeof(Capacity), CapacityUnit.Watt.ToString()); }
             else if (typeName.StartsWith("autodesk.unit.unit:kilowatts"))
             { return (typeof(Capacity), CapacityUnit.Kilowatt.ToString()); }
             else if (typeName.StartsWith("autodesk.unit.unit:millimeters"))
             { return (typeof(Belnedex.Revit.Domain.ValueObjects.Dimension), DimensionUnit.Millimeter.ToString()); }
-            else if (typeName.StartsWith("autodesk.unit.unit:meters"))
+            else if (typeName.StartsWith("autodesk.unit.unit:meters-"))
             { return (typeof(Belnedex.Revit.Domain.ValueObjects.Dimension), DimensionUnit.Meter.ToString()); }
             else if (typeName.StartsWith("autodesk.unit.unit:cubicMetersPerHour"))
             { return (typeof(FlowVolume), FlowVolumeUnit.CubicMetersPerHour.ToString()); }
