@@ -23,10 +23,16 @@ namespace Belnedex.Revit.Infrastructure.Revit.Services.ExtendedStorage
     private Autodesk.Revit.DB.Element _element;
 
     /// <summary>
-    /// The schema is built once per process, and every element uses the same GUID and field.
+    /// The schema is looked up or built once per process, and every element uses the same GUID and field.
     /// </summary>
     static ExtendedStorageRepository()
     {
+      _revitSchema = Schema.Lookup(_schemaGuid);
+      if (_revitSchema != null)
+      {
+        return;
+      }
+
       var builder = new SchemaBuilder(_schemaGuid);
       builder.SetReadAccessLevel(AccessLevel.Vendor);
       builder.SetWriteAccessLevel(AccessLevel.Vendor);
