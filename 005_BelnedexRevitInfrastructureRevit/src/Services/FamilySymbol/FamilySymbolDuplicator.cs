@@ -38,19 +38,22 @@ namespace Belnedex.Revit.Infrastructure.Revit.Services.FamilySymbol
             {
                 serial++;
             }
-            // Loops until Duplicate accepts a name; each rejected name bumps the suffix, e.g.
-            // "Pump" taken tries "Pump_1", then "Pump_2". Any other exception leaves the loop and
-            // propagates.
+            // Loops until Duplicate accepts a name; each name already used in the family bumps the suffix, e.g.
+            // "Pump" taken tries "Pump_1", then "Pump_2". A name rejected for another reason, or any
+            // other exception, leaves the loop and propagates.
             while (true)
             {
+                var symbolName = serial > 0 ? $"{newSymbolName}_{serial}" : newSymbolName;
                 try
                 {
-                    duplicatedRvtSymbol = baseRvtSymbol.Duplicate(serial > 0 ? $"{newSymbolName}_{serial}" : newSymbolName) as Autodesk.Revit.DB.FamilySymbol;
+                    duplicatedRvtSymbol = baseRvtSymbol.Duplicate(symbolName) as Autodesk.Revit.DB.FamilySymbol;
                     if (duplicatedRvtSymbol != null)
                         break;
                 }
                 catch (Autodesk.Revit.Exceptions.ArgumentException)
                 {
+                    if (!IsSymbolNameTaken(baseFamily, symbolName))
+                        throw;
                     serial++;
                 }
             }
@@ -59,6 +62,16 @@ namespace Belnedex.Revit.Infrastructure.Revit.Services.FamilySymbol
             duplicatedFamilySymbol.Parameters.AddRange(duplicatedRvtSymbol.TypeParameterList());
 
             return duplicatedFamilySymbol;
+        }
+
+        private bool IsSymbolNameTaken(Autodesk.Revit.DB.Family family, string name)
+        {
+            foreach (var id in family.GetFamilySymbolIds())
+            {
+                if (_document.GetElement(id)?.Name == name)
+                    return true;
+            }
+            return false;
         }
     }
 }
