@@ -74,12 +74,12 @@ namespace Belnedex.Revit.Domain.Services.Location
                 return (cols, rows);
             }
             // When the rounded grid is too small, the side with the larger fractional part grows
-            // by one.
+            // by one, or further if needed to hold every unit.
             if ((optCols % 1) >= (optrows % 1))
             {
-                return (cols + 1, rows);
+                return (Math.Max(cols + 1, (unitCount + rows - 1) / rows), rows);
             }
-            return (cols, rows + 1);
+            return (cols, Math.Max(rows + 1, (unitCount + cols - 1) / cols));
         }
     }
 }
