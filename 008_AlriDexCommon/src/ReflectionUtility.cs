@@ -278,8 +278,10 @@ namespace AlriDex.Common
         public static string ObjectToJson(object target, IEnumerable<Type> knownTypes = null)
         {
             if (target == null) return null;
-            // A failed Serialize returns null, and GetString(null) then throws.
-            var str = Encoding.UTF8.GetString(Serialize(target,knownTypes));
+            // A failed Serialize returns null, and null is then returned.
+            var bytes = Serialize(target,knownTypes);
+            if (bytes == null) return null;
+            var str = Encoding.UTF8.GetString(bytes);
             return str;
         }
 
