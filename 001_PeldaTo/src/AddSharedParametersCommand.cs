@@ -132,7 +132,7 @@ namespace PeldaTo.Applications
 
         /// <summary>
         /// Recursive. Each link is unloaded from its host, opened, processed, processed again for
-        /// its own links, then closed without saving, and the links are reloaded into the host.
+        /// its own links, then saved and closed, and the links are reloaded into the host.
         /// </summary>
         public void AddParameters(Document revitDocument)
         {
@@ -144,13 +144,12 @@ namespace PeldaTo.Applications
 
                 foreach (var document in linkDocuments.Values)
                 {
-                    // The link is closed with false, so nothing written here is saved to the link
-                    // file by this method.
+                    // The link is closed with true, so what is written here is saved to the link file.
                     using (var linkDocument = _RevitUIApplication.Application.OpenDocumentFile(document))
                     {
                         this.AddParameterFunc(linkDocument);
                         this.AddParameters(linkDocument);
-                        linkDocument.Close(false);
+                        linkDocument.Close(true);
                     }
                 }
 
