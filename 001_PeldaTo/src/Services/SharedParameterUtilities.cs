@@ -13,7 +13,7 @@ namespace PeldaTo.Services
     {
         /// <summary>
         /// Points the application at the given file, opens it, and on an exception creates an empty
-        /// file and retries.
+        /// file when there is none and retries.
         /// </summary>
         public static DefinitionFile GetDefinitionFile(Document revitDocument, string sharedParameterFilePath, bool silent = false)
         {
@@ -36,10 +36,13 @@ namespace PeldaTo.Services
                 try
                 {
 #pragma warning disable IDE0063 // using ステートメントを使用できます
-                    // File.Create truncates an existing file, so the retry can erase definitions
-                    // already in it.
-                    var stream = File.Create(sharedParameterFilePath);
-                    stream.Close();
+                    // Only a missing file is created: File.Create would truncate an existing one and
+                    // erase the definitions already in it.
+                    if (!File.Exists(sharedParameterFilePath))
+                    {
+                        var stream = File.Create(sharedParameterFilePath);
+                        stream.Close();
+                    }
                     
 #pragma warning restore IDE0063 // using ステートメントを使用できます
                     definition = revitDocument.Application.OpenSharedParameterFile();
