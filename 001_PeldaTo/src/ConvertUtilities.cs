@@ -33,8 +33,8 @@ namespace PeldaTo
         }
 
         /// <summary>
-        /// Only "1", "true" and "t" (any case) give true. Every other value gives null, never
-        /// false.
+        /// Only "1", "true" and "t" (any case) give true; "0", "false" and "f" give false. Every
+        /// other value gives null.
         /// </summary>
         public static bool? ToNullableBool(object value)
         {
@@ -55,6 +55,11 @@ namespace PeldaTo
                 if (tmpValue.ToLower() == "t")
                 {
                     return true;
+                }
+
+                if (tmpValue == "0" || tmpValue.ToLower() == "false" || tmpValue.ToLower() == "f")
+                {
+                    return false;
                 }
             }
 
