@@ -71,10 +71,8 @@ namespace SyraNex.Features.Output
 					break;
 				default:
 					Type = "Unknown";
-					// Endpoints here come from the untransformed curve, unlike the line and arc
-					// cases.
-					StartPoint = PointProcess.XYZ(curve.GetEndPoint(0));
-					EndPoint = PointProcess.XYZ(curve.GetEndPoint(1));
+					StartPoint = PointProcess.XYZ(temp.GetEndPoint(0));
+					EndPoint = PointProcess.XYZ(temp.GetEndPoint(1));
 					Center = "";
 					Radius = "-1.0";
 					Clockwise = false;
