@@ -105,10 +105,10 @@ namespace SyraNex.Features.Output
 			if (RootProcess.Object.Transform != null)
 			{
 				location = RootProcess.Object.Transform.OfPoint(point.Point);
-				// Rotation is rebuilt as an X direction and measured again as an angle from world
-				// X about Z.
+				// Rotation is rebuilt as an X direction, turned by the root transform as the point
+				// is, and measured again as an angle from world X about Z.
 				var basisX = Autodesk.Revit.DB.Transform.CreateRotation(XYZ.BasisZ, point.Rotation).OfVector(XYZ.BasisX);
-				rotation = XYZ.BasisX.AngleOnPlaneTo(basisX, XYZ.BasisZ);
+				rotation = XYZ.BasisX.AngleOnPlaneTo(RootProcess.Object.Transform.OfVector(basisX), XYZ.BasisZ);
 			}
 			else
 			{
