@@ -193,9 +193,9 @@ namespace SyraNex.Features.Output
 				numPoints.Add(arc.Evaluate(cenParam, false));
 				cenParam += cenInterval;
 			}
-			// Rounding can leave the last step short of the end, so the end is added when the last
-			// point lies more than 0.1 feet away.
-			if (0.1 < arc.GetEndPoint(1).DistanceTo(numPoints[^1]))
+			// Rounding can leave the last step short of the end, so the end is added when only the
+			// start was sampled or the last point lies more than 0.1 feet away.
+			if (numPoints.Count == 1 || 0.1 < arc.GetEndPoint(1).DistanceTo(numPoints[^1]))
 			{
 				numPoints.Add(arc.Evaluate(cenParam, false));
 			}
@@ -214,9 +214,9 @@ namespace SyraNex.Features.Output
 			double sParam = curve.GetEndParameter(0);
 			double eParam = curve.GetEndParameter(1);
 
-			// The parameter span is treated as a length, which matches only when the parameter is
-			// measured in feet.
-			double num = (eParam - sParam) / lengthPerSegment;
+			// As for arcs, the count comes from the curve length; the parameter span is then
+			// divided evenly.
+			double num = curve.Length / lengthPerSegment;
 			if (Math.Floor(num) != num)
 			{
 				num += 1.0;
