@@ -12,8 +12,8 @@ namespace SyraNex.Features.Output
 		}
 
 		/// <summary>
-		/// With normalize set, the formatted components are divided by the formatted length;
-		/// otherwise the point is shifted down by the base point's Z.
+		/// With normalize set, the components are divided by the vector's length; otherwise the
+		/// point is shifted down by the base point's Z.
 		/// </summary>
 		public static string XYZ(XYZ point, bool normalize = false)
 		{
@@ -22,14 +22,12 @@ namespace SyraNex.Features.Output
 			{
 				if (normalize == true)
 				{
-					// Parsing formatted text depends on the current culture's decimal separator
-					// matching the format output.
-					var abs = double.Parse(FormatLength(point.GetLength()));
-					value = (double.Parse(FormatLength(point.X)) / abs).ToString();
+					var abs = point.GetLength();
+					value = (point.X / abs).ToString();
 					value += ",";
-					value += (double.Parse(FormatLength(point.Y)) / abs).ToString();
+					value += (point.Y / abs).ToString();
 					value += ",";
-					value += (double.Parse(FormatLength(point.Z)) / abs).ToString();
+					value += (point.Z / abs).ToString();
 				}
 				else
 				{
