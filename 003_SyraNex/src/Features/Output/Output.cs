@@ -583,10 +583,10 @@ namespace SyraNex.Features.Output
                 Dictionary<Level, bool> bLevel = new Dictionary<Level, bool>();
                 foreach(Level level in root.Levels)
                 {
-                    // floorListItem is used without a null check, so every level must appear in
-                    // some floor list entry's _LevelGuids (matched on element 2).
+                    // A level is matched on element 2 of a floor list entry's _LevelGuids; a level
+                    // no entry holds is not a floor's selected level.
                     var floorListItem = vwmSetFloor.Object.FloorList.FirstOrDefault(x => x._LevelGuids.Exists(y => y[2] == level.GUID));
-                    bLevel.Add(level, floorListItem.SelectedName.Key == level.GUID);
+                    bLevel.Add(level, null != floorListItem && floorListItem.SelectedName.Key == level.GUID);
                 }
 
 
