@@ -205,12 +205,12 @@ namespace SyraNex
                     verDic[originaFiledDate].Add("original");
                 }
                 List<string> useFile = new List<string>();
+                ret = false;
                 if (0 < verDic.Count)
                 {
                     // 最新日付のリストを呼び出す。
                     useFile = verDic.OrderByDescending(x => x.Key).ToList()[0].Value;
 
-                    ret = false;
                     if (useFile.Contains("online"))
                     {
                         // The working file is overwritten only when the online list is newer than
