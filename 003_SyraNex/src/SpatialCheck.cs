@@ -201,8 +201,8 @@ namespace SyraNex
         }
 
         /// <summary>
-        /// Unions all boundary loops as separate one-unit extrusions, so inner loops add volume
-        /// instead of cutting holes.
+        /// Builds each boundary loop as a one-unit extrusion and subtracts each later loop from
+        /// the first, so inner loops cut holes.
         /// </summary>
         private static Solid GetPlanSolid(SpatialElement spatialElement)
         {
@@ -236,7 +236,7 @@ namespace SyraNex
                 if (null == result) { result = solid; }
                 else
                 {
-                    BooleanOperationsUtils.ExecuteBooleanOperationModifyingOriginalSolid(result, solid, BooleanOperationsType.Union);
+                    BooleanOperationsUtils.ExecuteBooleanOperationModifyingOriginalSolid(result, solid, BooleanOperationsType.Difference);
                     solid.Dispose();
                 }
             }
