@@ -61,8 +61,8 @@ namespace SyraNex
         {
             Output.ClearList(Boundaries);
             Boundaries = null;
-            // Point is null for a space without a location point, so this call would throw.
-            Point.Dispose();
+            // Point is null for a space without a location point.
+            Point?.Dispose();
             Point = null;
             base.Dispose();
 
