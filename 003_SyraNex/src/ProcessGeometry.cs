@@ -693,6 +693,20 @@ namespace SyraNex
                             i++;
                         }
                     }
+                    else if (obj is GeometryInstance geomInst)
+                    {
+                        foreach (GeometryObject instObj in geomInst.GetInstanceGeometry())
+                        {
+                            if (instObj is Solid instSolid)
+                            {
+                                foreach (Face face in instSolid.Faces)
+                                {
+                                    this.Geometry.Add(new FaceProcess(face, i));
+                                    i++;
+                                }
+                            }
+                        }
+                    }
                 }
             }
         }
