@@ -99,14 +99,15 @@ namespace Belnedex.Revit.Infrastructure.Revit.Services.FamilySymbol
         private List<DParameter> GetInstanceParameters(Autodesk.Revit.DB.Family revitFamily)
         {
             // Instance parameters are only reachable through the family document opened by
-            // EditFamily, so every lookup opens it.
-            var familyManager = _document.EditFamily(revitFamily).FamilyManager;
-            var instanceParams = familyManager.Parameters
+            // EditFamily, so every lookup opens it and closes it again.
+            var familyDocument = _document.EditFamily(revitFamily);
+            var instanceParams = familyDocument.FamilyManager.Parameters
                 .Cast<Autodesk.Revit.DB.FamilyParameter>()
                 .Where(p => p.IsInstance)
                 .Select(p => p.ToDomainInstParameter())
                 .Where(p => p != null)
                 .ToList();
+            familyDocument.Close(false);
 
             return instanceParams;
         }
