@@ -53,6 +53,24 @@ namespace PeldaTo.Tests
             Assert.Contains("102　倉庫", message);
         }
 
+        [Fact]
+        public void WritesIntoALinkedModelAndSavesIt()
+        {
+            var doc = new Document(new Autodesk.Revit.ApplicationServices.Application(), Path.Combine(_dir, "host.rvt"));
+            var link = new Document(doc.Application, Path.Combine(_dir, "link.rvt"));
+            var linked = Revit.AddSpace(link, "301", "会議室");
+            new RevitLinkInstance(doc, new RevitLinkType(doc, link));
+            var path = WriteBlpr(@"{""Spaces"":[{""GUID"":""" + linked.UniqueId + @""",""Parameters"":[
+  {""Key"":""LEVEL_NAME"",""Value"":""3F""},{""Key"":""ROOM_NUMBER"",""Value"":""301""},
+  {""Key"":""ROOM_NAME"",""GUID"":"""",""Name"":""室名"",""Value"":""大会議室"",""Type"":""string"",""Unit"":""""}]}]}");
+
+            var message = new ImportParameterCommand(doc.Application, doc).ImportParameterExecute(path);
+
+            // The link is saved as it is closed, and its space, which the host lacks, is not reported.
+            Assert.Equal("大会議室", linked.get_Parameter(BuiltInParameter.ROOM_NAME).AsString());
+            Assert.Equal("インポートが完了しました。", message);
+        }
+
         [Theory]
         [InlineData("not json", "ファイル形式が異なるため")]
         [InlineData(@"{""Spaces"":[]}", "読み込む対象が存在しないため")]

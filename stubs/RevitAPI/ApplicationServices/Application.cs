@@ -85,7 +85,11 @@ namespace Autodesk.Revit.DB
 {
     public partial class Document
     {
-        internal void Reopen() { IsValidObject = true; }
+        internal void Reopen()
+        {
+            IsValidObject = true;
+            _unsaved = new List<Action>();
+        }
     }
 }
 

@@ -1,6 +1,7 @@
 // Part of the plain stand-in for the Revit API (the host program's assemblies), not the real API.
 // A Document keeps its elements (id counter, lookup by id and unique id, delete), its categories,
-// parameter bindings and an undo log that transactions and transaction groups roll back. A family
+// parameter bindings and an undo log that transactions and transaction groups roll back; a document
+// opened from a file and closed without saving loses what was committed since. A family
 // document saved with SaveAs keeps its category, parameters and types in the file (a text format of
 // the stand-in's own), and loading or opening that file gives them back.
 using System;
@@ -15,6 +16,9 @@ namespace Autodesk.Revit.DB
         private readonly Dictionary<long, Element> _elements = new Dictionary<long, Element>();
         private long _nextId = 1000;
         private readonly List<Action> _undo = new List<Action>();
+        /// <summary>For a document OpenDocumentFile opened: the undo of what was committed since, which
+        /// Close without saving runs.</summary>
+        private List<Action> _unsaved;
         internal int OpenTransactions;
         internal int OpenGroups;
         private readonly Guid _episode = Guid.NewGuid();
@@ -141,7 +145,11 @@ namespace Autodesk.Revit.DB
 
         internal void ForgetUndoIfIdle()
         {
-            if (OpenTransactions == 0 && OpenGroups == 0) _undo.Clear();
+            if (OpenTransactions == 0 && OpenGroups == 0)
+            {
+                _unsaved?.AddRange(_undo);
+                _undo.Clear();
+            }
         }
 
         // ----- families -----
@@ -259,6 +267,7 @@ namespace Autodesk.Revit.DB
             }
             File.WriteAllLines(filepath, lines);
             PathName = filepath;
+            _unsaved?.Clear();
         }
 
         /// <summary>A document of the file: for a family document, what SaveAs wrote to it (a file the stand-in
@@ -286,9 +295,15 @@ namespace Autodesk.Revit.DB
             return document;
         }
 
-        /// <summary>Closes the document; the suite closes without saving (saveModified false).</summary>
+        /// <summary>Closes the document. Without saveModified, what was committed since OpenDocumentFile
+        /// opened it is undone: its file keeps what it held.</summary>
         public bool Close(bool saveModified)
         {
+            if (!saveModified && _unsaved is not null)
+            {
+                for (int i = _unsaved.Count - 1; i >= 0; i--) _unsaved[i]();
+            }
+            _unsaved = null;
             IsValidObject = false;
             Application.RemoveDocument(this);
             return true;
