@@ -74,5 +74,16 @@ namespace PeldaTo.Tests
             Assert.Single(questions);
             Assert.Equal(new[] { "共有パラメータは追加済みです。" }, notices);
         }
+
+        [Fact]
+        public void LeavesASharedParameterFileItCannotReadAsItIs()
+        {
+            var doc = new Document(new Application(), Path.Combine(_dir, "project.rvt"));
+            var file = Path.Combine(_dir, "shared.txt");
+            File.WriteAllText(file, "PARAM\tno header before this row\n");
+
+            Assert.Null(PeldaTo.Services.SharedParameterUtilities.GetDefinitionFile(doc, file, silent: true));
+            Assert.Equal("PARAM\tno header before this row\n", File.ReadAllText(file));
+        }
     }
 }
