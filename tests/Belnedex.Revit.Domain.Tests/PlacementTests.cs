@@ -99,4 +99,15 @@ public class PlacementTests
         Assert.Equal(expected, string.Join(";", points.Select(p => $"{Math.Round(p.X.InMillimeters - 100, 1)},{Math.Round(p.Y.InMillimeters - 200, 1)}")));
         Assert.All(points, p => Assert.Null(p.Z));
     }
+
+    [Fact]
+    public void DistributeXYEvenly_KeepsEveryUnitInsideALongNarrowRectangle()
+    {
+        // 14 units on 8000x1000: the rounded grid (11 x 1) with one more column still has too few cells.
+        var points = CoordinateDistributor.DistributeXYEvenly(new Coordinate(P.Mm(0), P.Mm(0), P.Mm(0)), new Rectangle(8000, 1000), 14);
+
+        Assert.Equal(14, points.Count);
+        Assert.All(points, p => Assert.InRange(p.X.InMillimeters, 0, 8000));
+        Assert.All(points, p => Assert.InRange(p.Y.InMillimeters, 0, 1000));
+    }
 }
