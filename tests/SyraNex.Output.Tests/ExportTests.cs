@@ -66,7 +66,8 @@ public class ExportTests
             Floor.Geometry.Add(Box(XYZ.Zero, new XYZ(20, 10, 0), 1));
             Floor.AddParameter(BuiltInParameter.ALL_MODEL_MARK, StorageType.String, "F");
             Column = new FamilyInstance(Host, new FamilySymbol(Host, new Family(Host, "Column", BuiltInCategory.OST_Columns), "600"), new XYZ(20, 10, 0), l1);
-            Column.Geometry.Add(Box(new XYZ(19, 9, 0), new XYZ(21, 11, 0), 10));
+            // A column that is not cut or joined: its solid comes inside a geometry instance.
+            Column.Geometry.Add(new GeometryInstance(new[] { Box(new XYZ(19, 9, 0), new XYZ(21, 11, 0), 10) }));
             Column.BoundingBox = new BoundingBoxXYZ { Min = new XYZ(19, 9, 0), Max = new XYZ(21, 11, 10) };
             Bounded = new Autodesk.Revit.DB.Mechanical.Space(Host, l1, "101", "Office", new XYZ(5, 5, 0));
             Bounded.BoundaryLoops.Add(new List<BoundarySegment>
@@ -239,7 +240,9 @@ public class ExportTests
         Assert.Equal("F", floor.GetProperty("Parameters")[0].GetProperty("Value").GetString());
         Assert.Single(json.GetProperty("ProjectInformations").EnumerateArray());
 
-        Assert.Equal(model.Column.UniqueId, Assert.Single(json.GetProperty("Columns").EnumerateArray()).GetProperty("GUID").GetString());
+        var column = Assert.Single(json.GetProperty("Columns").EnumerateArray());
+        Assert.Equal(model.Column.UniqueId, column.GetProperty("GUID").GetString());
+        Assert.Equal(1, column.GetProperty("Geometry").GetArrayLength());
         // The column's elevation (a length) names its unit: the symbol comes from Units.sys beside the add-in.
         Assert.Equal("mm", Assert.Single(json.GetProperty("Units").EnumerateArray()).GetProperty("Value").GetString());
     }

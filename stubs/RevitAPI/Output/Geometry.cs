@@ -1,6 +1,6 @@
 // Part of the plain stand-in for the Revit API (Autodesk.Revit.DB): additions to the core geometry
 // (DB/Geometry.cs) that the SyraNex export (003 Features/Output) reads: curve arrays, faces of solids,
-// model curve arrays and the planes of curve loops. Ellipses, edges and geometry instances are never
+// model curve arrays, the planes of curve loops and geometry instances. Ellipses and edges are never
 // made (the export only tests for them). Faces hold what a test gives them. Solid booleans are refused
 // with InvalidOperationException, which the callers catch.
 using System.Collections;
@@ -83,10 +83,21 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    /// <summary>The stand-in makes no geometry instances: the suite only tests for one and reads its geometry.</summary>
-    public abstract partial class GeometryInstance : GeometryObject
+    /// <summary>A family instance's geometry as the host gives it for an instance that is not cut or joined:
+    /// its type's geometry, placed by the instance's transform.</summary>
+    public partial class GeometryInstance : GeometryObject
     {
-        public abstract GeometryElement GetInstanceGeometry();
+        private readonly GeometryElement _symbolGeometry;
+        private readonly Transform _transform;
+
+        /// <summary>Test helper: the type's geometry and the instance's transform (identity when null).</summary>
+        public GeometryInstance(IEnumerable<GeometryObject> symbolGeometry, Transform transform = null)
+        {
+            _symbolGeometry = new GeometryElement(symbolGeometry);
+            _transform = transform ?? Transform.Identity;
+        }
+
+        public GeometryElement GetInstanceGeometry() => _symbolGeometry.GetTransformed(_transform);
     }
 
     public partial class ModelCurveArray : ItemArray<ModelCurve>
