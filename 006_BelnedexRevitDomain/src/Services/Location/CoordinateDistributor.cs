@@ -25,8 +25,8 @@ namespace Belnedex.Revit.Domain.Services.Location
             if (count <= 0) return result;
 
             // BoundingBoxの幅と高さ
-            double width = (double)(double)rectangle.LengthX.InMillimeters;
-            double height = (double)(double)rectangle.LengthY.InMillimeters;
+            double width = rectangle.LengthX.InMillimeters;
+            double height = rectangle.LengthY.InMillimeters;
 
             // 行・列に配分（最も均等なグリッドを算出）
             (int cols, int rows) = GetRowCount(width, height, count);
