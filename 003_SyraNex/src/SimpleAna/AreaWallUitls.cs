@@ -282,7 +282,7 @@ namespace SimpleAna
                 var distance = double.MaxValue;
                 // The tolerance is 200 mm given in feet, about 0.656 ft: walls within that
                 // distance count as running along the edge.
-                var iscross = isCrossCurveWall(areaCurve, wall, ref crossPoints, ref distance, 200 / (double)304.8);//曲線が交差している
+                var iscross = isCrossCurveWall(areaCurve, wall, ref crossPoints, ref distance, 200 / 304.8);//曲線が交差している
                 if (iscross > 0)
                 {
                     wp = new WallElementPointsInfo();
@@ -383,7 +383,7 @@ namespace SimpleAna
             // This is 0.1 mm in feet. A wall belongs to the level when its box starts at or below
             // a point just above the level and ends above that point, so a wall that only ends at
             // the level is left out.
-            var baisu = 0.1 / (double)304.8;
+            var baisu = 0.1 / 304.8;
 
             foreach (var wall in allWallInfoList)
             {
@@ -555,7 +555,7 @@ namespace SimpleAna
                 .Select(structuralColumn => structuralColumn).ToList();
         }
 
-        private static int isCrossCurveWall(Curve areaCurve,AnaWall wall, ref List<XYZ> crossPoints, ref double distanceir ,double tolerance = 200 / (double)304.8)
+        private static int isCrossCurveWall(Curve areaCurve,AnaWall wall, ref List<XYZ> crossPoints, ref double distanceir ,double tolerance = 200 / 304.8)
         {
             crossPoints = new List<XYZ>();
 
@@ -586,7 +586,7 @@ namespace SimpleAna
         /// along that curve. Any negative code means no match, and the sign is all that callers
         /// look at.
         /// </summary>
-        private static int isCrossCurve(Curve areaCurveZeroPlane, Curve wallCurveZeroPlane, ref List<XYZ> crossPoints, ref double distanceir, double tolerance = 200 / (double)304.8)
+        private static int isCrossCurve(Curve areaCurveZeroPlane, Curve wallCurveZeroPlane, ref List<XYZ> crossPoints, ref double distanceir, double tolerance = 200 / 304.8)
         {
             crossPoints = new List<XYZ>();
 
