@@ -435,7 +435,7 @@ namespace SimpleAna
 
             var splitedSegment = new List<SyraNex.RevitAnalysis.Segment>();
             //回転方向が一致しているか
-            var rosilai = !ImportAreaXUtils.IsSamePoint(donePointInfoList[0].ThisPoint, ImportAreaXUtils.CurveToZeroPlane(transformedCurve).GetEndPoint(0), 0.003);
+            var reversed = !ImportAreaXUtils.IsSamePoint(donePointInfoList[0].ThisPoint, ImportAreaXUtils.CurveToZeroPlane(transformedCurve).GetEndPoint(0), 0.003);
 
             var dens = 0;
             foreach (var point in donePointInfoList)
@@ -444,8 +444,8 @@ namespace SimpleAna
                 {
                     //回転方向が一致している場合は順序通り
                     //回転方向が逆の場合は、壁材のみ取得する
-                    var point0 = rosilai ? donePointInfoList[dens + 1].ThisPoint : point.ThisPoint;//point0を壁情報取得の基準とする
-                    var point1 = rosilai ? point.ThisPoint : donePointInfoList[dens + 1].ThisPoint;//point1を+Length方向のLineになる
+                    var point0 = reversed ? donePointInfoList[dens + 1].ThisPoint : point.ThisPoint;//point0を壁情報取得の基準とする
+                    var point1 = reversed ? point.ThisPoint : donePointInfoList[dens + 1].ThisPoint;//point1を+Length方向のLineになる
 
                     //Segment curve
                     var lineCurve = ImportAreaXUtils.GetCutCurve(transformedCurve, point0, point1);
@@ -462,7 +462,7 @@ namespace SimpleAna
                     var segInfo = new SyraNex.RevitAnalysis.Segment(lineCurve, materialID);
 
 
-                    if (rosilai)
+                    if (reversed)
                     {
                         splitedSegment.Insert(0, segInfo);
                     }
