@@ -119,7 +119,7 @@ namespace SyraNex.Features.Output
                             var lines = new System.Collections.Generic.List<Autodesk.Revit.DB.Line>();
                             foreach (var curve in modelCurve)
                             {
-                                foreach (var point in ((Autodesk.Revit.DB.CurveElement)(Autodesk.Revit.DB.ModelCurve)curve).GeometryCurve.Tessellate())
+                                foreach (var point in ((Autodesk.Revit.DB.ModelCurve)curve).GeometryCurve.Tessellate())
                                 {
                                     // Short probe lines, 2 units each side of every tessellated
                                     // point along the normal, test whether this profile lies
@@ -204,7 +204,7 @@ namespace SyraNex.Features.Output
                                     ((modelCurveArray.Size == 2) && (modelCurveArray[0].Id == modelCurveArray[1].Id)))
                                 {
                                     var counter = false;
-                                    var curve = ((Autodesk.Revit.DB.CurveElement)(Autodesk.Revit.DB.ModelCurve)modelCurveArray[0]).GeometryCurve;
+                                    var curve = modelCurveArray[0].GeometryCurve;
                                     if (!curve.IsBound)
                                     {
                                         if (curve is Autodesk.Revit.DB.Arc arc)
