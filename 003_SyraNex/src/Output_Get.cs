@@ -69,8 +69,7 @@ namespace SyraNex
             List<Transaction> trans = new List<Transaction>();
 
             // Only the host document (the null transform) is edited, because linked documents
-            // cannot be modified from the host. The edit needs the Column key to be present in
-            // DocumentDatas, or the lookup throws.
+            // cannot be modified from the host. Without a Column section there are no columns to edit.
             if ("true" == SystemData.ConfigParam("IgnoreColumn"))
             {
                 // リンクドキュメント以外の柱のパラメータを一時的に変更する
@@ -80,7 +79,7 @@ namespace SyraNex
                     {
                         Transaction t = new Transaction(doc.Key);
                         t.Start("B-LOOP for Revit Output");
-                        foreach (Element e in DocumentDatas[doc.Key][typeof(Column)])
+                        foreach (Element e in DocumentDatas[doc.Key].TryGetValue(typeof(Column), out ICollection<Element> columns) ? columns : new List<Element>())
                         {
                             FamilyInstance fi = (FamilyInstance)e;
                             Parameter p = fi.get_Parameter(BuiltInParameter.STRUCTURAL_SLANTED_COLUMN_CUT_BACK);
