@@ -15,9 +15,7 @@ namespace ElreTor
         public static JsonData CreateDictionary(string dataText)
         {
             JToken jobject = JsonConvert.DeserializeObject<JToken>(dataText);
-            var dictionary = CreateDictionary((JObject)jobject);
-
-            return dictionary;
+            return CreateDictionary((JObject)jobject);
         }
 
         /// <summary>

@@ -86,8 +86,7 @@ public abstract class DParameter
 
     public override string ToString()
     {
-        var k = Name;
-        return k ?? "";
+        return Name ?? "";
     }
 }
 

@@ -35,7 +35,6 @@ namespace Belnedex.Revit.Domain.Services.Parameter
         {
             var sb = new StringBuilder();
             Definition? definition = null;
-            DParameter parameter;
             ParameterTypeInfo typeInfo = _typeInfoResolver.Create(dto);
 
             switch (typeInfo.GetKeyType())
@@ -44,11 +43,9 @@ namespace Belnedex.Revit.Domain.Services.Parameter
                     definition = _builtinParamDefinitionRepository.Find(dto);
                     if (definition != null)
                     {
-                        var dataType = definition.ParameterDataType;
                         ValueObjectBase value = UnitStringVOMapper.Convert(dto, definition.ParameterDataType);
                         // The new parameter has no Revit element yet, hence DElementId.Unknown.
-                        parameter = new DBuiltInParameter(DElementId.Unknown, definition, typeInfo, value, dto.AddTarget);
-                        return parameter;
+                        return new DBuiltInParameter(DElementId.Unknown, definition, typeInfo, value, dto.AddTarget);
                     }
                     sb.AppendLine("組込みパラメータ定義の取得に失敗 " + dto.BIPKey);
                     // A failed lookup jumps to the Family case, which throws with the gathered
@@ -59,10 +56,8 @@ namespace Belnedex.Revit.Domain.Services.Parameter
                     definition = _sharedParamDefinitionRepository.Find(dto);
                     if (definition != null)
                     {
-                        var dataType = definition.ParameterDataType;
                         ValueObjectBase value = UnitStringVOMapper.Convert(dto, definition.ParameterDataType);
-                        parameter = new DSharedParameter(DElementId.Unknown, definition, typeInfo, value, dto.AddTarget);
-                        return parameter;
+                        return new DSharedParameter(DElementId.Unknown, definition, typeInfo, value, dto.AddTarget);
                     }
                     sb.AppendLine("共有パラメータ定義の取得に失敗.");
                     goto case ParameterKeyTypes.FamilyParameter;
