@@ -200,7 +200,7 @@ public class SymbolPlotGroupFactory
             foreach (var (plotInstance, point) in group.Zip(sliced, (i, p) => (i, p)))
             {
                 var newLocation = new LocationEntity(
-                    new Coordinate(point.X, point.Y, new Dimension(0, DimensionUnit.Millimeter)),
+                    new Coordinate(point.X, point.Y, Dimension.Zero),
                     floor);
                 newLocations.Add(newLocation);
             }
