@@ -83,19 +83,19 @@ public class LoadService
         // Count() enumerates the query once for logging, and the foreach enumerates it again.
         _logger.LogInformation($"ファミリファイル数: {fileNames.Count()}");
 
-        foreach (var i in fileNames)
+        foreach (var dto in fileNames)
         {
-            var fname = FamilyName.Create(i.FamilyName);
+            var fname = FamilyName.Create(dto.FamilyName);
             var existing = _familyFinder.FindByName(fname);
             // A family already in the document is not reloaded; only its name-to-id mapping is
             // recorded.
             if (existing.IsNull)
             {
-                FamilyFileInfo? family = _familyFileFactory.Create(i);
+                FamilyFileInfo? file = _familyFileFactory.Create(dto);
                 // When the factory returns null, the family is skipped and gets no mapping.
-                if (family != null)
+                if (file != null)
                 {
-                    existing = _loadProcessedFamily.Execute(family);
+                    existing = _loadProcessedFamily.Execute(file);
                     _queryContainer.AddMapping(existing.Name, existing.RevitId.Value);
                 }
             }
