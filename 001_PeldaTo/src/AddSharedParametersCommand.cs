@@ -637,10 +637,10 @@ namespace PeldaTo.Applications
         {
             var filteredDestinationGuidValueDictionary = new Dictionary<BlfrConstants.ParameterKeys, object>();
 
-            // Fixed indexes 19, 25 and 35 must be the rows of the three new time-of-day parameters
-            // in SharedParameterList.dat. The Key is round-tripped through a string, which gives
-            // back the same Guid.
-            var coolingsensibleHeatGuid = ConvertUtilities.ToGuid(ConvertUtilities.ConvertToString(sharedParameterList[19].Key));
+            // The rows of the three new time-of-day parameters in SharedParameterList.dat are at
+            // their keys' numbers. The Key is round-tripped through a string, which gives back the
+            // same Guid.
+            var coolingsensibleHeatGuid = ConvertUtilities.ToGuid(ConvertUtilities.ConvertToString(sharedParameterList[(int)BlfrConstants.ParameterKeys.室内負荷_時刻別冷房SH].Key));
 
             if (sourceValueDictionary.ContainsKey(coolingsensibleHeatGuid))
             {
@@ -656,7 +656,7 @@ namespace PeldaTo.Applications
                 }
             }
 
-            var coolingLatentHeatGuid = ConvertUtilities.ToGuid(ConvertUtilities.ConvertToString(sharedParameterList[25].Key));
+            var coolingLatentHeatGuid = ConvertUtilities.ToGuid(ConvertUtilities.ConvertToString(sharedParameterList[(int)BlfrConstants.ParameterKeys.室内負荷_時刻別冷房LH].Key));
 
             if (sourceValueDictionary.ContainsKey(coolingLatentHeatGuid))
             {
@@ -670,7 +670,7 @@ namespace PeldaTo.Applications
                     filteredDestinationGuidValueDictionary.Add(BlfrConstants.ParameterKeys.室内負荷_冷房LH_16時, values[3]);
                 }
             }
-            var outsideAirLoadGuid = ConvertUtilities.ToGuid(ConvertUtilities.ConvertToString(sharedParameterList[35].Key));
+            var outsideAirLoadGuid = ConvertUtilities.ToGuid(ConvertUtilities.ConvertToString(sharedParameterList[(int)BlfrConstants.ParameterKeys.外気負荷_時刻別冷房].Key));
 
             if (sourceValueDictionary.ContainsKey(outsideAirLoadGuid))
             {

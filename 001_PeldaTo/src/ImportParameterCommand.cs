@@ -336,7 +336,7 @@ namespace PeldaTo.Applications
                             {
                                 // The OriginalBuiltInParameter values are assumed to match the
                                 // BuiltInParameter integer values one to one.
-                                BuiltInParameter builtInParameter = (BuiltInParameter)(int)originalBuiltInParameter;
+                                BuiltInParameter builtInParameter = (BuiltInParameter)originalBuiltInParameter;
                                 Parameter revitParameter = revitSpace.get_Parameter(builtInParameter);
                                 if (revitParameter != null)
                                 {

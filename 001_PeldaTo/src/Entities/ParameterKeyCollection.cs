@@ -24,7 +24,7 @@ public class ParameterKeyCollection : GenericKeyedCollection<BlfrConstants.Param
         // Every call replaces the static fallback, so the instance built most recently sets the
         // value that TryItem returns on a miss.
         GuidParameter guidParameter = new GuidParameter(Guid.Empty, Guid.Empty, string.Empty);
-        ParameterDefinition parameterDefinition = new ParameterDefinition(Guid.Empty, (BuiltInCategory)(-1), new ForgeTypeId());
+        ParameterDefinition parameterDefinition = new ParameterDefinition(Guid.Empty, BuiltInCategory.INVALID, new ForgeTypeId());
         undefinedParameter = new ParameterMap<BlfrConstants.ParameterKeys>(BlfrConstants.ParameterKeys.None, guidParameter, Guid.Empty, parameterDefinition);
     }
 
