@@ -42,13 +42,11 @@ namespace AlriDex.Common
                 if (useJavaScriptSerializer)
                 {
                     var str = JsonSerializer.Serialize(value);
-                    T target = JsonSerializer.Deserialize<T>(str);
-                    return target;
+                    return JsonSerializer.Deserialize<T>(str);
                 } 
 
                 var barr = Serialize(value);
-                T obj = (T)Deserialize(barr, typeof(T));
-                return obj;
+                return (T)Deserialize(barr, typeof(T));
             }
             catch (Exception ex)
             {
@@ -194,8 +192,7 @@ namespace AlriDex.Common
         public static object GetHierarchicalPropertyValue(object value, string name)
         {
             var hprop = GetHierarchicalProperty(value, name);
-            var returns = hprop?.Item1?.GetValue(hprop.Item2);
-            return returns;
+            return hprop?.Item1?.GetValue(hprop.Item2);
         }
 
         public static void SetHierarchicalPropertyValue(object propertyValue,string name, object value)
@@ -281,8 +278,7 @@ namespace AlriDex.Common
             // A failed Serialize returns null, and null is then returned.
             var bytes = Serialize(target,knownTypes);
             if (bytes == null) return null;
-            var str = Encoding.UTF8.GetString(bytes);
-            return str;
+            return Encoding.UTF8.GetString(bytes);
         }
 
         public static byte[] Serialize(object target, IEnumerable<Type> knownTypes = null)
@@ -322,8 +318,7 @@ namespace AlriDex.Common
         public static object JsonToObject(string json, Type type, IEnumerable<Type> knownTypes = null)
         {
             if (string.IsNullOrWhiteSpace(json)) return null;
-            var obj = Deserialize(Encoding.UTF8.GetBytes(json), type, knownTypes);
-            return obj;
+            return Deserialize(Encoding.UTF8.GetBytes(json), type, knownTypes);
         }
         public static Object Deserialize(byte[] byteArry, Type type, IEnumerable<Type> knownTypes = null)
         {
@@ -333,8 +328,7 @@ namespace AlriDex.Common
                 DataContractJsonSerializer dcJsonSerializer = new DataContractJsonSerializer(type, knownTypes);
                 using (MemoryStream ms = new System.IO.MemoryStream(byteArry))
                 {
-                    object readObj = dcJsonSerializer.ReadObject(ms);
-                    return readObj;
+                    return dcJsonSerializer.ReadObject(ms);
                 }
             }
             catch (Exception ex)
