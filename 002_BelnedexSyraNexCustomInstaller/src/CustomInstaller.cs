@@ -93,7 +93,7 @@ namespace Belnedex.SyraNex.CustomInstaller
         private Assembly _executingAssembly = null;
 
         private string _localApplicationDataFolderPath = "";
-        private string _majorAndMinorVersion = "";
+        private string _majorVersion = "";
 
         private System.ComponentModel.IContainer components;
 
@@ -105,14 +105,14 @@ namespace Belnedex.SyraNex.CustomInstaller
 
             this._executingAssembly = Assembly.GetExecutingAssembly();
             Version ver = this._executingAssembly.GetName().Version;
-            this._majorAndMinorVersion = ver.Major.ToString();
+            this._majorVersion = ver.Major.ToString();
 
             // ローカルデータフォルダのパスを作る        
             this._localApplicationDataFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             this._localApplicationDataFolderPath = Path.Combine(this._localApplicationDataFolderPath, Constants.CompanyName);
             this._localApplicationDataFolderPath = Path.Combine(this._localApplicationDataFolderPath, Constants.MovementDivisionName);
             this._localApplicationDataFolderPath = Path.Combine(this._localApplicationDataFolderPath,
-                    (this._majorAndMinorVersion + Constants.ProgramExtraVersionNumber));
+                    (this._majorVersion + Constants.ProgramExtraVersionNumber));
         }
 
         [SecurityPermission(SecurityAction.Demand)]
