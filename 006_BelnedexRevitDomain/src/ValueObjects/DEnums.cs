@@ -21,7 +21,7 @@ public enum ParameterKeyTypes
     SharedParameter,
 
     /// <summary>
-    /// ファミリ内のパラメータです。パラメータのキーはGUIDの文字列
+    /// ファミリ内のパラメータです。パラメータのキーは名前の文字列
     /// </summary>
     FamilyParameter
 }

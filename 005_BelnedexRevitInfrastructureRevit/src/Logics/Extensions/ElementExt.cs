@@ -10,8 +10,8 @@ public static class ElementExt
 {
     public static Parameter? GetParameterByTypeInfo(this Element element, ParameterTypeInfo parameterTypeInfo)
     {
-        // The key comes back as a string. It is the enum name for built-in parameters and a GUID
-        // text for shared parameters.
+        // The key comes back as a string: the BuiltInParameter number as text for built-in
+        // parameters (Enum.TryParse reads it) and a GUID text for shared parameters.
         var keyType = parameterTypeInfo.GetKeyType(out var key);
 
         switch (keyType)
