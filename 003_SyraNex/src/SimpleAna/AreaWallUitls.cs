@@ -791,8 +791,7 @@ namespace SimpleAna
                 }
             }
 
-            sortedPointList = sortedPointList.OrderBy(e => e.Distance).ToList();
-            return sortedPointList;
+            return sortedPointList.OrderBy(e => e.Distance).ToList();
         }
 
         private static void createSortedPoint(Curve curve, XYZ startpoint, XYZ addpoint, List<SortedPointInfoWall> sortedPointList)

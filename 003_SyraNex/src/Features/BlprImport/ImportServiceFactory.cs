@@ -38,10 +38,9 @@ internal static class ImportServiceFactory
 {
     public static ImportService Create(ILoggerFactory loggerFactory, Autodesk.Revit.ApplicationServices.Application application, Document document)
     {
-        ITransaction transaction = null;
         // A transaction group named after the import command, so all the steps of one import are
         // grouped under one name.
-        transaction = new RevitTransactionGroup(document, SyraNex.Constants.Constants.ImportCommandName);
+        ITransaction transaction = new RevitTransactionGroup(document, SyraNex.Constants.Constants.ImportCommandName);
 
         var importParameterCommand = new ImportParameterCommand(application, document);
         var bipKeyFactory = new BIPKeyFactory();

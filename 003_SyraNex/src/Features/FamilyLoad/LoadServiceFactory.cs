@@ -45,9 +45,7 @@ namespace SyraNex.Features.FamilyLoad
         {
             // The unit of work is a RevitTransactionGroup on the document, named with
             // LoadCommandName.
-            var unitOfWork = (ITransaction)null;
-
-            unitOfWork = new RevitTransactionGroup(document, Constants.Constants.LoadCommandName);
+            ITransaction unitOfWork = new RevitTransactionGroup(document, Constants.Constants.LoadCommandName);
 
             // One BIPKeyFactory instance is shared by the query container and the parameter
             // factory, so both build keys from the same factory.

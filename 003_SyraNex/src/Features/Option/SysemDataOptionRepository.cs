@@ -64,7 +64,7 @@ namespace SyraNex.Features.Option
 
                 bool startingUpdateCheck = SystemData.ConfigParam("StartingUpdateChecked") == "true" ? true : false;
 
-                var option = new OptionEntity(offsetList)
+                return new OptionEntity(offsetList)
                 {
                     TessellateMax = tessellateMax,
                     UnitFilePath = unitFile,
@@ -72,8 +72,6 @@ namespace SyraNex.Features.Option
                     RugFamilyDirectoryPath = rugPath,
                     StartingUpdateChecked = startingUpdateCheck
                 };
-
-                return option;
             }
             catch (Exception ex)
             {

@@ -69,9 +69,7 @@ namespace SyraNex.Features.Output
             {
               Autodesk.Revit.DB.Element ele = RootProcess.Object.Document.GetElement(parameter.AsElementId());
               // An id that resolves to nothing or to a non-material element is ignored.
-              Autodesk.Revit.DB.Material material = null != ele
-                && ele is Autodesk.Revit.DB.Material
-                ? ele as Autodesk.Revit.DB.Material : null;
+              Autodesk.Revit.DB.Material material = ele as Autodesk.Revit.DB.Material;
               if (null != material
                 && !RootProcess.Object.Materials.Exists(x => x.GUID == material.UniqueId))
               {
@@ -127,9 +125,7 @@ namespace SyraNex.Features.Output
               && parameter.Definition.GetDataType() == Autodesk.Revit.DB.ParameterTypeId.MaterialIdParam)
             {
               Autodesk.Revit.DB.Element ele = RootProcess.Object.Document.GetElement(parameter.AsElementId());
-              Autodesk.Revit.DB.Material material = null != ele
-                && ele is Autodesk.Revit.DB.Material
-                ? ele as Autodesk.Revit.DB.Material : null;
+              Autodesk.Revit.DB.Material material = ele as Autodesk.Revit.DB.Material;
               if (null != material
                 && !RootProcess.Object.Materials.Exists(x => x.GUID == material.UniqueId))
               {

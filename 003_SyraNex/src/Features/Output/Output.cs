@@ -193,7 +193,7 @@ namespace SyraNex.Features.Output
             IList<Autodesk.Revit.DB.Element> linkInstances = (filteredElementCollector.OfCategory(BuiltInCategory.OST_RvtLinks).WhereElementIsNotElementType()).ToElements();
             foreach (RevitLinkInstance linkInstance in linkInstances)
             {
-                Document linkDocument = (linkInstance as RevitLinkInstance).GetLinkDocument();
+                Document linkDocument = linkInstance.GetLinkDocument();
                 if (linkDocument == null)
                 {
                     ret.Add(linkInstance.Name);
@@ -1010,7 +1010,7 @@ namespace SyraNex.Features.Output
                 string guid = "";
                 // -1 marks that no built-in number was given. The name lookup below depends on
                 // this.
-                BuiltInParameter buildInParameter = (BuiltInParameter)(-1);
+                BuiltInParameter buildInParameter = BuiltInParameter.INVALID;
                 // When a Guid column exists but is empty, the built-in column is not tried and the
                 // lookup falls through to the name.
                 if (ParameterGuid < parameterData.Length)
@@ -1029,13 +1029,13 @@ namespace SyraNex.Features.Output
                     if (int.TryParse(build, out iBuild))
                     {
                         buildInParameter = (BuiltInParameter)iBuild;
-                        if (buildInParameter != (BuiltInParameter)(-1))
+                        if (buildInParameter != BuiltInParameter.INVALID)
                         {
                             parameter = element.get_Parameter(buildInParameter);
                         }
                     }
                 }
-                if (string.IsNullOrEmpty(guid) && (buildInParameter == (BuiltInParameter)(-1)))
+                if (string.IsNullOrEmpty(guid) && (buildInParameter == BuiltInParameter.INVALID))
                 {
                     parameter = element.LookupParameter(parameterData[ParameterName]);
                 }

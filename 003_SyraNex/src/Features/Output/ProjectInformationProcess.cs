@@ -14,11 +14,10 @@ namespace SyraNex.Features.Output
 
 			//地球と真オフ座標から現在回転が算出できるのか確認できないのでここだけは変換して処理する
 			var project = projectInfo.Document.ActiveProjectLocation;
-			var section = project.GetTotalTransform();
+			var transform = project.GetTotalTransform();
 			// Angle from the location's Y axis to world Y about Z, in radians, so a location
 			// rotated 30 degrees gives about minus 30 degrees here.
-			var rotation = section.BasisY.AngleOnPlaneTo(XYZ.BasisY, XYZ.BasisZ);
-			Rotation = rotation;
+			Rotation = transform.BasisY.AngleOnPlaneTo(XYZ.BasisY, XYZ.BasisZ);
 		}
 
 		public override void Dispose()

@@ -34,10 +34,10 @@ namespace SyraNex.Features.Output
                     var curves = new System.Collections.Generic.List<Autodesk.Revit.DB.Curve>();
                     // Profiles are at least two curves long when bound, since the second curve is
                     // read to orient the first.
-                    var prevCurve = ((Autodesk.Revit.DB.CurveElement)modelCurve[0]).GeometryCurve;
+                    var prevCurve = modelCurve[0].GeometryCurve;
                     if (prevCurve.IsBound)
                     {
-                        var curve = ((Autodesk.Revit.DB.CurveElement)modelCurve[1]).GeometryCurve;
+                        var curve = modelCurve[1].GeometryCurve;
                         // The first curve is reversed if its start touches the second curve, so
                         // the chain runs start to end.
                         if (prevCurve.GetEndPoint(0).DistanceTo(curve.GetEndPoint(0)) < 0.001 ||
@@ -48,7 +48,7 @@ namespace SyraNex.Features.Output
                         curves.Add(prevCurve);
                         for (var i = 1; i < modelCurve.Size; i++)
                         {
-                            curve = ((Autodesk.Revit.DB.CurveElement)modelCurve[i]).GeometryCurve;
+                            curve = modelCurve[i].GeometryCurve;
                             // Later curves are flipped when they meet the previous curve end to
                             // end, keeping one running direction.
                             if (prevCurve.GetEndPoint(1).DistanceTo(curve.GetEndPoint(1)) < 0.001)
@@ -59,8 +59,8 @@ namespace SyraNex.Features.Output
                             prevCurve = curve;
                         }
                     }
-                    else if (((object)prevCurve).GetType() == typeof(Autodesk.Revit.DB.Arc) ||
-                        ((object)prevCurve).GetType() == typeof(Autodesk.Revit.DB.Ellipse))
+                    else if (prevCurve.GetType() == typeof(Autodesk.Revit.DB.Arc) ||
+                        prevCurve.GetType() == typeof(Autodesk.Revit.DB.Ellipse))
                     {
                         var curve = prevCurve.Clone();
                         curve.MakeBound(0.0f, Math.PI);

@@ -115,7 +115,7 @@ namespace SyraNex.Features.Output
 
             Cursor = Window.Cursor;
 
-            vwmProgress progress = vwmProgress.Object as vwmProgress;
+            vwmProgress progress = vwmProgress.Object;
             progress.IsIndeterminate = true;
             progress.CurrentCount = 0;
             progress.Message = "出力ファミリータイプ検索中";

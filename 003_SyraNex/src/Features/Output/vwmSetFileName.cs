@@ -110,7 +110,7 @@ namespace SyraNex.Features.Output
                     Error = result;
                     if (!string.IsNullOrEmpty(Error))
                     {
-                        MessageBox.Show((System.Windows.Window)ParentWindow, Error, SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+                        MessageBox.Show(ParentWindow, Error, SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
                     }
                 }
                 return result;
@@ -140,13 +140,13 @@ namespace SyraNex.Features.Output
             //出力ファイルパスが空白ならメッセージを出して終了
             if (string.IsNullOrEmpty(OutputFileName))
             {
-                MessageBox.Show((System.Windows.Window)ParentWindow, "出力ファイル名を指定してください。", SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                MessageBox.Show(ParentWindow, "出力ファイル名を指定してください。", SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
                 return;
             }
             //出力ファイルのフォルダが無ければメッセージを出して終了
             if (!Directory.Exists(Path.GetDirectoryName(OutputFileName)))
             {
-                MessageBox.Show((System.Windows.Window)ParentWindow, "出力フォルダが存在しません。", SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                MessageBox.Show(ParentWindow, "出力フォルダが存在しません。", SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
                 return;
             }
 
@@ -178,7 +178,7 @@ namespace SyraNex.Features.Output
                 }
                 // Only Yes starts the export. No leaves the wizard on this step with the path
                 // kept.
-                if (System.Windows.MessageBoxResult.Yes == MessageBox.Show((System.Windows.Window)ParentWindow, message, SystemData.AppName, System.Windows.MessageBoxButton.YesNo, messageBoxImage))
+                if (System.Windows.MessageBoxResult.Yes == MessageBox.Show(ParentWindow, message, SystemData.AppName, System.Windows.MessageBoxButton.YesNo, messageBoxImage))
                 {
                     //出力処理開始
                     ((vwmOutput)ParentWindow.DataContext).OutputExecute();
@@ -195,13 +195,13 @@ namespace SyraNex.Features.Output
             //出力ファイルパスが空白ならメッセージを出して終了
             if (string.IsNullOrEmpty(OutputFileName))
             {
-                MessageBox.Show((System.Windows.Window)ParentWindow, "出力ファイル名を指定してください。", SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                MessageBox.Show(ParentWindow, "出力ファイル名を指定してください。", SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
                 return;
             }
             //出力ファイルのフォルダが無ければメッセージを出して終了
             if (!Directory.Exists(Path.GetDirectoryName(OutputFileName)))
             {
-                MessageBox.Show((System.Windows.Window)ParentWindow, "出力フォルダが存在しません。", SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                MessageBox.Show(ParentWindow, "出力フォルダが存在しません。", SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
                 return;
             }
 
@@ -245,7 +245,7 @@ namespace SyraNex.Features.Output
                 dlg.DefaultFileName = Path.GetFileName(OutputFileName);
             }
             //ファイル選択ダイアログ
-            if (dlg.ShowDialog((System.Windows.Window)(ParentWindow)) == CommonFileDialogResult.Ok)
+            if (dlg.ShowDialog(ParentWindow) == CommonFileDialogResult.Ok)
             {
                 OutputFileName = dlg.FileName;
             }

@@ -104,9 +104,7 @@ namespace SyraNex.Features.Output
             }
             if (floorCount < 2)
             {
-                string message = "";
-                message = "階のレベルは少なくとも2つ以上選択してください。";
-                MessageBox.Show((System.Windows.Window)ParentWindow, message, SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                MessageBox.Show(ParentWindow, "階のレベルは少なくとも2つ以上選択してください。", SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
                 return;
             }
             if (CustomAuthority.Authority_EquipmentFloor)
@@ -134,9 +132,7 @@ namespace SyraNex.Features.Output
             }
             if (floorCount < 2)
             {
-                string message = "";
-                message = "階のレベルは少なくとも2つ以上選択してください。";
-                MessageBox.Show((System.Windows.Window)ParentWindow, message, SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                MessageBox.Show(ParentWindow, "階のレベルは少なくとも2つ以上選択してください。", SystemData.AppName, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
                 return;
             }
             ((vwmOutput)ParentWindow.DataContext).ActiveTab = ParentWindow.Phase;

@@ -35,7 +35,7 @@ namespace SyraNex.Features.VersionInfo
             // Three groups split by blank lines: license state, owner details, then the note.
             get
             {
-                string licenseInfo =
+                return
                     licenseType + Environment.NewLine +
                     licenseStatus + Environment.NewLine +
                     licensePeriod + Environment.NewLine +
@@ -45,7 +45,6 @@ namespace SyraNex.Features.VersionInfo
                     productKey + Environment.NewLine +
                     Environment.NewLine +
                     note;
-                return licenseInfo;
             }
             // Assigned values are discarded.
             set
