@@ -460,7 +460,7 @@ namespace SyraNex
             }
         }
 
-        protected void SetComboBox(ComboBox pushButton, XmlElement buttonElement, String thisAssemblyPath)
+        protected void SetComboBox(ComboBox comboBox, XmlElement buttonElement, String thisAssemblyPath)
         {
             // Every child except "separator" is expected to be an "item" element that yields
             // ComboBoxMemberData.
@@ -468,25 +468,25 @@ namespace SyraNex
             {
                 if (comboItemElement.Name == "separator")
                 {
-                    pushButton.AddSeparator();
+                    comboBox.AddSeparator();
                     continue;
                 }
                 ComboBoxMemberData pushData = CreateItemData(comboItemElement, thisAssemblyPath) as ComboBoxMemberData;
-                RibbonItem pushMemeber = pushButton.AddItem(pushData);
+                RibbonItem pushMemeber = comboBox.AddItem(pushData);
                 SetItem(pushMemeber, comboItemElement, thisAssemblyPath);
             }
 
             string tooltip = buttonElement.GetAttribute("toolTip");
             if ("" != tooltip)
             {
-                pushButton.ToolTip = tooltip;
+                comboBox.ToolTip = tooltip;
             }
 
             string help = buttonElement.GetAttribute("help");
             if ("" != help)
             {
                 ContextualHelp ch = new ContextualHelp(ContextualHelpType.ChmFile, new System.Uri(Path.Combine(SystemData.ExecutePath, help)).AbsolutePath);
-                pushButton.SetContextualHelp(ch);
+                comboBox.SetContextualHelp(ch);
             }
         }
 
@@ -506,19 +506,19 @@ namespace SyraNex
             }
         }
 
-        protected void SetTextBox(TextBox pushButton, XmlElement buttonElement)
+        protected void SetTextBox(TextBox textBox, XmlElement buttonElement)
         {
             string tooltip = buttonElement.GetAttribute("toolTip");
             if ("" != tooltip)
             {
-                pushButton.ToolTip = tooltip;
+                textBox.ToolTip = tooltip;
             }
 
             string help = buttonElement.GetAttribute("help");
             if ("" != help)
             {
                 ContextualHelp ch = new ContextualHelp(ContextualHelpType.ChmFile, new System.Uri(Path.Combine(SystemData.ExecutePath, help)).AbsolutePath);
-                pushButton.SetContextualHelp(ch);
+                textBox.SetContextualHelp(ch);
             }
         }
 

@@ -186,20 +186,20 @@ namespace SyraNex.Features.Output
 			}
 			double cenInterval = (eParam - sParam) / num;
 
-			var numPoints = new List<XYZ>();
+			var points = new List<XYZ>();
 			double cenParam = sParam;
 			while (cenParam < eParam)
 			{
-				numPoints.Add(arc.Evaluate(cenParam, false));
+				points.Add(arc.Evaluate(cenParam, false));
 				cenParam += cenInterval;
 			}
 			// Rounding can leave the last step short of the end, so the end is added when only the
 			// start was sampled or the last point lies more than 0.1 feet away.
-			if (numPoints.Count == 1 || 0.1 < arc.GetEndPoint(1).DistanceTo(numPoints[^1]))
+			if (points.Count == 1 || 0.1 < arc.GetEndPoint(1).DistanceTo(points[^1]))
 			{
-				numPoints.Add(arc.Evaluate(cenParam, false));
+				points.Add(arc.Evaluate(cenParam, false));
 			}
-			return numPoints;
+			return points;
 		}
 
 		public static List<XYZ> OtherTessellate(Autodesk.Revit.DB.Curve curve)
@@ -225,18 +225,18 @@ namespace SyraNex.Features.Output
 
 			double cenInterval = (eParam - sParam) / num;
 
-			var numPoints = new List<XYZ>();
+			var points = new List<XYZ>();
 			double cenParam = sParam;
 			while (cenParam < eParam)
 			{
-				numPoints.Add(curve.Evaluate(cenParam, false));
+				points.Add(curve.Evaluate(cenParam, false));
 				cenParam += cenInterval;
 			}
-			if (0.1 < curve.GetEndPoint(1).DistanceTo(numPoints[^1]))
+			if (0.1 < curve.GetEndPoint(1).DistanceTo(points[^1]))
 			{
-				numPoints.Add(curve.Evaluate(cenParam, false));
+				points.Add(curve.Evaluate(cenParam, false));
 			}
-			return numPoints;
+			return points;
 		}
 	}
 }

@@ -226,10 +226,10 @@ namespace SyraNex.Features.Output
                 var parameter = element.get_Parameter(BuiltInParameter.OPTION_SET_ID);
                 if(null != parameter)
                 {
-                    var document2 = document.GetElement(parameter.AsElementId());
-                    if (document2 != null)
+                    var optionSet = document.GetElement(parameter.AsElementId());
+                    if (optionSet != null)
                     {
-                        set = document2.Name;
+                        set = optionSet.Name;
                     }
                 }
                 if (!ret.ContainsKey(set))

@@ -93,15 +93,15 @@ namespace SyraNex.Features.Output
             // The outer keys of this map are dropped; only the inner unique-id to enabled-flag
             // pairs are used.
             Dictionary<string, Dictionary<string, bool>> dictionary = documentDesignOptions[documentData.Key];
-            foreach (var designOptionSetId in dictionary.Values)
+            foreach (var optionsInSet in dictionary.Values)
             {
-                foreach (string execId in designOptionSetId.Keys)
+                foreach (string designOptionUniqueId in optionsInSet.Keys)
                 {
                     // Each key is a design option unique id, and its flag records whether that
                     // option is enabled for output.
-                    DesignOption designOption = documentData.Key.GetElement(execId) as DesignOption;
+                    DesignOption designOption = documentData.Key.GetElement(designOptionUniqueId) as DesignOption;
                     // Add throws if the same design option appears under two option sets.
-                    DesignOptions.Add(designOption.Id, designOptionSetId[execId]);
+                    DesignOptions.Add(designOption.Id, optionsInSet[designOptionUniqueId]);
                 }
             }
 

@@ -83,19 +83,19 @@ namespace SyraNex.Features.Output
             }
 
             // Floors are visited in ascending elevation so the message list reads bottom to top.
-            foreach (var elem in _SpatialList.Keys.OrderBy(x => x).ToList())
+            foreach (var elevation in _SpatialList.Keys.OrderBy(x => x).ToList())
             {
                 List<string> title = new List<string>();
                 List<string> details = new List<string>();
 
-                foreach (SpatialData sp in _SpatialList[elem])
+                foreach (SpatialData sp in _SpatialList[elevation])
                 {
                     if (null != sp.Solid)
                     {
                         string tit = $"{sp.Element.Level.Name} {sp.Element.get_Parameter(BuiltInParameter.ROOM_NAME).AsString()} {sp.Element.get_Parameter(BuiltInParameter.ROOM_NUMBER).AsString()}";
 
                         List<string> detail = new List<string>();
-                        foreach (SpatialData spComp in _SpatialList[elem])
+                        foreach (SpatialData spComp in _SpatialList[elevation])
                         {
                             // Every ordered pair is tested, so an overlap between A and B is
                             // listed under both A and B.
@@ -196,8 +196,8 @@ namespace SyraNex.Features.Output
                     var curve = boundary.GetCurve().CreateTransformed(trans);
                     curves.Add(curve);
                 }
-                // The direction has zero length, so the extrusion distance is zero and depends on
-                // the catch in CreateSolid returning null.
+                // Each loop is extruded one unit up (the length of XYZ.BasisZ); a loop that cannot
+                // be extruded gives null through the catch in CreateSolid.
                 var currSolid = CreateSolid(curves, 0, XYZ.BasisZ);
                 if (null == retSolid)
                 {
@@ -224,12 +224,12 @@ namespace SyraNex.Features.Output
             {
                 if (0 < lines.Count)
                 {
-                    var endPoint = lines.LastOrDefault();
-                    if (Tolrerance < endPoint.GetEndPoint(1).DistanceTo(curve.GetEndPoint(0)))
+                    var lastCurve = lines.LastOrDefault();
+                    if (Tolrerance < lastCurve.GetEndPoint(1).DistanceTo(curve.GetEndPoint(0)))
                     {
                         try
                         {
-                            lines.Add(Line.CreateBound(endPoint.GetEndPoint(1), curve.GetEndPoint(0)));
+                            lines.Add(Line.CreateBound(lastCurve.GetEndPoint(1), curve.GetEndPoint(0)));
                         }
                         catch
                         {
@@ -240,13 +240,13 @@ namespace SyraNex.Features.Output
             }
             if (lines.Any())
             {
-                var endPoint = lines.LastOrDefault();
+                var lastCurve = lines.LastOrDefault();
                 // Closes the loop from the last end back to the first start.
-                if (Tolrerance < endPoint.GetEndPoint(1).DistanceTo(lines[0].GetEndPoint(0)))
+                if (Tolrerance < lastCurve.GetEndPoint(1).DistanceTo(lines[0].GetEndPoint(0)))
                 {
                     try
                     {
-                        lines.Add(Line.CreateBound(endPoint.GetEndPoint(1), lines[0].GetEndPoint(0)));
+                        lines.Add(Line.CreateBound(lastCurve.GetEndPoint(1), lines[0].GetEndPoint(0)));
                     }
                     catch
                     {

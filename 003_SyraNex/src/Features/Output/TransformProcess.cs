@@ -15,14 +15,14 @@ namespace SyraNex.Features.Output
         }
         public TransformProcess(Autodesk.Revit.DB.Transform transform)
         {
-            var rootProcess = RootProcess.Object.Transform;
+            var rootTransform = RootProcess.Object.Transform;
 
             Autodesk.Revit.DB.Transform processTransform = null;
-            if (rootProcess != null)
+            if (rootTransform != null)
             {
                 // The root transform is applied after the element's own, so local points map first
                 // to model and then to output space.
-                processTransform = rootProcess * transform;
+                processTransform = rootTransform * transform;
             }
             else
             {

@@ -56,10 +56,10 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
       Document doc = commandData.Application.ActiveUIDocument.Document;
       if (doc.IsFamilyDocument) return Result.Succeeded;
 
-      System.Reflection.Assembly isPoint = typeof(Microsoft.Xaml.Behaviors.Behavior).Assembly;
+      System.Reflection.Assembly behaviorsAssembly = typeof(Microsoft.Xaml.Behaviors.Behavior).Assembly;
       // The dialog's XAML uses this behaviours library, so its assembly is loaded by name here,
       // before the window is created.
-      System.Reflection.Assembly.Load(isPoint.GetName().Name);
+      System.Reflection.Assembly.Load(behaviorsAssembly.GetName().Name);
       MainWindowHandle = commandData.Application.MainWindowHandle;
 
       using Output output = new(doc, MainWindowHandle);
@@ -130,9 +130,9 @@ public class cmdOutput : IExternalCommand, IExternalCommandAvailability
          Phases.Add(d,
             [.. temp2.OrderBy(x => x.get_Parameter(BuiltInParameter.PHASE_SEQUENCE_NUMBER).AsInteger())]);
 
-         FilteredElementCollector levelCollector = new(d);
+         FilteredElementCollector roomCollector = new(d);
          ICollection<Autodesk.Revit.DB.Element> list
-            = levelCollector.OfCategory(BuiltInCategory.OST_Rooms).ToElements();
+            = roomCollector.OfCategory(BuiltInCategory.OST_Rooms).ToElements();
          sumOfMembers += list.Count;
 
          FilteredElementCollector elevationCollector = new(d);

@@ -50,11 +50,11 @@ namespace SyraNex.Features.Output
                 {
                     if (Output.Object != null)
                     {
-                        string[] nComboSource = nOutput.DownLoadParameterList(MainWindowHandle);
+                        string[] parameterLines = nOutput.DownLoadParameterList(MainWindowHandle);
 
                         // Returning Cancelled here ends the command before any dialog is shown
                         // when the parameter list fails to load.
-                        if (!nOutput.ReadParameterList(MainWindowHandle, nComboSource))
+                        if (!nOutput.ReadParameterList(MainWindowHandle, parameterLines))
                         {
                             return Autodesk.Revit.UI.Result.Cancelled;
                         }
