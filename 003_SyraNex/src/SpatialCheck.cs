@@ -201,8 +201,8 @@ namespace SyraNex
         }
 
         /// <summary>
-        /// Unions all boundary loops as separate one-unit extrusions, so inner loops add volume
-        /// instead of cutting holes.
+        /// Builds each boundary loop as a one-unit extrusion and subtracts each later loop from
+        /// the first, so inner loops cut holes.
         /// </summary>
         private static Solid GetPlanSolid(SpatialElement spatialElement)
         {
@@ -228,10 +228,15 @@ namespace SyraNex
                 }
 
                 Solid solid = CreateSolid(curves, 0.0, XYZ.BasisZ);
+                if (null == solid)
+                {
+                    if (null != result) { result.Dispose(); }
+                    return null;
+                }
                 if (null == result) { result = solid; }
                 else
                 {
-                    BooleanOperationsUtils.ExecuteBooleanOperationModifyingOriginalSolid(result, solid, BooleanOperationsType.Union);
+                    BooleanOperationsUtils.ExecuteBooleanOperationModifyingOriginalSolid(result, solid, BooleanOperationsType.Difference);
                     solid.Dispose();
                 }
             }

@@ -15,9 +15,7 @@ namespace ElreTor
         public static JsonData CreateDictionary(string dataText)
         {
             JToken jobject = JsonConvert.DeserializeObject<JToken>(dataText);
-            var dictionary = CreateDictionary((JObject)jobject);
-
-            return dictionary;
+            return CreateDictionary((JObject)jobject);
         }
 
         /// <summary>
@@ -156,7 +154,7 @@ namespace ElreTor
         public bool Child(string key, ref JsonData dataJson)
         {
             bool ret = false;
-            if (Data.ContainsKey(key))
+            if (Data.ContainsKey(key) && Data[key] != null)
             {
                 object value = Data[key];
                 var type = value.GetType();
@@ -174,7 +172,7 @@ namespace ElreTor
             bool ret = false;
 
             double tempD = 0.0d;
-            if (Data.ContainsKey(key))
+            if (Data.ContainsKey(key) && Data[key] != null)
             {
                 object value = Data[key];
 
@@ -206,7 +204,7 @@ namespace ElreTor
             bool ret = false;
 
             int tempInt = 0;
-            if (Data.ContainsKey(key))
+            if (Data.ContainsKey(key) && Data[key] != null)
             {
                 object value = Data[key];
                 if (value.GetType() == typeof(string))
@@ -236,7 +234,7 @@ namespace ElreTor
         {
             bool ret = false;
 
-            if (Data.ContainsKey(key))
+            if (Data.ContainsKey(key) && Data[key] != null)
             {
                 object value = Data[key];
                 var type = value.GetType();
@@ -254,7 +252,7 @@ namespace ElreTor
         {
             bool ret = false;
 
-            if (Data.ContainsKey(key))
+            if (Data.ContainsKey(key) && Data[key] != null)
             {
                 object value = Data[key];
                 var type = value.GetType();
@@ -273,7 +271,7 @@ namespace ElreTor
         {
             bool ret = false;
 
-            if (Data.ContainsKey(key))
+            if (Data.ContainsKey(key) && Data[key] != null)
             {
                 object value = Data[key];
                 var type = value.GetType();

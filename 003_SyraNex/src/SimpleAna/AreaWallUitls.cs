@@ -68,7 +68,7 @@ namespace SimpleAna
 
 
                 //前処理済みのArea辺
-                var doneSegment = getDoneAreaLineInfo(segment);
+                var doneSegment = getDoneAreaLineInfo(segment, curve);
                 if (doneSegment != null)
                 {
                     return doneSegment;
@@ -282,7 +282,7 @@ namespace SimpleAna
                 var distance = double.MaxValue;
                 // The tolerance is 200 mm given in feet, about 0.656 ft: walls within that
                 // distance count as running along the edge.
-                var iscross = isCrossCurveWall(areaCurve, wall, ref crossPoints, ref distance, 200 / (double)304.8);//曲線が交差している
+                var iscross = isCrossCurveWall(areaCurve, wall, ref crossPoints, ref distance, 200 / 304.8);//曲線が交差している
                 if (iscross > 0)
                 {
                     wp = new WallElementPointsInfo();
@@ -378,12 +378,12 @@ namespace SimpleAna
             var level = area.Level;
 
 
-            // The level elevation is taken as ProjectElevation plus the LEVEL_ELEV value.
-            var levelz = level.ProjectElevation + level.get_Parameter(BuiltInParameter.LEVEL_ELEV).AsDouble();
+            // The level elevation is taken as ProjectElevation.
+            var levelz = level.ProjectElevation;
             // This is 0.1 mm in feet. A wall belongs to the level when its box starts at or below
             // a point just above the level and ends above that point, so a wall that only ends at
             // the level is left out.
-            var baisu = 0.1 / (double)304.8;
+            var baisu = 0.1 / 304.8;
 
             foreach (var wall in allWallInfoList)
             {
@@ -404,7 +404,7 @@ namespace SimpleAna
         /// curve type and length, matching end points in either order, and the same midpoint within
         /// 0.001 ft.
         /// </summary>
-        private static List<SyraNex.RevitAnalysis.Segment> getDoneAreaLineInfo(BoundarySegment segment)
+        private static List<SyraNex.RevitAnalysis.Segment> getDoneAreaLineInfo(BoundarySegment segment, Curve transformedCurve)
         {
             var areaCurve = segment.GetCurve();
             var areaCurveZeroPlane = ImportAreaXUtils.CurveToZeroPlane(areaCurve);
@@ -435,7 +435,7 @@ namespace SimpleAna
 
             var splitedSegment = new List<SyraNex.RevitAnalysis.Segment>();
             //回転方向が一致しているか
-            var rosilai = !ImportAreaXUtils.IsSamePoint(donePointInfoList[0].ThisPoint, areaCurveZeroPlane.GetEndPoint(0), 0.003);
+            var reversed = !ImportAreaXUtils.IsSamePoint(donePointInfoList[0].ThisPoint, ImportAreaXUtils.CurveToZeroPlane(transformedCurve).GetEndPoint(0), 0.003);
 
             var dens = 0;
             foreach (var point in donePointInfoList)
@@ -444,11 +444,11 @@ namespace SimpleAna
                 {
                     //回転方向が一致している場合は順序通り
                     //回転方向が逆の場合は、壁材のみ取得する
-                    var point0 = rosilai ? donePointInfoList[dens + 1].ThisPoint : point.ThisPoint;//point0を壁情報取得の基準とする
-                    var point1 = rosilai ? point.ThisPoint : donePointInfoList[dens + 1].ThisPoint;//point1を+Length方向のLineになる
+                    var point0 = reversed ? donePointInfoList[dens + 1].ThisPoint : point.ThisPoint;//point0を壁情報取得の基準とする
+                    var point1 = reversed ? point.ThisPoint : donePointInfoList[dens + 1].ThisPoint;//point1を+Length方向のLineになる
 
                     //Segment curve
-                    var lineCurve = ImportAreaXUtils.GetCutCurve(areaCurve, point0, point1);
+                    var lineCurve = ImportAreaXUtils.GetCutCurve(transformedCurve, point0, point1);
 
                     //Segment 材料Type
                     var materialID = "";
@@ -462,7 +462,7 @@ namespace SimpleAna
                     var segInfo = new SyraNex.RevitAnalysis.Segment(lineCurve, materialID);
 
 
-                    if (rosilai)
+                    if (reversed)
                     {
                         splitedSegment.Insert(0, segInfo);
                     }
@@ -555,7 +555,7 @@ namespace SimpleAna
                 .Select(structuralColumn => structuralColumn).ToList();
         }
 
-        private static int isCrossCurveWall(Curve areaCurve,AnaWall wall, ref List<XYZ> crossPoints, ref double distanceir ,double tolerance = 200 / (double)304.8)
+        private static int isCrossCurveWall(Curve areaCurve,AnaWall wall, ref List<XYZ> crossPoints, ref double distanceir ,double tolerance = 200 / 304.8)
         {
             crossPoints = new List<XYZ>();
 
@@ -586,7 +586,7 @@ namespace SimpleAna
         /// along that curve. Any negative code means no match, and the sign is all that callers
         /// look at.
         /// </summary>
-        private static int isCrossCurve(Curve areaCurveZeroPlane, Curve wallCurveZeroPlane, ref List<XYZ> crossPoints, ref double distanceir, double tolerance = 200 / (double)304.8)
+        private static int isCrossCurve(Curve areaCurveZeroPlane, Curve wallCurveZeroPlane, ref List<XYZ> crossPoints, ref double distanceir, double tolerance = 200 / 304.8)
         {
             crossPoints = new List<XYZ>();
 
@@ -791,8 +791,7 @@ namespace SimpleAna
                 }
             }
 
-            sortedPointList = sortedPointList.OrderBy(e => e.Distance).ToList();
-            return sortedPointList;
+            return sortedPointList.OrderBy(e => e.Distance).ToList();
         }
 
         private static void createSortedPoint(Curve curve, XYZ startpoint, XYZ addpoint, List<SortedPointInfoWall> sortedPointList)

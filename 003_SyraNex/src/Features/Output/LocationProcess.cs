@@ -71,10 +71,8 @@ namespace SyraNex.Features.Output
 					break;
 				default:
 					Type = "Unknown";
-					// Endpoints here come from the untransformed curve, unlike the line and arc
-					// cases.
-					StartPoint = PointProcess.XYZ(curve.GetEndPoint(0));
-					EndPoint = PointProcess.XYZ(curve.GetEndPoint(1));
+					StartPoint = PointProcess.XYZ(temp.GetEndPoint(0));
+					EndPoint = PointProcess.XYZ(temp.GetEndPoint(1));
 					Center = "";
 					Radius = "-1.0";
 					Clockwise = false;
@@ -107,10 +105,10 @@ namespace SyraNex.Features.Output
 			if (RootProcess.Object.Transform != null)
 			{
 				location = RootProcess.Object.Transform.OfPoint(point.Point);
-				// Rotation is rebuilt as an X direction and measured again as an angle from world
-				// X about Z.
+				// Rotation is rebuilt as an X direction, turned by the root transform as the point
+				// is, and measured again as an angle from world X about Z.
 				var basisX = Autodesk.Revit.DB.Transform.CreateRotation(XYZ.BasisZ, point.Rotation).OfVector(XYZ.BasisX);
-				rotation = XYZ.BasisX.AngleOnPlaneTo(basisX, XYZ.BasisZ);
+				rotation = XYZ.BasisX.AngleOnPlaneTo(RootProcess.Object.Transform.OfVector(basisX), XYZ.BasisZ);
 			}
 			else
 			{
@@ -188,20 +186,20 @@ namespace SyraNex.Features.Output
 			}
 			double cenInterval = (eParam - sParam) / num;
 
-			var numPoints = new List<XYZ>();
+			var points = new List<XYZ>();
 			double cenParam = sParam;
 			while (cenParam < eParam)
 			{
-				numPoints.Add(arc.Evaluate(cenParam, false));
+				points.Add(arc.Evaluate(cenParam, false));
 				cenParam += cenInterval;
 			}
-			// Rounding can leave the last step short of the end, so the end is added when the last
-			// point lies more than 0.1 feet away.
-			if (0.1 < arc.GetEndPoint(1).DistanceTo(numPoints[^1]))
+			// Rounding can leave the last step short of the end, so the end is added when only the
+			// start was sampled or the last point lies more than 0.1 feet away.
+			if (points.Count == 1 || 0.1 < arc.GetEndPoint(1).DistanceTo(points[^1]))
 			{
-				numPoints.Add(arc.Evaluate(cenParam, false));
+				points.Add(arc.Evaluate(cenParam, false));
 			}
-			return numPoints;
+			return points;
 		}
 
 		public static List<XYZ> OtherTessellate(Autodesk.Revit.DB.Curve curve)
@@ -216,9 +214,9 @@ namespace SyraNex.Features.Output
 			double sParam = curve.GetEndParameter(0);
 			double eParam = curve.GetEndParameter(1);
 
-			// The parameter span is treated as a length, which matches only when the parameter is
-			// measured in feet.
-			double num = (eParam - sParam) / lengthPerSegment;
+			// As for arcs, the count comes from the curve length; the parameter span is then
+			// divided evenly.
+			double num = curve.Length / lengthPerSegment;
 			if (Math.Floor(num) != num)
 			{
 				num += 1.0;
@@ -227,18 +225,18 @@ namespace SyraNex.Features.Output
 
 			double cenInterval = (eParam - sParam) / num;
 
-			var numPoints = new List<XYZ>();
+			var points = new List<XYZ>();
 			double cenParam = sParam;
 			while (cenParam < eParam)
 			{
-				numPoints.Add(curve.Evaluate(cenParam, false));
+				points.Add(curve.Evaluate(cenParam, false));
 				cenParam += cenInterval;
 			}
-			if (0.1 < curve.GetEndPoint(1).DistanceTo(numPoints[^1]))
+			if (0.1 < curve.GetEndPoint(1).DistanceTo(points[^1]))
 			{
-				numPoints.Add(curve.Evaluate(cenParam, false));
+				points.Add(curve.Evaluate(cenParam, false));
 			}
-			return numPoints;
+			return points;
 		}
 	}
 }

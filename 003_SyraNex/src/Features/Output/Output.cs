@@ -193,7 +193,7 @@ namespace SyraNex.Features.Output
             IList<Autodesk.Revit.DB.Element> linkInstances = (filteredElementCollector.OfCategory(BuiltInCategory.OST_RvtLinks).WhereElementIsNotElementType()).ToElements();
             foreach (RevitLinkInstance linkInstance in linkInstances)
             {
-                Document linkDocument = (linkInstance as RevitLinkInstance).GetLinkDocument();
+                Document linkDocument = linkInstance.GetLinkDocument();
                 if (linkDocument == null)
                 {
                     ret.Add(linkInstance.Name);
@@ -226,10 +226,10 @@ namespace SyraNex.Features.Output
                 var parameter = element.get_Parameter(BuiltInParameter.OPTION_SET_ID);
                 if(null != parameter)
                 {
-                    var document2 = document.GetElement(parameter.AsElementId());
-                    if (document2 != null)
+                    var optionSet = document.GetElement(parameter.AsElementId());
+                    if (optionSet != null)
                     {
-                        set = document2.Name;
+                        set = optionSet.Name;
                     }
                 }
                 if (!ret.ContainsKey(set))
@@ -533,7 +533,7 @@ namespace SyraNex.Features.Output
                     {
                         Autodesk.Revit.DB.Transaction transaction = new Autodesk.Revit.DB.Transaction(data.Key);
                         transaction.Start("B-LOOP for Revit Output");
-                        foreach (var column in DocumentDatas[data.Key][typeof(Column)])
+                        foreach (var column in DocumentDatas[data.Key].TryGetValue(typeof(Column), out ICollection<Element> columns) ? columns : new List<Element>())
                         {
                             var p = (column as FamilyInstance).get_Parameter(BuiltInParameter.STRUCTURAL_BEHAVIOR);
                             if(null != p)
@@ -583,10 +583,10 @@ namespace SyraNex.Features.Output
                 Dictionary<Level, bool> bLevel = new Dictionary<Level, bool>();
                 foreach(Level level in root.Levels)
                 {
-                    // floorListItem is used without a null check, so every level must appear in
-                    // some floor list entry's _LevelGuids (matched on element 2).
+                    // A level is matched on element 2 of a floor list entry's _LevelGuids; a level
+                    // no entry holds is not a floor's selected level.
                     var floorListItem = vwmSetFloor.Object.FloorList.FirstOrDefault(x => x._LevelGuids.Exists(y => y[2] == level.GUID));
-                    bLevel.Add(level, floorListItem.SelectedName.Key == level.GUID);
+                    bLevel.Add(level, null != floorListItem && floorListItem.SelectedName.Key == level.GUID);
                 }
 
 
@@ -838,9 +838,14 @@ namespace SyraNex.Features.Output
             }
             if (isLocal)
             {
-                System.IO.StreamReader wStream = new System.IO.StreamReader(readFile, Encoding.UTF8);
-                string now = wStream.ReadLine();
-                wStream.Close();
+                System.IO.StreamReader wStream = null;
+                string now = "";
+                if (System.IO.File.Exists(readFile))
+                {
+                    wStream = new System.IO.StreamReader(readFile, Encoding.UTF8);
+                    now = wStream.ReadLine();
+                    wStream.Close();
+                }
 
                 string original = "";
                 if (System.IO.File.Exists(backupFile))
@@ -884,23 +889,14 @@ namespace SyraNex.Features.Output
                     dates[originalDateTime].Add("original");
                 }
                 List<string> lastUse = new List<string>();
+                isLocal = false;
                 if (0 < dates.Count)
                 {
                     lastUse = dates.OrderByDescending(x => x.Key).ToList()[0].Value;
-                    isLocal = false;
                     if (lastUse.Contains("online"))
                     {
-                        // A newer online list is saved over the local file. It is parsed from
-                        // memory either way. A parse error falls through to the local path below.
-                        if (!lastUse.Contains("now"))
-                        {
-                            System.IO.StreamWriter wStreamWriter = new System.IO.StreamWriter(readFile, false, System.Text.Encoding.UTF8);
-                            foreach (string l in onlineData)
-                            {
-                                wStreamWriter.WriteLine(l);
-                            }
-                            wStreamWriter.Close();
-                        }
+                        // A newer online list is parsed from memory and is saved over the local
+                        // file only when it parses. A parse error falls through to the local path below.
                         int errorLine = this.EvaluteParameterList(onlineData);
                         if (0 < errorLine)
                         {
@@ -908,6 +904,15 @@ namespace SyraNex.Features.Output
                         }
                         else
                         {
+                            if (!lastUse.Contains("now"))
+                            {
+                                System.IO.StreamWriter wStreamWriter = new System.IO.StreamWriter(readFile, false, System.Text.Encoding.UTF8);
+                                foreach (string l in onlineData)
+                                {
+                                    wStreamWriter.WriteLine(l);
+                                }
+                                wStreamWriter.Close();
+                            }
                             isLocal = true;
                         }
                     }
@@ -939,6 +944,7 @@ namespace SyraNex.Features.Output
                     }
                     if (isLocal)
                     {
+                        this._ParameterList.Clear();
                         int errorLine = this.EvaluteParameterList(lines.ToArray());
                         if (0 < errorLine)
                         {
@@ -1004,7 +1010,7 @@ namespace SyraNex.Features.Output
                 string guid = "";
                 // -1 marks that no built-in number was given. The name lookup below depends on
                 // this.
-                BuiltInParameter buildInParameter = (BuiltInParameter)(-1);
+                BuiltInParameter buildInParameter = BuiltInParameter.INVALID;
                 // When a Guid column exists but is empty, the built-in column is not tried and the
                 // lookup falls through to the name.
                 if (ParameterGuid < parameterData.Length)
@@ -1023,13 +1029,13 @@ namespace SyraNex.Features.Output
                     if (int.TryParse(build, out iBuild))
                     {
                         buildInParameter = (BuiltInParameter)iBuild;
-                        if (buildInParameter != (BuiltInParameter)(-1))
+                        if (buildInParameter != BuiltInParameter.INVALID)
                         {
                             parameter = element.get_Parameter(buildInParameter);
                         }
                     }
                 }
-                if (string.IsNullOrEmpty(guid) && (buildInParameter == (BuiltInParameter)(-1)))
+                if (string.IsNullOrEmpty(guid) && (buildInParameter == BuiltInParameter.INVALID))
                 {
                     parameter = element.LookupParameter(parameterData[ParameterName]);
                 }

@@ -34,10 +34,10 @@ namespace SyraNex.Features.Output
                     var curves = new System.Collections.Generic.List<Autodesk.Revit.DB.Curve>();
                     // Profiles are at least two curves long when bound, since the second curve is
                     // read to orient the first.
-                    var prevCurve = ((Autodesk.Revit.DB.CurveElement)modelCurve[0]).GeometryCurve;
+                    var prevCurve = modelCurve[0].GeometryCurve;
                     if (prevCurve.IsBound)
                     {
-                        var curve = ((Autodesk.Revit.DB.CurveElement)modelCurve[1]).GeometryCurve;
+                        var curve = modelCurve[1].GeometryCurve;
                         // The first curve is reversed if its start touches the second curve, so
                         // the chain runs start to end.
                         if (prevCurve.GetEndPoint(0).DistanceTo(curve.GetEndPoint(0)) < 0.001 ||
@@ -48,7 +48,7 @@ namespace SyraNex.Features.Output
                         curves.Add(prevCurve);
                         for (var i = 1; i < modelCurve.Size; i++)
                         {
-                            curve = ((Autodesk.Revit.DB.CurveElement)modelCurve[i]).GeometryCurve;
+                            curve = modelCurve[i].GeometryCurve;
                             // Later curves are flipped when they meet the previous curve end to
                             // end, keeping one running direction.
                             if (prevCurve.GetEndPoint(1).DistanceTo(curve.GetEndPoint(1)) < 0.001)
@@ -59,8 +59,8 @@ namespace SyraNex.Features.Output
                             prevCurve = curve;
                         }
                     }
-                    else if (((object)prevCurve).GetType() == typeof(Autodesk.Revit.DB.Arc) ||
-                        ((object)prevCurve).GetType() == typeof(Autodesk.Revit.DB.Ellipse))
+                    else if (prevCurve.GetType() == typeof(Autodesk.Revit.DB.Arc) ||
+                        prevCurve.GetType() == typeof(Autodesk.Revit.DB.Ellipse))
                     {
                         var curve = prevCurve.Clone();
                         curve.MakeBound(0.0f, Math.PI);
@@ -119,7 +119,7 @@ namespace SyraNex.Features.Output
                             var lines = new System.Collections.Generic.List<Autodesk.Revit.DB.Line>();
                             foreach (var curve in modelCurve)
                             {
-                                foreach (var point in ((Autodesk.Revit.DB.CurveElement)(Autodesk.Revit.DB.ModelCurve)curve).GeometryCurve.Tessellate())
+                                foreach (var point in ((Autodesk.Revit.DB.ModelCurve)curve).GeometryCurve.Tessellate())
                                 {
                                     // Short probe lines, 2 units each side of every tessellated
                                     // point along the normal, test whether this profile lies
@@ -204,7 +204,7 @@ namespace SyraNex.Features.Output
                                     ((modelCurveArray.Size == 2) && (modelCurveArray[0].Id == modelCurveArray[1].Id)))
                                 {
                                     var counter = false;
-                                    var curve = ((Autodesk.Revit.DB.CurveElement)(Autodesk.Revit.DB.ModelCurve)modelCurveArray[0]).GeometryCurve;
+                                    var curve = modelCurveArray[0].GeometryCurve;
                                     if (!curve.IsBound)
                                     {
                                         if (curve is Autodesk.Revit.DB.Arc arc)
@@ -247,6 +247,7 @@ namespace SyraNex.Features.Output
                             }
                             // Layers alternate between outer and inner.
                             outer = !outer;
+                            order++;
                         }
                     }
                     else

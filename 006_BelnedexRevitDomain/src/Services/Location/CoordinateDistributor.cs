@@ -25,8 +25,8 @@ namespace Belnedex.Revit.Domain.Services.Location
             if (count <= 0) return result;
 
             // BoundingBoxの幅と高さ
-            double width = (double)(double)rectangle.LengthX.InMillimeters;
-            double height = (double)(double)rectangle.LengthY.InMillimeters;
+            double width = rectangle.LengthX.InMillimeters;
+            double height = rectangle.LengthY.InMillimeters;
 
             // 行・列に配分（最も均等なグリッドを算出）
             (int cols, int rows) = GetRowCount(width, height, count);
@@ -74,12 +74,12 @@ namespace Belnedex.Revit.Domain.Services.Location
                 return (cols, rows);
             }
             // When the rounded grid is too small, the side with the larger fractional part grows
-            // by one.
+            // by one, or further if needed to hold every unit.
             if ((optCols % 1) >= (optrows % 1))
             {
-                return (cols + 1, rows);
+                return (Math.Max(cols + 1, (unitCount + rows - 1) / rows), rows);
             }
-            return (cols, rows + 1);
+            return (cols, Math.Max(rows + 1, (unitCount + cols - 1) / cols));
         }
     }
 }
