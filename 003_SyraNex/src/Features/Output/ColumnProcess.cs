@@ -39,22 +39,15 @@ namespace SyraNex.Features.Output
             if (null != geometryElement)
             {
                 var id = 0;
-                foreach (var topObject in geometryElement)
+                foreach (var geometryObject in ElementBaseProcess.WithInstanceGeometry(geometryElement))
                 {
-                    var instance = topObject as Autodesk.Revit.DB.GeometryInstance;
-                    var geometryObjects = null != instance
-                        ? (System.Collections.Generic.IEnumerable<Autodesk.Revit.DB.GeometryObject>)instance.GetInstanceGeometry()
-                        : new[] { topObject };
-                    foreach (var geometryObject in geometryObjects)
+                    var solid = geometryObject as Autodesk.Revit.DB.Solid;
+                    if (null != solid)
                     {
-                        var solid = geometryObject as Autodesk.Revit.DB.Solid;
-                        if (null != solid)
+                        foreach (Autodesk.Revit.DB.Face face in solid.Faces)
                         {
-                            foreach (Autodesk.Revit.DB.Face face in solid.Faces)
-                            {
-                                Geometry.Add(new FaceProcess(face, id));
-                                id++;
-                            }
+                            Geometry.Add(new FaceProcess(face, id));
+                            id++;
                         }
                     }
                 }

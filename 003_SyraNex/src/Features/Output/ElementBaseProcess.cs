@@ -290,12 +290,34 @@ namespace SyraNex.Features.Output
       return bb;
     }
 
+    /// <summary>
+    /// The geometry's objects, with each geometry instance (as the host gives an instance that is
+    /// not cut or joined) replaced by the objects of its instance geometry, one level deep.
+    /// </summary>
+    public static IEnumerable<Autodesk.Revit.DB.GeometryObject> WithInstanceGeometry(Autodesk.Revit.DB.GeometryElement geometryElement)
+    {
+      foreach (Autodesk.Revit.DB.GeometryObject geomObj in geometryElement)
+      {
+        if (geomObj is Autodesk.Revit.DB.GeometryInstance gi)
+        {
+          foreach (Autodesk.Revit.DB.GeometryObject go in gi.GetInstanceGeometry())
+          {
+            yield return go;
+          }
+        }
+        else
+        {
+          yield return geomObj;
+        }
+      }
+    }
+
     private static Autodesk.Revit.DB.Solid GetSolid(Autodesk.Revit.DB.Element element, Autodesk.Revit.DB.Options options)
     {
       Autodesk.Revit.DB.Solid solid = null;
       // Solids with positive volume are merged into one clone, so the element's geometry is never
       // modified; nested instance geometry is searched one level deep only.
-      foreach (Autodesk.Revit.DB.GeometryObject geomObj in element.get_Geometry(options))
+      foreach (Autodesk.Revit.DB.GeometryObject geomObj in WithInstanceGeometry(element.get_Geometry(options)))
       {
         Autodesk.Revit.DB.Solid s = geomObj as Autodesk.Revit.DB.Solid;
         if (null != s && 0.0 < s.Volume)
@@ -313,32 +335,6 @@ namespace SyraNex.Features.Output
               Autodesk.Revit.DB.BooleanOperationsUtils.ExecuteBooleanOperationModifyingOriginalSolid(solid, s, BooleanOperationsType.Union);
             }
             catch { }
-          }
-        }
-        else
-        {
-          Autodesk.Revit.DB.GeometryInstance gi = geomObj as Autodesk.Revit.DB.GeometryInstance;
-          if (null != gi)
-          {
-            foreach (Autodesk.Revit.DB.GeometryObject go in gi.GetInstanceGeometry())
-            {
-              s = go as Autodesk.Revit.DB.Solid;
-              if (null != s && 0.0 < s.Volume)
-              {
-                if (null == solid)
-                {
-                  solid = Autodesk.Revit.DB.SolidUtils.Clone(s);
-                }
-                else
-                {
-                  try
-                  {
-                    Autodesk.Revit.DB.BooleanOperationsUtils.ExecuteBooleanOperationModifyingOriginalSolid(solid, s, BooleanOperationsType.Union);
-                  }
-                  catch { }
-                }
-              }
-            }
           }
         }
       }

@@ -51,22 +51,17 @@ namespace SyraNex.Features.Output
                 // Face numbers run across all solids of the beam, not per solid, so with two
                 // solids of 6 faces each the second solid's faces get 6 to 11.
                 int fNum = 0;
-                foreach (GeometryObject gObj in gElem)
+                foreach (GeometryObject gObj in ElementBaseProcess.WithInstanceGeometry(gElem))
                 {
                     // Only solids contribute faces, including solids held inside an instance;
                     // curves and other geometry objects are skipped.
-                    GeometryInstance gInst = gObj as GeometryInstance;
-                    GeometryElement subElem = null != gInst ? gInst.GetInstanceGeometry() : null;
-                    foreach (GeometryObject sObj in (System.Collections.Generic.IEnumerable<GeometryObject>)subElem ?? new[] { gObj })
+                    Solid gSld = gObj as Solid;
+                    if (null != gSld)
                     {
-                        Solid gSld = sObj as Solid;
-                        if (null != gSld)
+                        foreach (Autodesk.Revit.DB.Face face in gSld.Faces)
                         {
-                            foreach (Autodesk.Revit.DB.Face face in gSld.Faces)
-                            {
-                                Geometry.Add(new FaceProcess(face, fNum));
-                                fNum++;
-                            }
+                            Geometry.Add(new FaceProcess(face, fNum));
+                            fNum++;
                         }
                     }
                 }
