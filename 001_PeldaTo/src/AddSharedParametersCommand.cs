@@ -226,8 +226,8 @@ namespace PeldaTo.Applications
 
                 if (addParameters.Any())
                 {
-                    // Success or failure here alone decides whether the whole transaction, deletes
-                    // included, is committed or rolled back.
+                    // Success or failure here and of the value copy below decides whether the whole
+                    // transaction, deletes included, is committed or rolled back.
                     parameterRegisterResult = SharedParameterRegister.TryRegister(revitDocument, addParameters, sharedParameterFilePath);
 
                     if (parameterRegisterResult)
@@ -239,8 +239,8 @@ namespace PeldaTo.Applications
                             StringUtility.GetMessage(RevitMessage.共有パラメータ));
 
                         // Runs only after the new parameters are bound, because the values are
-                        // written through the new parameter GUIDs.
-                        ConvertValueToNewSharedParameter(revitDocument, valueDictionary);
+                        // written through the new parameter GUIDs. A failed copy rolls all back.
+                        parameterRegisterResult = ConvertValueToNewSharedParameter(revitDocument, valueDictionary);
                     }
                 }
                 else
