@@ -84,13 +84,16 @@ public class ParameterTests
             P.Shared(G2, 6, new NumberVO(3), mode: AddMode.FamilySymbol),
             P.Shared(G2, 8, new NumberVO(4), mode: AddMode.FamilyInstance, def: virtualDef),
         };
-        var visitor = new InstanceParameterValueMapVisitor(expected);
+        var errors = new List<string>();
+        var visitor = new InstanceParameterValueMapVisitor(expected, errors.Add);
 
         // Definition 5 is on the symbol; definition 6 is a type parameter; -1001 is visited as a shared one.
         P.Symbol(1, "A", P.Shared(G1, 5, new NullVO(), revitId: 900), P.Shared(G2, 6, new NullVO(), revitId: 901), P.Shared(G2, -1001, new NullVO(), revitId: 902))
             .Accept(visitor);
 
         Assert.Equal(new Dictionary<long, ValueObjectBase> { [900] = new TextVO("A-1") }, visitor.ValueMap.ValueMap);
+        // The built-in -1001 is not on the symbol, and is reported.
+        Assert.StartsWith("セット対象のパラメータがシンボルにない", Assert.Single(errors));
     }
 
     [Theory]

@@ -25,13 +25,16 @@ public class SymbolPlotGroupFactory
     /// <param name="hostOffsetCalculator"></param>
     /// <param name="pointsOutofSpaceGetter"></param>
     /// <param name="parameterFactory"></param>
+    /// <param name="onError">シンボルにないインスタンスパラメータの通知先</param>
     public SymbolPlotGroupFactory(
         IFamilySymbolFinder familySymbolFinder,
         IPlotInstancesQuery plotInstancesQuery,
         IHostOffsetCalculator hostOffsetCalculator,
         IPointsOutofSpaceGetter pointsOutofSpaceGetter,
-        ParameterFactory parameterFactory)
+        ParameterFactory parameterFactory,
+        Action<string>? onError = null)
     {
+        _onError = onError;
         _familySymbolFinder = familySymbolFinder;
         _plotInstancesQuery = plotInstancesQuery;
         _hostOffsetCalculator = hostOffsetCalculator;
@@ -99,7 +102,7 @@ public class SymbolPlotGroupFactory
                     .Select(p => _parameterFactory?.Create(p))
                     .OfType<DParameter>()
                     .Where(p => p.AddMode == AddMode.FamilyInstance)
-                    .ToHashSet());
+                    .ToHashSet(), _onError);
 
                 familySymbol.Accept(visitor);
                 map.Add(visitor.ValueMap);  
@@ -163,6 +166,7 @@ public class SymbolPlotGroupFactory
     private IHostOffsetCalculator _hostOffsetCalculator;
     private IPointsOutofSpaceGetter _pointsOutofSpaceGetter;
     private ParameterFactory _parameterFactory;
+    private Action<string>? _onError;
 
     /// <summary>
     /// テスト用
@@ -214,7 +218,7 @@ public class SymbolPlotGroupFactory
                     .Select(p => _parameterFactory?.Create(p))
                     .OfType<DParameter>()
                     .Where(p => p.AddMode == AddMode.FamilyInstance)
-                    .ToHashSet());
+                    .ToHashSet(), _onError);
 
                 familySymbol.Accept(visitor);
                 map.Add(visitor.ValueMap);

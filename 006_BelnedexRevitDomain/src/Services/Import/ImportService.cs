@@ -181,7 +181,7 @@ public class ImportService
     {
         // One factory serves both passes, so space-based and floor-based groups are built with the
         // same finders and offset rules.
-        var factory = new SymbolPlotGroupFactory(_familySymbolFinder, _queryContainer.PlotInstancesQuery,_hostOffsetCalculator, _pointsOutofSpaceGetter, _parameterFactory);
+        var factory = new SymbolPlotGroupFactory(_familySymbolFinder, _queryContainer.PlotInstancesQuery,_hostOffsetCalculator, _pointsOutofSpaceGetter, _parameterFactory, message => _logger.LogWarning(message));
 
         var instances = new List<Entities.FamilyInstanceEntity>();
         var spaces = _spaceFinder.FindAll();

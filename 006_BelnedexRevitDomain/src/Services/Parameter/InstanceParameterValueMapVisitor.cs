@@ -16,8 +16,9 @@ namespace Belnedex.Revit.Domain.Services.Parameter
         private readonly FamilyInstanceValueMap _valueMap;
         private readonly ISet<DParameter> _uncheckedInstParameters;
 
-        public InstanceParameterValueMapVisitor(ISet<DParameter> instParameters)
+        public InstanceParameterValueMapVisitor(ISet<DParameter> instParameters, Action<string>? onError = null)
         {
+            _onError = onError;
             _valueMap = new(null);
             // Virtual definitions and parameters not added per instance are excluded, so they are
             // never reported as missing.
@@ -31,8 +32,7 @@ namespace Belnedex.Revit.Domain.Services.Parameter
         {
             get
             {
-                // Only the first unmatched parameter is reported; _onError is never assigned in
-                // this constructor, so nothing is invoked.
+                // Only the first unmatched parameter is reported.
                 if (_uncheckedInstParameters.Count > 0)
                 {
                     var item = _uncheckedInstParameters.First();
