@@ -200,13 +200,13 @@ namespace PeldaTo
         public static bool TrySetValueToParameter(Parameter parameter, object value)
         {
             // Any exception thrown inside the action is handled by ExceptionUtility.Try, which
-            // reports failure through its return value. A null or read-only parameter returns
-            // early without setting anything.
+            // reports failure through its return value. A null or read-only parameter, or a value
+            // that is not an ElementId for ElementId storage, sets nothing and gives false.
             return ExceptionUtility.Try(() =>
             {
                 if (parameter is null || parameter.IsReadOnly)
                 {
-                    return;
+                    throw new ArgumentException("The parameter is missing or read-only.", nameof(parameter));
                 }
 
                 if (parameter.StorageType == StorageType.Integer)
@@ -229,13 +229,13 @@ namespace PeldaTo
                 }
                 if (parameter.StorageType == StorageType.ElementId)
                 {
-                    // ElementId storage is set only when the value is already an ElementId;
-                    // anything else is ignored.
+                    // ElementId storage is set only when the value is already an ElementId.
                     if (value is ElementId elementIdValue)
                     {
                         parameter.Set(elementIdValue);
+                        return;
                     }
-                    return;
+                    throw new ArgumentException("The value is not an ElementId.", nameof(value));
                 }
             });
         }

@@ -76,6 +76,19 @@ namespace PeldaTo.Tests
         }
 
         [Fact]
+        public void ReportsAValueItCannotSetAsAFailure()
+        {
+            var doc = new Document(new Application(), Path.Combine(_dir, "project.rvt"));
+            var space = Revit.AddSpace(doc, "101", "事務室");
+
+            Revit.InTransaction(doc, () =>
+            {
+                Assert.False(PeldaTo.Services.ParameterUtilities.TrySetValueToParameter(space.get_Parameter(BuiltInParameter.ROOM_AREA), 1.0));
+                Assert.False(PeldaTo.Services.ParameterUtilities.TrySetValueToParameter(null, 1.0));
+            });
+        }
+
+        [Fact]
         public void LeavesASharedParameterFileItCannotReadAsItIs()
         {
             var doc = new Document(new Application(), Path.Combine(_dir, "project.rvt"));

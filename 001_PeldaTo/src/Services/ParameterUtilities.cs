@@ -143,11 +143,11 @@ namespace PeldaTo.Services
         /// <returns>セット成功ならtrue、失敗ならfalse。</returns>
         public static bool TrySetValueToParameter(Parameter parameter, object value)
         {
-            // Returns false only when an exception is thrown. A null or read-only parameter
-            // returns without setting anything and still counts as success.
+            // Returns false when an exception is thrown. A null or read-only parameter, or a value
+            // that is not an ElementId for ElementId storage, throws, so nothing set gives false.
             return ExceptionUtility.Try(() =>
             {
-                if (null == parameter || parameter.IsReadOnly) return;
+                if (null == parameter || parameter.IsReadOnly) throw new ArgumentException("The parameter is missing or read-only.", nameof(parameter));
                 if (StorageType.Integer == parameter.StorageType)
                 {
                     int i = value.ToInt();
@@ -167,9 +167,9 @@ namespace PeldaTo.Services
                 }
                 else if (StorageType.ElementId == parameter.StorageType)
                 {
-                    // A value that is not an ElementId is ignored without error.
                     var id = value as ElementId;
                     if (id != null) parameter.Set(id);
+                    else throw new ArgumentException("The value is not an ElementId.", nameof(value));
                 }
             });
         }
