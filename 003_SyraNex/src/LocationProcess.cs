@@ -130,9 +130,9 @@ namespace SyraNex
         {
 	        Type = "Point";
 			Point = PointProcess.XYZ(transform.Origin, false);
-	        // The rotation is the angle between the transform's X basis and global X, measured
+	        // The rotation is the angle from global X to the transform's X basis, measured
 	        // about Z.
-	        Rotation = transform.BasisX.AngleOnPlaneTo(XYZ.BasisX, XYZ.BasisZ);
+	        Rotation = XYZ.BasisX.AngleOnPlaneTo(transform.BasisX, XYZ.BasisZ);
         }
 
 

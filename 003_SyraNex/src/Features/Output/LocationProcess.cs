@@ -134,9 +134,9 @@ namespace SyraNex.Features.Output
 		{
 			Type = "Point";
 			Point = PointProcess.XYZ(transform.Origin);
-			// Rotation is measured from the transform's X axis to world X, which is the opposite
-			// sense to the angle in SetPoint.
-			Rotation = transform.BasisX.AngleOnPlaneTo(XYZ.BasisX, XYZ.BasisZ);
+			// Rotation is measured from world X to the transform's X axis, in the same sense as
+			// the angle in SetPoint.
+			Rotation = XYZ.BasisX.AngleOnPlaneTo(transform.BasisX, XYZ.BasisZ);
 		}
 
 		public override void Dispose()
