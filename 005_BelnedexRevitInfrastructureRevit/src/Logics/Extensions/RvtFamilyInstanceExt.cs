@@ -18,9 +18,8 @@ public static class RvtFamilyInstanceExt
     {
         // Level情報を取得
         var level = rvtDocument.GetElement(rvtInstance.LevelId) as Level;
-        // The null-forgiving use assumes every instance has a valid level id. An instance without
-        // a level would throw here.
-        var floor = new FloorEntity(level!.ToElementId(), level.UniqueId, level.Name);
+        // An instance without a level, such as a face-hosted one, gets FloorEntity.Null.
+        var floor = level is null ? FloorEntity.Null : new FloorEntity(level.ToElementId(), level.UniqueId, level.Name);
 
         // Location情報から座標を取得
         if (rvtInstance.Location is LocationPoint locationPoint)
